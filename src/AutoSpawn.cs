@@ -1,0 +1,51 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// While enabled, keeps one instance of a Resources prefab as a child of this object.
+/// </summary>
+[Serializable]
+public class AutoSpawn : global::UnityEngine.MonoBehaviour
+{
+    public string spawnName;
+
+    private global::UnityEngine.Transform spawned;
+
+    public bool isCar;
+
+    public float delay;
+
+    public AutoSpawn()
+    {
+        this.spawnName = "prefab";
+    }
+
+    public virtual void OnEnable()
+    {
+        // Each enable schedules one spawn after delay seconds. spawnName is a path under a
+        // Resources folder.
+        this.Invoke("Spawn", this.delay);
+    }
+
+    public virtual void OnDisable()
+    {
+        // Only the most recent instance is tracked, so only that one is destroyed here.
+        if (((bool) ((UnityEngine.Object) this.spawned) && (bool) ((UnityEngine.Object) this.spawned.gameObject)))
+        {
+            UnityEngine.Object.Destroy(this.spawned.gameObject);
+        }
+    }
+
+    public virtual void Spawn()
+    {
+        this.spawned = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load(this.spawnName, typeof(global::UnityEngine.Transform))) as global::UnityEngine.Transform;
+        this.spawned.position = this.transform.position;
+        if (this.isCar)
+        {
+            // Only cars take this object's rotation; other prefabs keep their own.
+            this.spawned.rotation = this.transform.rotation;
+        }
+
+        this.spawned.parent = this.transform;
+    }
+}

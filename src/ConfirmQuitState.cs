@@ -1,0 +1,54 @@
+using UnityEngine;
+using System;
+using System.Collections;
+using Boo.Lang;
+
+[System.Serializable]
+public class ConfirmQuitState : State
+{
+    public LerpHide[] paneLerps;
+
+    public override void OnEnter()
+    {
+        base.OnEnter();
+        // Snapping hidden first makes the slide-in play from the hidden position on every entry.
+        LerpItems(false, true);
+        LerpItems(true);
+    }
+
+    public override void LerpItems(bool show)
+    {
+        LerpItems(show, false);
+    }
+
+    public override void LerpItems(bool show, bool instant)
+    {
+        for (int i = 0; i < paneLerps.Length; i++)
+            paneLerps[i].Show(show, instant);
+    }
+
+    public override void TapCancel()
+    {
+        // Click sound.
+        MenuLogic.Beep();
+
+        StartCoroutine(ToMenuAfter());
+    }
+
+    public override IEnumerator ToMenuAfter()
+    {
+        LerpItems(false);
+        // The wait lets the panes finish sliding out before the main menu replaces this state.
+        yield return new WaitForSeconds(0.2f);
+        StateMachine.LoadSpawnedState(typeof(MainMenuState));
+    }
+
+    public override void TapConfirm()
+    {
+        // Click sound.
+        MenuLogic.Beep();
+
+        // Quit the game.
+        Application.Quit();
+    }
+}

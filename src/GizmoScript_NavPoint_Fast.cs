@@ -1,0 +1,13 @@
+using UnityEngine;
+
+
+[System.Serializable]
+public class GizmoScript_NavPoint_Fast : MonoBehaviour{
+	
+	public string GizmoImage = "patrol.tif";
+	
+	public void OnDrawGizmos () {
+		// Draw a gizmo image for this point
+		Gizmos.DrawIcon (transform.position, GizmoImage);
+	}
+}

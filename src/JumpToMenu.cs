@@ -1,0 +1,28 @@
+using System;
+using Boo.Lang.Runtime;
+using UnityEngine;
+
+[Serializable]
+public class JumpToMenu : global::UnityEngine.MonoBehaviour
+{
+    public virtual void Awake()
+    {
+        // Requires an object named DEBUG_VersionDisplay that has a GUIText.
+        GameObject.Find("DEBUG_VersionDisplay").GetComponent<GUIText>().text = RuntimeServices.op_Addition("v", GameManager.gameVersion);
+    }
+
+    public virtual void Start()
+    {
+        // Frees unused assets and forces a garbage collection before the first level loads.
+        Resources.UnloadUnusedAssets();
+        System.GC.Collect();
+        if (GameManager.isHD)
+        {
+            Application.LoadLevel(GameManager.levelFileNameString(0));
+        }
+        else
+        {
+            Application.LoadLevel(GameManager.levelFileNameString(0));
+        }
+    }
+}

@@ -1,0 +1,777 @@
+using UnityEngine;
+using TMPro;
+using UnityEngine.UI;
+using System;
+using Crosstales.BWF.Manager;
+
+[System.Serializable]
+public class MultiplayerState : State
+{
+	[System.NonSerialized]
+	public static MultiplayerState Instance;
+	
+	[HeaderAttribute("Panels")]
+	public GameObject matchSettingsPanel;
+	
+	public GameObject searchingPanel;
+	
+	public GameObject connectingPanel;
+	
+	public GameObject chooseConnectionPanel;
+	
+	public GameObject matchMethodPanel;
+	
+	public GameObject chooseInvitePanel;
+	
+	public GameObject invitesPanel;
+	
+	public GameObject errorPanel;
+	
+	public GameObject configuringPanel;
+	
+	private float timeTillNextPoll;
+	
+	private MpPanel currentPanel;
+	
+	[HeaderAttribute("Connection buttons")]
+	public CanvasGroup onlineCG;
+	
+	public CanvasGroup wifiCG;
+	
+	public CanvasGroup bluetoothCG;
+	
+	public InputField nameInput;
+	
+	[HeaderAttribute("Connecting Feedback")]
+	public TextMeshProUGUI[] connectingFeedbackTxts;
+	
+	[HeaderAttribute("Match Settings")]
+	public TextMeshProUGUI trackName;
+	
+	public TextMeshProUGUI lapTxtEdit;
+	
+	public TextMeshProUGUI lapTxtView;
+	
+	public TextMeshProUGUI upgradeTxt;
+	
+	public Button upgradeBtn;
+	
+	public Image upgradeIcon;
+	
+	public Sprite upgradeLow;
+	
+	public Sprite upgradeMed;
+	
+	public Sprite upgradeHigh;
+	
+	public GameObject upgradeBG;
+	
+	public GameObject topView;
+	
+	public GameObject topEdit;
+	
+	public GameObject midView;
+	
+	public GameObject midEdit;
+	
+	[HeaderAttribute("Start Button")]
+	public LerpHide startBtnLerp;
+	
+	public CanvasGroup startBtnCanvas;
+	
+	public GameObject startBtnWaitingTxt;
+	
+	public GameObject startBtnReadyTxt;
+	
+	[HeaderAttribute("Match Players")]
+	public Text[] nameEntries;
+	
+	public Text[] carEntries;
+	
+	public Text[] skinEntries;
+	
+	public Text[] statusEntries;
+	
+	public GameObject[] entries;
+	
+	[HeaderAttribute("Invite Panel")]
+	public Text[] senderEntries;
+	
+	public Text[] platformEntries;
+	
+	public Text[] timeEntries;
+	
+	public GameObject[] invEntries;
+	
+	public GameObject FacebookInvLoginTxt;
+	
+	public GameObject gameServicesInvLoginTxt;
+	
+	public GameObject FacebookInvAltTxt;
+	
+	public GameObject gameServicesInvAltTxt;
+	
+	[HeaderAttribute("Error Panel")]
+	public TextMeshProUGUI errorTxt;
+	
+	[HeaderAttribute("Start Button")]
+	public LerpHide hostBtnLerp;
+	
+	public CanvasGroup hostBtnCanvas;
+	
+	[HeaderAttribute("Lerps")]
+	public LerpHide chooseConnectionLerp;
+	
+	public LerpHide backButtonLerp;
+	
+	private bool _searchingForWifiGame;
+	
+	private float _onlineConfigureTime;
+	
+	private int _pollCount;
+	
+	private bool _isSetupPhase;
+	
+	public GameObject[] googleAssets;
+	
+	public GameObject[] iosAssets;
+	
+	[NonSerialized]
+	public static bool skipStartPanel;
+	
+	[HeaderAttribute("Loading Panel")]
+	public TextMeshProUGUI loadingTxt;
+	
+	private int loadingDots;
+	
+	private bool debug = false;
+	
+	public MultiplayerState() : base()
+	{
+		timeTillNextPoll = 1f;
+	}
+	
+	static MultiplayerState()
+	{
+	}
+	
+	public override void Awake()
+	{
+		// Set before the invite subscription so other code can reach this state as soon as it is
+		// live. The subscription is removed in OnDestroy.
+		Instance = this;
+		MMRGameCenterFacilitator.OnInvitesUpdated += new System.Action(SetupInvites);
+		// The flag is constant false, so the Google assets are always shown and the iOS assets
+		// always hidden.
+		bool flag = false;
+		int i = 0;
+		while (i < ( googleAssets as System.Array).Length)
+		{
+			( googleAssets[i] as GameObject ).SetActive(!flag);
+			i++;
+		}
+		int j = 0;
+		while (j < (iosAssets as System.Array).Length)
+		{
+			( iosAssets[j] as GameObject ).SetActive(flag);
+			j++;
+		}
+	}
+	
+	public override void OnEnter()
+	{
+		base.OnEnter();
+		// While this flag is true, SetPanel and SetHostButton skip their animated Show calls, so
+		// the instant hides below are not overridden mid-setup.
+		_isSetupPhase = true;
+		// When skipStartPanel is set, the current panel is kept and the flag is cleared, so it
+		// only skips a single entry.
+		if (!skipStartPanel)
+		{
+			SetPanel(MpPanel.ChooseConnection);
+			( chooseConnectionLerp as LerpHide ).Show(false, true);
+			( chooseConnectionLerp as LerpHide ).Show(true);
+		}
+		else
+		{
+			skipStartPanel = false;
+		}
+		( backButtonLerp as LerpHide ).Show(false, true);
+		( hostBtnLerp as LerpHide ).Show(false, true);
+		( startBtnLerp as LerpHide ).Show(false, true);
+		( backButtonLerp as LerpHide ).Show(true);
+		_isSetupPhase = false;
+	}
+	
+	public override void Update()
+	{
+		timeTillNextPoll -= Time.deltaTime;
+		// Polling runs once per second. The invite check runs every 10th tick (about 10 s) on the
+		// main menu and every 5th tick on the invites panel.
+		if (!(timeTillNextPoll > 0f))
+		{
+			_pollCount++;
+			timeTillNextPoll = 1f;
+			if (StateMachine.currentState != null && StateMachine.currentState.GetType() == typeof(MainMenuState))
+			{
+				if (_pollCount % 10 == 0)
+				{
+					FacebookHandler.CheckForRaceInv(null);
+				}
+			}
+			// Everything below the main-menu check only runs while this lobby is the current
+			// state.
+			if (StateMachine.currentState == null || StateMachine.currentState.GetType() != typeof(MultiplayerState))
+			{
+				return;
+			}
+			if (currentPanel == MpPanel.ChooseConnection)
+			{
+				PollConnectivity();
+			}
+			if (currentPanel == MpPanel.Invites)
+			{
+				SetupInvites();
+				if (_pollCount % 5 == 0)
+				{
+					FacebookHandler.CheckForRaceInv(null);
+				}
+			}
+			if (currentPanel == MpPanel.Searching)
+			{
+				// Dots cycle from 0 to 6, so with the default text the label grows from "Searching
+				// for games" to the same text with six dots, then resets.
+				loadingDots = (loadingDots + 1) % 7;
+				string text = (!string.IsNullOrEmpty(MMRGameCenterFacilitator.CustomLoadingString)) ? MMRGameCenterFacilitator.CustomLoadingString : "Searching for games";
+				int num = 0;
+				while (num < loadingDots)
+				{
+					text = text + ".";
+					num++;
+				}
+				loadingTxt.text = text;
+			}
+		}
+		// This check runs every frame, not once per poll tick. Once a WAN id appears, it moves on
+		// to the online panel. After 10 s without one, it shows the error every frame until the
+		// panel changes.
+		if (currentPanel == MpPanel.ConfigureOnline)
+		{
+			if (!string.IsNullOrEmpty(MMRGameCenterFacilitator.Instance.WanNetID))
+			{
+				MenuLogic.Instance.ChooseOnlinePanel();
+			}
+			_onlineConfigureTime += Time.deltaTime;
+			if (_onlineConfigureTime > 10f)
+			{
+				ShowMessage("Couldn't configure online.\nPlease confirm you have internet connection.", true);
+			}
+		}
+	}
+	
+	public override void PollConnectivity()
+	{
+		bool available = NetConnectionUnityNetwork.IsLocalWifiAvailable();
+		bool available2 = NetConnectionGameKit.IsBluetoothAvailable();
+		bool flag = GameCenterBinding.isPlayerAuthenticated();
+		// Online is always enabled. Only wifi and bluetooth follow what is available.
+		bool active = true;
+		string currentLiveVersionAndroid = GameManager.currentLiveVersionAndroid;
+		SetConnectionButton(onlineCG, active);
+		SetConnectionButton(wifiCG, available);
+		SetConnectionButton(bluetoothCG, available2);
+	}
+	
+	public override void SetConnectionButton(CanvasGroup cg, bool active)
+	{
+		cg.interactable = active;
+		// Disabled buttons stay visible at 60% opacity.
+		cg.alpha = ((!active) ? 0.6f : 1f);
+	}
+	
+	public override void SaveName(string enteredName)
+	{
+		// The parameter is ignored and the text is always read from the input field.
+		enteredName = nameInput.text;
+		bool flag = BadWordManager.Contains(enteredName, new string[0]);
+		// Empty names and names caught by the bad word filter become "Player". The field is
+		// updated too, so the shown name matches the saved one.
+		if (enteredName.Length == 0 || flag)
+		{
+			enteredName = "Player";
+			nameInput.text = enteredName;
+		}
+		PlayerPrefs.SetString("playerName", enteredName);
+	}
+	
+	public override void UpdateFeedbackTexts(string[] feedback)
+	{
+		int num = 0;
+		// Indexes connectingFeedbackTxts by the feedback length, so feedback must not hold more
+		// entries than there are text slots.
+		while (num < (feedback as System.Array).Length)
+		{
+			( connectingFeedbackTxts[num] as TextMeshProUGUI ).text = ( feedback[num] as string );
+			num++;
+		}
+	}
+	
+	public override void ShowMessage(string message, bool closable)
+	{
+		if (debug)
+		{
+			Debug.Log("showing multiplayer error: " + message);
+		}
+		// The closable flag has no effect here. Every message replaces the current panel with the
+		// error panel.
+		SetPanel(MpPanel.Error);
+		( errorTxt as TextMeshProUGUI ).text = message;
+	}
+	
+	public override void CloseMessage()
+	{
+		if (currentPanel == MpPanel.Error)
+		{
+			TappedBack();
+		}
+	}
+	
+	public override void SetReadyState(bool hostReady, bool clientsReady)
+	{
+		// Start can only be pressed when both the host and the clients are ready.
+		bool flag = (!hostReady) ? false : clientsReady;
+		( startBtnCanvas as CanvasGroup ).interactable = flag;
+		( startBtnWaitingTxt as GameObject ).SetActive(!flag);
+		( startBtnReadyTxt as GameObject ).SetActive(flag);
+	}
+	
+	public override void SetRacePanel(int track, int laps, int difficulty)
+	{
+		SetRaceTrack(track);
+		( lapTxtEdit as TextMeshProUGUI ).text = "x" + laps;
+		( lapTxtView as TextMeshProUGUI ).text = "x" + laps;
+		// 0 means Low and 1 means Med. Any other value, including negatives, shows High.
+		if (difficulty == 0)
+		{
+			( upgradeTxt as TextMeshProUGUI ).text = "Low";
+			upgradeIcon.sprite = ( upgradeLow as Sprite );
+		}
+		else
+		{
+			if (difficulty == 1)
+			{
+				( upgradeTxt as TextMeshProUGUI ).text = "Med";
+				upgradeIcon.sprite = ( upgradeMed as Sprite );
+			}
+			else
+			{
+				( upgradeTxt as TextMeshProUGUI ).text = "High";
+				upgradeIcon.sprite = ( upgradeHigh as Sprite );
+			}
+		}
+	}
+	
+	public override void SetRaceTrack(int track)
+	{
+		( trackName as TextMeshProUGUI ).text = GameManager.levelDisplayName[track];
+	}
+	
+	public override void TrackArrowLeft()
+	{
+		MenuLogic.Instance.mpTrackChangeLeft();
+	}
+	
+	public override void TrackArrowRight()
+	{
+		MenuLogic.Instance.mpTrackChangeRight();
+	}
+	
+	public override void ToggleUpgrades()
+	{
+		MenuLogic.Instance.toggleMpUpgrades();
+	}
+	
+	public override void ToggleLaps()
+	{
+		MenuLogic.Instance.toggleMpLaps();
+	}
+	
+	public override void ToggleCar()
+	{
+		MenuLogic.Instance.toggleMpCarModel();
+	}
+	
+	public override void TogglePaint()
+	{
+		MenuLogic.Instance.toggleMpCarSkin();
+	}
+	
+	public override void TapReady()
+	{
+		MenuLogic.Instance.setHostReady();
+	}
+	
+	public override void TapEdit()
+	{
+		MenuLogic.Instance.setHostEdit();
+	}
+	
+	public override void StartGame()
+	{
+		PhotonMatchMaker.Instance.disconnectFromMatch();
+		MenuLogic.Instance.startMpGame();
+	}
+	
+	public override void SetRaceEdit(bool isHost)
+	{
+		SetPlayerReady(false, isHost);
+	}
+	
+	public override void SetRaceReady(bool isHost)
+	{
+		SetPlayerReady(true, isHost);
+	}
+	
+	public override void SetPlayerReady(bool ready, bool isHost)
+	{
+		// The edit controls and the upgrade button are enabled only for the host while not ready.
+		bool flag = (!ready) ? isHost : false;
+		( topView as GameObject ).SetActive(!flag);
+		( midView as GameObject ).SetActive(ready);
+		( topEdit as GameObject ).SetActive(flag);
+		( midEdit as GameObject ).SetActive(!ready);
+		upgradeBtn.interactable = flag;
+		( upgradeBG as GameObject ).SetActive(flag);
+	}
+	
+	public override void HidePlayerEntries()
+	{
+		int i = 0;
+		// Hides four player slots, so entries must hold at least four items.
+		while (i < 4)
+		{
+			HidePlayerEntry(i);
+			i++;
+		}
+	}
+	
+	public override void HidePlayerEntry(int i)
+	{
+		SetPlayerEntryDisplay(i, false);
+	}
+	
+	public override void UpdatePlayerEntry(int player, string name, string car, string paint, string status, bool ghosted)
+	{
+		( nameEntries[player] as Text ).text = name;
+		( carEntries[player] as Text ).text = car;
+		( skinEntries[player] as Text ).text = paint;
+		( statusEntries[player] as Text ).text = status;
+		SetPlayerEntryDisplay(player, true);
+	}
+	
+	public override void SetPlayerEntryDisplay(int i, bool show)
+	{
+		( entries[i] as GameObject ).SetActive(show);
+	}
+	
+	public override void TappedOnline()
+	{
+		AnalyticsMediator.FireEvent("Buttons:Multiplayer:Online");
+		if (!string.IsNullOrEmpty(MMRGameCenterFacilitator.Instance.WanNetID))
+		{
+			MenuLogic.Instance.ChooseOnlinePanel();
+		}
+		else
+		{
+			_onlineConfigureTime = 0;
+			SetPanel(MpPanel.ConfigureOnline);
+		}
+	}
+	
+	public override void TappedWifi()
+	{
+		AnalyticsMediator.FireEvent("Buttons:Multiplayer:Wifi");
+		_searchingForWifiGame = true;
+		MenuLogic.Instance.ChooseWiFi();
+	}
+	
+	public override void TappedBluetooth()
+	{
+		MenuLogic.Instance.ChooseBluetooth();
+	}
+	
+	public override void TappedInvite()
+	{
+		AnalyticsMediator.FireEvent("Buttons:Multiplayer:Invite");
+		SetPanel(MpPanel.ChooseInvite);
+	}
+	
+	public override void TappedRandom()
+	{
+		AnalyticsMediator.FireEvent("Buttons:Multiplayer:Random");
+		MMRGameCenterFacilitator.Instance.SetupPhoton();
+		MenuLogic.Instance.ChooseOnlineAutoMatch();
+	}
+	
+	public override void TappedFacebook()
+	{
+		AnalyticsMediator.FireEvent("Buttons:Multiplayer:InvFacebook");
+		FacebookHandler.InviteFriendsToRace(OnFbFriendsInvited);
+	}
+	
+	public override void TappedHost()
+	{
+		MenuLogic.Instance.SwitchToHostMode();
+	}
+	
+	/// <summary>
+	/// Back moves one level up the lobby hierarchy. From any in-progress connection panel it first
+	/// resets the facilitator and leaves the join panel, so it never returns to connection choice
+	/// with a live session.
+	/// </summary>
+	public override void TappedBack()
+	{
+		MenuLogic.Instance.beep();
+		MpPanel mpPanel = currentPanel;
+		if (mpPanel == MpPanel.ChooseConnection)
+		{
+			LerpToMenu();
+		}
+		else
+		{
+			if (mpPanel == MpPanel.ChooseMatchMethod)
+			{
+				SetPanel(MpPanel.ChooseConnection);
+			}
+			else
+			{
+				if (mpPanel == MpPanel.MatchSettings || mpPanel == MpPanel.Searching || mpPanel == MpPanel.Error || mpPanel == MpPanel.Connecting || mpPanel == MpPanel.ConfigureOnline)
+				{
+					MMRGameCenterFacilitator.Instance.ResetGCFacilitator();
+					MenuLogic.Instance.leaveJoinPanel();
+					SetPanel(MpPanel.ChooseConnection);
+				}
+				else
+				{
+					if (mpPanel == MpPanel.ChooseInvite)
+					{
+						SetPanel(MpPanel.ChooseMatchMethod);
+					}
+					else
+					{
+						if (mpPanel == MpPanel.Invites)
+						{
+							SetPanel(MpPanel.ChooseMatchMethod);
+						}
+					}
+				}
+			}
+		}
+	}
+	
+	private void LerpToMenu()
+	{
+		hostBtnLerp.Show(false);
+		startBtnLerp.Show(false);
+		chooseConnectionLerp.Show(false);
+		backButtonLerp.Show(false);
+		StartCoroutine(MenuLogic.Instance.leaveMPLogin());
+	}
+	
+	private void OnFbFriendsInvited(int amount, string inviteId)
+	{
+		if (debug)
+		{
+			Debug.Log(string.Format("Invited {0} friends to game with id {1}", amount, inviteId));
+		}
+		if (amount != 0)
+		{
+			// The amount plus one covers the inviting player in the room size. When nobody was
+			// invited, nothing happens.
+			PhotonMatchMaker.Instance.SetCustomMatchDetails(inviteId, true, amount + 1);
+			MMRGameCenterFacilitator.Instance.SetupPhoton();
+			MenuLogic.Instance.ChooseOnlineInvite();
+		}
+	}
+	
+	public override void SetupPhotonFromInv()
+	{
+		SetPanel(MpPanel.Searching);
+		MMRGameCenterFacilitator.Instance.SetupPhoton();
+	}
+	
+	public override void TappedGameService()
+	{
+		AnalyticsMediator.FireEvent("Buttons:Multiplayer:InvGameService");
+		MMRGameCenterFacilitator.Instance.SetupGameService();
+		MenuLogic.Instance.ChooseOnlineInvite();
+	}
+	
+	public override void SetPanel(MpPanel state)
+	{
+		if (debug)
+		{
+			Debug.Log("setting panel to : " + state);
+		}
+		currentPanel = state;
+		( chooseConnectionPanel as GameObject ).SetActive(state == MpPanel.ChooseConnection);
+		( matchMethodPanel as GameObject ).SetActive(state == MpPanel.ChooseMatchMethod);
+		( searchingPanel as GameObject ).SetActive(state == MpPanel.Searching);
+		( connectingPanel as GameObject ).SetActive(state == MpPanel.Connecting);
+		( matchSettingsPanel as GameObject ).SetActive(state == MpPanel.MatchSettings);
+		( chooseInvitePanel as GameObject ).SetActive(state == MpPanel.ChooseInvite);
+		( invitesPanel as GameObject ).SetActive(state == MpPanel.Invites);
+		( errorPanel as GameObject ).SetActive(state == MpPanel.Error);
+		( configuringPanel as GameObject ).SetActive(state == MpPanel.ConfigureOnline);
+		// Entering match settings shows the start button and resets it to not ready. Other panels
+		// hide it, except during OnEnter.
+		if (state == MpPanel.MatchSettings)
+		{
+			( startBtnLerp as LerpHide ).Show(true, false);
+			SetReadyState(false, false);
+		}
+		else
+		{
+			if (!_isSetupPhase)
+			{
+				( startBtnLerp as LerpHide ).Show(false, false);
+			}
+		}
+		if (state == MpPanel.ChooseConnection)
+		{
+			nameInput.text = PlayerPrefs.GetString("playerName");
+		}
+		if (state == MpPanel.ChooseConnection)
+		{
+			nameInput.text = PlayerPrefs.GetString("playerName");
+		}
+		if (state == MpPanel.Invites)
+		{
+			MMRGameCenterFacilitator.Instance.OnMultiplayerMenu = true;
+			MMRGameCenterFacilitator.Instance.SetupGameService();
+			SetupInvites();
+		}
+		if (state == MpPanel.Searching)
+		{
+			( loadingTxt as TextMeshProUGUI ).text = "Searching for games";
+			// The host button is only offered when the search came from the wifi button. The flag
+			// is consumed so a later search does not show it.
+			if (_searchingForWifiGame)
+			{
+				SetHostButton(true);
+				_searchingForWifiGame = false;
+			}
+		}
+		else
+		{
+			SetHostButton(false);
+		}
+	}
+	
+	public override void SetHostButton(bool show)
+	{
+		hostBtnCanvas.interactable = show;
+		if (!_isSetupPhase)
+		{
+			hostBtnLerp.Show(show, false);
+		}
+	}
+	
+	public override void TappedInvites()
+	{
+		AnalyticsMediator.FireEvent("Buttons:Multiplayer:Invites");
+		SetPanel(MpPanel.Invites);
+	}
+	
+	public override void SetupInvites()
+	{
+		RaceInv[] raceInvitations = MMRGameCenterFacilitator.Instance.GetInviteData();
+		int i = 0;
+		// Walks the invite data length, so invEntries and the text arrays need at least that many
+		// slots. An entry with an empty id hides its row.
+		while (i < (raceInvitations as System.Array).Length)
+		{
+			RaceInv raceInv = raceInvitations[i];
+			if (string.IsNullOrEmpty(raceInv.id))
+			{
+				( invEntries[i] as GameObject ).SetActive(false);
+			}
+			else
+			{
+				( invEntries[i] as GameObject ).SetActive(true);
+				( senderEntries[i] as Text ).text = raceInv.name;
+				( platformEntries[i] as Text ).text = raceInv.platform;
+				( timeEntries[i] as Text ).text = raceInv.time;
+			}
+			i++;
+		}
+		( FacebookInvLoginTxt as GameObject ).SetActive(!FacebookHandler.IsLoggedIn);
+		( gameServicesInvLoginTxt as GameObject ).SetActive(!GameCenterBinding.isPlayerAuthenticated());
+		FacebookInvAltTxt.SetActive(FacebookHandler.IsLoggedIn);
+		gameServicesInvAltTxt.SetActive(GameCenterBinding.isPlayerAuthenticated());
+	}
+	
+	public override void Race(bool topEntry)
+	{
+		if (debug)
+		{
+			Debug.Log("MMRGameCenterFacilitator.Instance.OnMultiplayerMenu: " + MMRGameCenterFacilitator.Instance.OnMultiplayerMenu);
+		}
+		// The top entry is the Facebook invite and joins by its race code in a room of four. Any
+		// other entry accepts the game service invite.
+		if (topEntry)
+		{
+			AnalyticsMediator.FireEvent("Buttons:Multiplayer:ReceivedInvFacebook");
+			MenuLogic.Instance.gotoFacebokMatch();
+			SetupPhotonFromInv();
+			PhotonMatchMaker.Instance.SetCustomMatchDetails(FacebookHandler.CurrentInv.raceCode, false, 4);
+			PhotonMatchMaker.Instance.JoinRoomFromInvite(FacebookHandler.CurrentInv.raceCode, OnJoinFbMatch);
+			MMRGameCenterFacilitator.Instance.AcceptFacebookInvite();
+		}
+		else
+		{
+			AnalyticsMediator.FireEvent("Buttons:Multiplayer:GameService");
+			MenuLogic.Instance.gotoGameServiceInivte();
+			SetPanel(MpPanel.Searching);
+			MMRGameCenterFacilitator.Instance.AcceptGameServiceInvite();
+		}
+	}
+	
+	public override void OnJoinFbMatch()
+	{
+		if (debug)
+		{
+			Debug.Log("Joined facebok match");
+		}
+	}
+	
+	public override void TappedInvFacebook()
+	{
+		if (FacebookHandler.IsLoggedIn)
+		{
+			FacebookHandler.Logout();
+		}
+		else
+		{
+			FacebookHandler.Login(SetupInvites, true);
+		}
+	}
+	
+	public override void TappedInvGameService()
+	{
+		if (GameCenterBinding.isPlayerAuthenticated())
+		{
+			MMRGameCenterFacilitator.Instance.OpenGameServiceInvites();
+			SetPanel(MpPanel.Searching);
+		}
+		else
+		{
+			GameCenterBinding.authenticateLocalPlayer();
+		}
+	}
+	
+	public override void OnDestroy()
+	{
+		MMRGameCenterFacilitator.OnInvitesUpdated -= new System.Action(SetupInvites);
+	}
+}

@@ -1,0 +1,54 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Options menu state. The panes slide in on enter and slide out before leaving.
+/// </summary>
+[System.Serializable]
+public class OptionsState : State
+{
+	public OptionsView optionsView;
+	
+	public LerpHide[] paneLerps;
+	
+	public OptionsState() : base()
+	{
+	}
+	
+	public override void OnEnter()
+	{
+		base.OnEnter();
+		optionsView.firstSetup = true;
+		optionsView.SetupPanel(1);
+		// Hiding the panes instantly first makes the following animated show start from the hidden
+		// position.
+		LerpItems(false, true);
+		LerpItems(true);
+	}
+	
+	public override void LerpItems(bool show)
+	{
+		LerpItems(show, false);
+	}
+	
+	public override void LerpItems(bool show, bool instant)
+	{
+		int i = 0;
+		while (i < (paneLerps as System.Array).Length)
+		{
+			( paneLerps[i] as LerpHide ).Show(show, instant);
+			i++;
+		}
+	}
+	
+	public override void TapMenu()
+	{
+		LerpItems(false);
+		StartCoroutine(MenuLogic.Instance.leaveOptions());
+	}
+	
+	public override void TapBeep()
+	{
+		MenuLogic.Beep();
+	}
+}

@@ -1,0 +1,42 @@
+using UnityEngine;
+
+
+[System.Serializable]
+public class PlaySoundOnTriggerEntry : MonoBehaviour {
+	
+	public AudioClip soundToPlay;
+	public AudioSource sourceToPlayFrom;
+	
+	public bool varyPitch = false;
+	private float pitchDeviation = 0.2f;
+	
+	public void Awake() {
+		
+		// With no source assigned, the component's own AudioSource is used and given the clip.
+		if (sourceToPlayFrom == null)
+			sourceToPlayFrom = GetComponent<AudioSource>();
+		
+		sourceToPlayFrom.clip = soundToPlay;
+	}
+	
+	public void OnTriggerEnter(Collider other){
+		
+		
+		// Volume and pitch are set on this object's AudioSource even if sourceToPlayFrom is
+		// another one.
+		GetComponent<AudioSource>().volume = GameManager.user_settings_SoundVolume;
+		
+		// Pitch is drawn between 0.8 and 1.2.
+		if (varyPitch)
+			GetComponent<AudioSource>().pitch = Random.Range(1-pitchDeviation,1+pitchDeviation);
+		
+		if (sourceToPlayFrom != null)
+			sourceToPlayFrom.Play();
+		else
+			AudioSource.PlayClipAtPoint(soundToPlay,transform.position);
+		
+		
+		
+	}
+	
+}

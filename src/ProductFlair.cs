@@ -1,0 +1,9 @@
+using UnityEngine;
+
+[System.Serializable]
+public enum ProductFlair
+{
+    None,
+    New,
+    Special
+}

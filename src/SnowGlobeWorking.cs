@@ -1,0 +1,45 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class SnowGlobeWorking : MonoBehaviour
+{
+    ParticleSystem pEmitter;
+    float myAccelerometer1;
+    float myAccelerometer2;
+    float myAccelerometer3;
+    public float intertia;
+
+    public virtual void Start()
+    {
+    }
+
+    public virtual void Update()
+    {
+        // Only the x value is a low-pass filter (10% new, 90% old); the y and z lines and all
+        // three differences use the filtered x.
+        myAccelerometer1 = Input.acceleration.x * 0.1f + myAccelerometer1 * 0.9f;
+        myAccelerometer2 = Input.acceleration.y * 0.1f + myAccelerometer1 * 0.9f;
+        myAccelerometer3 = Input.acceleration.z * 0.1f + myAccelerometer1 * 0.9f;
+        float num = Input.acceleration.x - myAccelerometer1;
+        float num2 = Input.acceleration.y - myAccelerometer1;
+        float num3 = Input.acceleration.z - myAccelerometer1;
+        float num4 = Mathf.Sqrt(num * num + num2 * num2 + num3 * num3);
+        intertia -= 0.008f * intertia;
+        if (intertia < 0)
+            intertia = 0;
+        // A jolt of 2 or more adds 25 degrees per second of spin, capped at 250; spin decays by
+        // 0.8% per frame.
+        if (num4 >= 2)
+        {
+            intertia += 25;
+            if (intertia > 250)
+                intertia = 250;
+        }
+        transform.Rotate(Vector3.forward, intertia * Time.deltaTime, Space.World);
+    }
+
+    public virtual void Main()
+    {
+    }
+}

@@ -1,0 +1,39 @@
+using UnityEngine;
+
+[System.Serializable]
+public class StoreToggle : MonoBehaviour
+{
+    private bool moveComplete = default(bool);
+
+    /// <summary>
+    /// Without a store, every panel except "Mid-Panel" is hidden. Mid-Panel moves its children once
+    /// to fill the gap.
+    /// </summary>
+    public virtual void OnEnable()
+    {
+        if (!(moveComplete))
+        {
+            if (((((Object)(gameObject)).name != "Mid-Panel") && !(GameManager.hasStore)))
+            {
+                gameObject.SetActiveRecursively(false);
+            }
+            else
+            {
+                if (!(GameManager.hasStore))
+                {
+                    ((Component)((Component)gameObject.transform.Find("PurchaseSponsor")).transform).transform.localPosition = ((Component)((Component)gameObject.transform.Find("PurchaseSponsor")).transform).transform.localPosition + new Vector3(0, -100, 0);
+                    ((Component)((Component)gameObject.transform.Find("Text_WinningLabel")).transform).transform.localPosition = ((Component)((Component)gameObject.transform.Find("Text_WinningLabel")).transform).transform.localPosition + new Vector3(-1.8f, 0, 0);
+                    ((Component)((Component)gameObject.transform.Find("Text_Winnings")).transform).transform.localPosition = ((Component)((Component)gameObject.transform.Find("Text_Winnings")).transform).transform.localPosition + new Vector3(-1.8f, 0, 0);
+                    ((Component)((Component)gameObject.transform.Find("MoneyFocus")).transform).transform.localPosition = (((Component)((Component)gameObject.transform.Find("MoneyFocus")).transform).transform.localPosition + new Vector3(4.4f, -0.5f, 0));
+                    // The flag stops the offsets from adding up again each time the object is
+                    // re-enabled.
+                    moveComplete = true;
+                }
+            }
+        }
+    }
+
+    public virtual void Main()
+    {
+    }
+}
