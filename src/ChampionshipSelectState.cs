@@ -55,19 +55,19 @@ public class ChampionshipSelectState : State
         escapeOn = false;
     }
 
-    public override void ShowItems(bool show, bool instant)
+    public virtual void ShowItems(bool show, bool instant)
     {
         for (int i = 0; i < paneItems.Length; i++)
             paneItems[i].Show(show, instant);
     }
 
-    public override IEnumerator ShowAfter(bool show, float wait)
+    public virtual IEnumerator ShowAfter(bool show, float wait)
     {
         yield return new WaitForSeconds(wait);
         ShowItems(show, false);
     }
 
-    public override void UpdateLockStatus()
+    public virtual void UpdateLockStatus()
     {
         // Uses the longer of the two overlay arrays; SetPaneLocked skips any index an array lacks
         // or any null entry.
@@ -76,7 +76,7 @@ public class ChampionshipSelectState : State
             SetPaneLocked(i, GetIsCareerLocked(i));
     }
 
-    public override void SetPaneLocked(int pane, bool locked)
+    public virtual void SetPaneLocked(int pane, bool locked)
     {
         if (standardOverlays.Length > pane && standardOverlays[pane] != null)
             standardOverlays[pane].SetActive(!locked);
@@ -89,14 +89,14 @@ public class ChampionshipSelectState : State
     /// Only careers 2 and 3 can be locked; every other index, including negative or out of range,
     /// counts as unlocked.
     /// </summary>
-    public override bool GetIsCareerLocked(int career)
+    public virtual bool GetIsCareerLocked(int career)
     {
         switch (career)
         {
             case 2:
-                return !TBM.DataStore.Public.GameStateAssistant.IsChampionshipUnlocked("extended");
+                return !LANTAVAN.DataStore.Public.GameStateAssistant.IsChampionshipUnlocked("extended");
             case 3:
-                return !TBM.DataStore.Public.GameStateAssistant.IsChampionshipUnlocked("anniversary");
+                return !LANTAVAN.DataStore.Public.GameStateAssistant.IsChampionshipUnlocked("anniversary");
             default:
                 break;
         }
@@ -104,7 +104,7 @@ public class ChampionshipSelectState : State
         return false;
     }
     
-    public override IEnumerator ShowNotEnough(bool show)
+    public virtual IEnumerator ShowNotEnough(bool show)
     {
         if (show)
         {
@@ -127,7 +127,7 @@ public class ChampionshipSelectState : State
         }
     }
 
-    public override IEnumerator ShowConfirm(bool show)
+    public virtual IEnumerator ShowConfirm(bool show)
     {
         if (show)
         {
@@ -144,7 +144,7 @@ public class ChampionshipSelectState : State
         }
     }
 
-    public override void TapChampionship(int index)
+    public virtual void TapChampionship(int index)
     {
         MenuLogic.Beep();
         // Stored for the later confirm, purchase and cost text, which all read actIndex rather
@@ -154,7 +154,7 @@ public class ChampionshipSelectState : State
         {
             // Cash equal to the cost is enough; only a smaller total leads to the not-enough
             // panel.
-            if (TBM.DataStore.Public.GameStateAssistant.CareerCash >= GameManager.championshipCosts[index])
+            if (LANTAVAN.DataStore.Public.GameStateAssistant.CareerCash >= GameManager.championshipCosts[index])
                 StartCoroutine(ShowConfirm(true));
             else
                 StartCoroutine(ShowNotEnough(true));
@@ -167,7 +167,7 @@ public class ChampionshipSelectState : State
         }
     }
 
-    public override void TapUpgrades()
+    public virtual void TapUpgrades()
     {
         MenuLogic.Beep();
 
@@ -176,14 +176,14 @@ public class ChampionshipSelectState : State
         StartCoroutine(MenuLogic.Instance.leaveCareerSelectionAfter(0.3f));
     }
 
-    public override void TapCancelPurchase()
+    public virtual void TapCancelPurchase()
     {
         MenuLogic.Beep();
         StartCoroutine(ShowConfirm(false));
         StartCoroutine(ShowNotEnough(false));
     }
 
-    public override void TapStore()
+    public virtual void TapStore()
     {
         MenuLogic.Beep();
 
@@ -194,7 +194,7 @@ public class ChampionshipSelectState : State
         StartCoroutine(ToStoreAfter());
     }
 
-    public override void TapPurchase()
+    public virtual void TapPurchase()
     {
         MenuLogic.MoneyBeep();
 
@@ -225,7 +225,7 @@ public class ChampionshipSelectState : State
         return false;
     }
 
-    public override IEnumerator ToStoreAfter()
+    public virtual IEnumerator ToStoreAfter()
     {
         yield return new WaitForSeconds(0.22f);
         StateMachine.LoadSpawnedState(typeof(StoreState));
@@ -233,21 +233,21 @@ public class ChampionshipSelectState : State
         StoreState.exitState = typeof(ChampionshipSelectState);
     }
 
-    public override void Update()
+    public virtual void Update()
     {
         UpdateCash();
     }
 
-    public override void UpdateCash()
+    public virtual void UpdateCash()
     {
         // The label is rewritten only when the cash total changes, not on every frame.
-        if (currentCash == TBM.DataStore.Public.GameStateAssistant.CareerCash)
+        if (currentCash == LANTAVAN.DataStore.Public.GameStateAssistant.CareerCash)
             return;
-        currentCash = TBM.DataStore.Public.GameStateAssistant.CareerCash;
+        currentCash = LANTAVAN.DataStore.Public.GameStateAssistant.CareerCash;
         careerCash.text = "$" + currentCash;
     }
 
-    public override void UpdateTrophies()
+    public virtual void UpdateTrophies()
     {
         int length = Mathf.Min(stars.Length, GameManager.championshipTrophy.Length);
 
@@ -259,7 +259,7 @@ public class ChampionshipSelectState : State
     /// Trophy 1 is the best result and shows three stars; 2 gives two, 3 gives one, and any other
     /// value, including 0, gives none.
     /// </summary>
-    public override void SetTrophy(int i, int trophy)
+    public virtual void SetTrophy(int i, int trophy)
     {
         switch (trophy)
         {
@@ -278,7 +278,7 @@ public class ChampionshipSelectState : State
         }
     }
 
-    public override void PurchaseIndex(int i)
+    public virtual void PurchaseIndex(int i)
     {
         // Out-of-range indices and non-positive prices leave cash untouched.
         if (i < 0 || i >= GameManager.championshipCosts.Length)
@@ -289,17 +289,17 @@ public class ChampionshipSelectState : State
         if (price <= 0)
             return;
         
-        TBM.DataStore.Public.GameStateAssistant.UpdateCareerCash(-price, true);
+        LANTAVAN.DataStore.Public.GameStateAssistant.UpdateCareerCash(-price, true);
 
         // Only indices 2 and 3 unlock anything; any other index with a positive price takes the
         // cash without unlocking a championship.
         switch (i)
         {
             case 2:
-                TBM.DataStore.Public.GameStateAssistant.UnlockChampionship("extended", true);
+                LANTAVAN.DataStore.Public.GameStateAssistant.UnlockChampionship("extended", true);
                 break;
             case 3:
-                TBM.DataStore.Public.GameStateAssistant.UnlockChampionship("anniversary", true);
+                LANTAVAN.DataStore.Public.GameStateAssistant.UnlockChampionship("anniversary", true);
                 break;
             default:
                 break;

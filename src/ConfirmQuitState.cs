@@ -16,18 +16,18 @@ public class ConfirmQuitState : State
         LerpItems(true);
     }
 
-    public override void LerpItems(bool show)
+    public virtual void LerpItems(bool show)
     {
         LerpItems(show, false);
     }
 
-    public override void LerpItems(bool show, bool instant)
+    public virtual void LerpItems(bool show, bool instant)
     {
         for (int i = 0; i < paneLerps.Length; i++)
             paneLerps[i].Show(show, instant);
     }
 
-    public override void TapCancel()
+    public virtual void TapCancel()
     {
         // Click sound.
         MenuLogic.Beep();
@@ -35,7 +35,7 @@ public class ConfirmQuitState : State
         StartCoroutine(ToMenuAfter());
     }
 
-    public override IEnumerator ToMenuAfter()
+    public virtual IEnumerator ToMenuAfter()
     {
         LerpItems(false);
         // The wait lets the panes finish sliding out before the main menu replaces this state.
@@ -43,7 +43,7 @@ public class ConfirmQuitState : State
         StateMachine.LoadSpawnedState(typeof(MainMenuState));
     }
 
-    public override void TapConfirm()
+    public virtual void TapConfirm()
     {
         // Click sound.
         MenuLogic.Beep();

@@ -57,7 +57,7 @@ public class CupSelectState : State
         lockObject.SetActive(false);
     }
 
-    public override void UpdateDisplay()
+    public virtual void UpdateDisplay()
     {
         int champIndex = GameManager.cupCurrentChampionship;
         int pageIndex = GameManager.currentlySelectedCupPage;
@@ -77,7 +77,7 @@ public class CupSelectState : State
         UpdateBanner(champIndex);
     }
 
-    public override void UpdateBanner(int index)
+    public virtual void UpdateBanner(int index)
     {
         string title = null;
 
@@ -104,7 +104,7 @@ public class CupSelectState : State
         champTitle.text = title;
     }
 
-    public override void PlayTrophyParticle(int pane)
+    public virtual void PlayTrophyParticle(int pane)
     {
         // Out-of-range panes are clamped to the nearest valid one, so -1 plays on pane 0 and a
         // too-large index on the last pane.
@@ -112,18 +112,18 @@ public class CupSelectState : State
         cupPanes[pane].PlayTrophyParticles();
     }
 
-    public override void PlayUnlockParticle(int pane)
+    public virtual void PlayUnlockParticle(int pane)
     {
         pane = Mathf.Clamp(pane, 0, cupPanes.Length - 1);
         cupPanes[pane].PlayUnlockParticles();
     }
 
-    public override void SetCupName(string cupName)
+    public virtual void SetCupName(string cupName)
     {
         cupTitle.text = cupName;
     }
 
-    public override void TapRight()
+    public virtual void TapRight()
     {
         // Click sound.
         MenuLogic.Beep();
@@ -136,7 +136,7 @@ public class CupSelectState : State
         MenuLogic.Instance.UpdateCupDisplay();
     }
 
-    public override void TapLeft()
+    public virtual void TapLeft()
     {
         // Click sound.
         MenuLogic.Beep();
@@ -149,7 +149,7 @@ public class CupSelectState : State
         MenuLogic.Instance.UpdateCupDisplay();
     }
 
-    public override void TapUpgrades()
+    public virtual void TapUpgrades()
     {
         // Click sound.
         MenuLogic.Beep();
@@ -161,7 +161,7 @@ public class CupSelectState : State
         StartCoroutine(MenuLogic.Instance.leaveCareerSelectionAfter(0.3f));
     }
 
-    public override void TapChangeChamp()
+    public virtual void TapChangeChamp()
     {
         // Click sound.
         MenuLogic.Beep();
@@ -173,47 +173,47 @@ public class CupSelectState : State
         StartCoroutine(MenuLogic.Instance.OpenChampionSelectAfter(0.3f));
     }
 
-    public override void HideAll()
+    public virtual void HideAll()
     {
         DoLerps(false);
         leftButton.Show(false);
         rightButton.Show(false);
     }
 
-    public override void SetInteractive(bool isInteractive)
+    public virtual void SetInteractive(bool isInteractive)
     {
         canvasGroup.interactable = isInteractive;
     }
 
-    public override IEnumerator DoLerpsAfter(bool show, float wait)
+    public virtual IEnumerator DoLerpsAfter(bool show, float wait)
     {
         yield return new WaitForSeconds(wait);
         DoLerps(show);
     }
 
-    public override void DoLerps(bool show)
+    public virtual void DoLerps(bool show)
     {
         DoLerps(show, false);
     }
 
-    public override void DoLerps(bool show, bool instant)
+    public virtual void DoLerps(bool show, bool instant)
     {
         for (int i = 0; i < paneLerps.Length; i++)
             paneLerps[i].Show(show, instant);
     }
 
-    public override void LockLerps(bool show)
+    public virtual void LockLerps(bool show)
     {
         LockLerps(show, false);
     }
 
-    public override void LockLerps(bool show, bool instant)
+    public virtual void LockLerps(bool show, bool instant)
     {
         for (int i = 0; i < lockLerps.Length; i++)
             lockLerps[i].Show(show, instant);
     }
 
-    public override void AnimateCash(int from, int to)
+    public virtual void AnimateCash(int from, int to)
     {
         StartCoroutine(AnimateCashRoutine(from, to));
     }
@@ -255,7 +255,7 @@ public class CupSelectState : State
         yield return new WaitForSeconds(cashObject.GetLerpTime() + pauseTime);
     }
 
-    public override IEnumerator ShowCarUnlock()
+    public virtual IEnumerator ShowCarUnlock()
     {
         lockObject.SetActive(true);
         LockLerps(false, true);
@@ -271,7 +271,7 @@ public class CupSelectState : State
         yield return new WaitForSeconds(0.22f);
     }
 
-    public override IEnumerator HideCarUnlock()
+    public virtual IEnumerator HideCarUnlock()
     {
         LockLerps(false);
 
@@ -286,12 +286,12 @@ public class CupSelectState : State
         lockObject.SetActive(false);
     }
 
-    public override void SetUnlockText(string newText)
+    public virtual void SetUnlockText(string newText)
     {
         unlockText.text = newText;
     }
 
-    public override void TapUnlockOk()
+    public virtual void TapUnlockOk()
     {
         MenuLogic.Instance.endUnlockSecretCar();
     }

@@ -103,7 +103,7 @@ public class DataStoreInitialization : MonoBehaviour {
             {
                 if(PlayerPrefs.GetInt("car" + carId + "Tires") > 0)
                 {
-                    Debug.Log("UPGRADING CAR TIRES: " + GameManager.carDisplayName[carId] + ", to: " + PlayerPrefs.GetInt("car" + carId + "Tires"));
+                    Debug.Log("UPGRADING CAR TIRES: " + GameManager.carDisplayName[i] + ", to: " + PlayerPrefs.GetInt("car" + carId + "Tires"));
                     GameStateAssistant.UpgradeCar("car" + carId + "Tires", PlayerPrefs.GetInt("car" + carId + "Tires"), false);
                 }
                 PlayerPrefs.DeleteKey("car" + carId + "Tires");
@@ -112,7 +112,7 @@ public class DataStoreInitialization : MonoBehaviour {
             {
                 if(PlayerPrefs.GetInt("car" + carId + "Nitro") > 0 )
                 {
-                    Debug.Log("UPGRADING CAR NITRO: " + GameManager.carDisplayName[carId] + ", to: " + PlayerPrefs.GetInt("car" + carId + "Nitro"));
+                    Debug.Log("UPGRADING CAR NITRO: " + GameManager.carDisplayName[i] + ", to: " + PlayerPrefs.GetInt("car" + carId + "Nitro"));
                     GameStateAssistant.UpgradeCar("car" + carId + "Nitro", PlayerPrefs.GetInt("car" + carId + "Nitro"), false);
                 }
                 PlayerPrefs.DeleteKey("car" + carId + "Nitro");
@@ -121,7 +121,7 @@ public class DataStoreInitialization : MonoBehaviour {
             {
                 if(PlayerPrefs.GetInt("car" + carId + "Accel") > 0)
                 {
-                    Debug.Log("UPGRADING CAR ACCEL: " + GameManager.carDisplayName[carId] + ", to: " + PlayerPrefs.GetInt("car" + carId + "Accel"));
+                    Debug.Log("UPGRADING CAR ACCEL: " + GameManager.carDisplayName[i] + ", to: " + PlayerPrefs.GetInt("car" + carId + "Accel"));
                     GameStateAssistant.UpgradeCar("car" + carId + "Accel", PlayerPrefs.GetInt("car" + carId + "Accel"), false);
                 }
                 PlayerPrefs.DeleteKey("car" + carId + "Accel");
@@ -130,7 +130,7 @@ public class DataStoreInitialization : MonoBehaviour {
             {
                 if(PlayerPrefs.GetInt("car" + carId + "Speed") > 0)
                 {
-                    Debug.Log("UPGRADING CAR SPEED: " + GameManager.carDisplayName[carId] + ", to: " + PlayerPrefs.GetInt("car" + carId + "Speed"));
+                    Debug.Log("UPGRADING CAR SPEED: " + GameManager.carDisplayName[i] + ", to: " + PlayerPrefs.GetInt("car" + carId + "Speed"));
                     GameStateAssistant.UpgradeCar("car" + carId + "Speed", PlayerPrefs.GetInt("car" + carId + "Speed"), false);
                 }
                 PlayerPrefs.DeleteKey("car" + carId + "Speed");

@@ -44,7 +44,7 @@ public class ExtendedAdState : State
 		this.StartCoroutine(this.EnterAfterFrame());
 	}
 	
-	public override IEnumerator EnterAfterFrame()
+	public virtual IEnumerator EnterAfterFrame()
 	{
 		yield return null; //Skip frame before showing items
 		this.ShowItems(true, false);
@@ -58,14 +58,14 @@ public class ExtendedAdState : State
 		Object.Destroy(this.gameObject);
 	}
 	
-	public override void ShowItems(bool show, bool instant)
+	public virtual void ShowItems(bool show, bool instant)
 	{
 		var length = this.paneLerps.Length;
 		for (var i = 0; i < length; i++)
 			this.paneLerps[i].Show(show, instant);
 	}
 	
-	public override IEnumerator ShowNotEnough(bool show)
+	public virtual IEnumerator ShowNotEnough(bool show)
 	{
 		if (show)
 		{
@@ -93,7 +93,7 @@ public class ExtendedAdState : State
 		}
 	}
 	
-	public override IEnumerator ShowConfirm(bool show)
+	public virtual IEnumerator ShowConfirm(bool show)
 	{
 		if (show)
 		{
@@ -118,14 +118,14 @@ public class ExtendedAdState : State
 	/// <summary>
 	/// Started as coroutines because the hide branches wait before deactivating their panels.
 	/// </summary>
-	public override void HideAll()
+	public virtual void HideAll()
 	{
 		this.ShowItems(false, false);
 		this.StartCoroutine(this.ShowNotEnough(false));
 		this.StartCoroutine(this.ShowConfirm(false));
 	}
 	
-	public override void TapSkip()
+	public virtual void TapSkip()
 	{
 		MenuLogic.Beep();
 		this.HideAll();
@@ -133,13 +133,13 @@ public class ExtendedAdState : State
 		AnalyticsMediator.FireEvent("Buttons:Advert:Skip");
 	}
 	
-	public override IEnumerator SkipAfter()
+	public virtual IEnumerator SkipAfter()
 	{
 		yield return new WaitForSeconds(this.lerpTime);
 		MenuLogic.Instance.OpenChampionSelect();
 	}
 	
-	public override void TapStore()
+	public virtual void TapStore()
 	{
 		MenuLogic.Beep();
 		this.HideAll();
@@ -147,16 +147,16 @@ public class ExtendedAdState : State
 		AnalyticsMediator.FireEvent("Buttons:Advert:Store");
 	}
 	
-	public override IEnumerator StoreAfter()
+	public virtual IEnumerator StoreAfter()
 	{
 		yield return new WaitForSeconds(this.lerpTime);
 		// specialAdExit is set after the load call, so the store state sees it only if it reads it
 		// later than this line.
-		this.StateMachine.LoadSpawnedState(typeof(StoreState));
+		StateMachine.LoadSpawnedState(typeof(StoreState));
 		StoreState.specialAdExit = this.actIndex;
 	}
 	
-	public override void TapBuy()
+	public virtual void TapBuy()
 	{
 		MenuLogic.Beep();
 		this.ShowItems(false, false);
@@ -176,7 +176,7 @@ public class ExtendedAdState : State
 		AnalyticsMediator.FireEvent("Buttons:Advert:Buy");
 	}
 	
-	public override void TapCancel()
+	public virtual void TapCancel()
 	{
 		MenuLogic.Beep();
 		this.ShowItems(true, false);
@@ -184,7 +184,7 @@ public class ExtendedAdState : State
 		StartCoroutine(this.ShowConfirm(false));
 	}
 	
-	public override void TapConfirm()
+	public virtual void TapConfirm()
 	{
 		MenuLogic.Beep();
 		this.HideAll();
@@ -193,14 +193,14 @@ public class ExtendedAdState : State
 		StartCoroutine(this.ConfirmAfter());
 	}
 	
-	public override IEnumerator ConfirmAfter()
+	public virtual IEnumerator ConfirmAfter()
 	{
 		yield return new WaitForSeconds(this.lerpTime);
-		this.StateMachine.CloseState();
+		StateMachine.CloseState();
 		MenuLogic.Instance.OpenChampionSelect();
 	}
 	
-	public override void PurchaseIndex(int i)
+	public virtual void PurchaseIndex(int i)
 	{
 		// Out-of-range indices and non-positive prices are ignored, so no cash is taken for them.
 		if (i < 0 || i >= GameManager.championshipCosts.Length)

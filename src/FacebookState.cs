@@ -62,19 +62,19 @@ public class FacebookState : State
 		this.LerpItems(true);
 	}
 	
-	public override void LerpItems(bool show)
+	public virtual void LerpItems(bool show)
 	{
 		this.LerpItems(show, false);
 	}
 	
-	public override void LerpItems(bool show, bool instant)
+	public virtual void LerpItems(bool show, bool instant)
 	{
 		var length = this.paneLerps.Length;
 		for (var i = 0; i < length; i++)
 			this.paneLerps[i].Show(show, instant);
 	}
 	
-	public override void SetupPanel(int panel)
+	public virtual void SetupPanel(int panel)
 	{
 		if (!this.firstSetup)
 			MenuLogic.Beep();
@@ -101,7 +101,7 @@ public class FacebookState : State
 		this.rewardTabBtn.enabled = tabActive == 3;
 	}
 	
-	public override void RefreshRaceRequest()
+	public virtual void RefreshRaceRequest()
 	{
 		// Skips the network check while the page is not visible.
 		if (!this.panel.activeSelf)
@@ -112,13 +112,13 @@ public class FacebookState : State
 		FacebookHandler.CheckForRaceInv(this.OnCheckedForRaceInv);
 	}
 	
-	public override void OnCheckedForRaceInv(bool newInv)
+	public virtual void OnCheckedForRaceInv(bool newInv)
 	{
 		// The bool result is ignored; labels are always refreshed from FacebookHandler.CurrentInv.
 		this.SetRaceRequest(FacebookHandler.CurrentInv);
 	}
 	
-	public override void SetRaceRequest(RaceInv inv)
+	public virtual void SetRaceRequest(RaceInv inv)
 	{
 		//Set the labels
 		this.nameTxt.text = inv.name;
@@ -126,12 +126,12 @@ public class FacebookState : State
 		this.raceId = inv.raceCode;
 	}
 	
-	public override void GoToRaceInv()
+	public virtual void GoToRaceInv()
 	{
 		MenuLogic.Beep();
 	}
 	
-	public override void SetReceivedPanel()
+	public virtual void SetReceivedPanel()
 	{
 		if (this._checkedRaceInv)
 		{
@@ -144,7 +144,7 @@ public class FacebookState : State
 		this.RefreshRaceRequest();
 	}
 	
-	public override void SetGeneralPanel()
+	public virtual void SetGeneralPanel()
 	{
 		// Requires the stored value to be exactly 1, whereas Like and the main menu only check
 		// that the key exists.
@@ -154,7 +154,7 @@ public class FacebookState : State
 		this.loginTxt.text = !FacebookHandler.IsLoggedIn ? "Login" : "Logout";
 	}
 	
-	public override void ToggleLogin()
+	public virtual void ToggleLogin()
 	{
 		MenuLogic.Beep();
 		
@@ -166,7 +166,7 @@ public class FacebookState : State
 			FacebookHandler.Login(this.SetGeneralPanel, true);
 	}
 	
-	public override void Like()
+	public virtual void Like()
 	{
 		MenuLogic.Beep();
 		var hasLiked = PlayerPrefs.HasKey("giftedForSocial");
@@ -183,12 +183,12 @@ public class FacebookState : State
 		});
 	}
 	
-	public override void InviteToRace()
+	public virtual void InviteToRace()
 	{
 		MenuLogic.Beep();
 	}
 	
-	public override void InviteToGame()
+	public virtual void InviteToGame()
 	{
 		MenuLogic.Beep();
 		FacebookHandler.InviteFriendsToGame(delegate (int amount) {
@@ -213,14 +213,14 @@ public class FacebookState : State
 		});
 	}
 	
-	public override void TapMenu()
+	public virtual void TapMenu()
 	{
 		MenuLogic.Beep();
 		this.LerpItems(false);
 		StartCoroutine(this.MenuAfter(0.25f));
 	}
 	
-	public override IEnumerator MenuAfter(float time)
+	public virtual IEnumerator MenuAfter(float time)
 	{
 		yield return new WaitForSeconds(time);
 		StateMachine.LoadSpawnedState(typeof(MainMenuState));

@@ -29,7 +29,7 @@ public class MainMenuState : State
 		this.UpdateSocialText();
 	}
 
-	public override void Career()
+	public virtual void Career()
 	{
 		this.Animate(false);
 		this.Interact(false);
@@ -37,7 +37,7 @@ public class MainMenuState : State
 		AnalyticsMediator.FireEvent("Buttons:MainMenu:Career");
 	}
 		
-	public override void Options()
+	public virtual void Options()
 	{
 		this.Animate(false);
 		this.Interact(false);
@@ -45,7 +45,7 @@ public class MainMenuState : State
 		AnalyticsMediator.FireEvent("Buttons:MainMenu:Option");
 	}
 		
-	public override void Store()
+	public virtual void Store()
 	{
 		this.Animate(false);
 		this.Interact(false);
@@ -53,7 +53,7 @@ public class MainMenuState : State
 		AnalyticsMediator.FireEvent("Buttons:MainMenu:Store");
 	}
 
-	public override void Quickrace()
+	public virtual void Quickrace()
 	{
 		this.Animate(false);
 		this.Interact(false);
@@ -61,7 +61,7 @@ public class MainMenuState : State
 		AnalyticsMediator.FireEvent("Buttons:MainMenu:Quickrace");
 	}
 
-	public override void Multiplayer()
+	public virtual void Multiplayer()
 	{
 		this.Animate (false);
 		this.Interact (false);
@@ -69,7 +69,7 @@ public class MainMenuState : State
 		AnalyticsMediator.FireEvent("Buttons:MainMenu:Multiplayer");
 	}
 	
-	public override void Facebook()
+	public virtual void Facebook()
 	{
 		this.Animate(false);
 		this.Interact(false);
@@ -84,12 +84,12 @@ public class MainMenuState : State
 		StateMachine.LoadSpawnedState(typeof(FacebookState));
 	}
 	
-	public override void Animate(bool show)
+	public virtual void Animate(bool show)
 	{
 		this.anim.SetBool(this.animShow, show); //Use bools instead to have the animator control the interactability
 	}
 
-	public override void Interact(bool isInteract)
+	public virtual void Interact(bool isInteract)
 	{
 		if (this.group == null)
 		{
@@ -118,14 +118,14 @@ public class MainMenuState : State
 		return false;
 	}
 	
-	public override IEnumerator QuitAfter()
+	public virtual IEnumerator QuitAfter()
 	{
 		yield return new WaitForSeconds(0.2f);
 		StateMachine.LoadSpawnedState(typeof(ConfirmQuitState));
 	}
 	
 	//Menu awarding
-	public override void UpdateSocialText()
+	public virtual void UpdateSocialText()
 	{
 		// Not every menu layout has the award label.
 		if (this.socialAwardText == null)
@@ -140,7 +140,7 @@ public class MainMenuState : State
 	/// The 200 cash reward is shared by all social buttons and the Facebook like, keyed on
 	/// "giftedForSocial", so it is paid only once in total.
 	/// </summary>
-	public override void AwardSocial()
+	public virtual void AwardSocial()
 	{
 		if (!PlayerPrefs.HasKey("giftedForSocial"))
 		{
@@ -151,7 +151,7 @@ public class MainMenuState : State
 		UpdateSocialText();
 	}
 
-	public override void TapGooglePlus()
+	public virtual void TapGooglePlus()
 	{
 		MenuLogic.Beep();
 		
@@ -165,7 +165,7 @@ public class MainMenuState : State
 		});
 	}
 
-	public override void TapTwitter()
+	public virtual void TapTwitter()
 	{
 		MenuLogic.Beep();
 		
@@ -180,7 +180,7 @@ public class MainMenuState : State
 		AnalyticsMediator.FireEvent("Buttons:MainMenu:Twitter");
 	}
 
-	public override void TapSteam()
+	public virtual void TapSteam()
 	{
 		MenuLogic.Beep();
 
@@ -194,13 +194,13 @@ public class MainMenuState : State
 		});
 	}
 	
-	public override void TapGameCenter()
+	public virtual void TapGameCenter()
 	{
 		GameCenterBinding.showAchievements();
 		AnalyticsMediator.FireEvent("Buttons:MainMenu:GameCenter");
 	}
 
-	public override void TapGooglePlay()
+	public virtual void TapGooglePlay()
 	{
 		// Google Play uses the same achievements call as Game Center.
 		GameCenterBinding.showAchievements();

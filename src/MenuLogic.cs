@@ -2321,7 +2321,7 @@ public class MenuLogic : MonoBehaviour
 	public virtual IEnumerator GoToInvitePanel(bool forceShow)
 	{
 		// A live invite only interrupts the main menu; forceShow, used from Start, overrides this.
-		if (!forceShow && StateMachine.currentState != typeof(MainMenuState))
+		if (!forceShow && StateMachine.currentState.GetType() != typeof(MainMenuState))
 		{
 			yield break;
 		}

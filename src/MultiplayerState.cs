@@ -155,7 +155,7 @@ public class MultiplayerState : State
 	{
 	}
 	
-	public override void Awake()
+	public virtual void Awake()
 	{
 		// Set before the invite subscription so other code can reach this state as soon as it is
 		// live. The subscription is removed in OnDestroy.
@@ -203,7 +203,7 @@ public class MultiplayerState : State
 		_isSetupPhase = false;
 	}
 	
-	public override void Update()
+	public virtual void Update()
 	{
 		timeTillNextPoll -= Time.deltaTime;
 		// Polling runs once per second. The invite check runs every 10th tick (about 10 s) on the
@@ -269,7 +269,7 @@ public class MultiplayerState : State
 		}
 	}
 	
-	public override void PollConnectivity()
+	public virtual void PollConnectivity()
 	{
 		bool available = NetConnectionUnityNetwork.IsLocalWifiAvailable();
 		bool available2 = NetConnectionGameKit.IsBluetoothAvailable();
@@ -282,14 +282,14 @@ public class MultiplayerState : State
 		SetConnectionButton(bluetoothCG, available2);
 	}
 	
-	public override void SetConnectionButton(CanvasGroup cg, bool active)
+	public virtual void SetConnectionButton(CanvasGroup cg, bool active)
 	{
 		cg.interactable = active;
 		// Disabled buttons stay visible at 60% opacity.
 		cg.alpha = ((!active) ? 0.6f : 1f);
 	}
 	
-	public override void SaveName(string enteredName)
+	public virtual void SaveName(string enteredName)
 	{
 		// The parameter is ignored and the text is always read from the input field.
 		enteredName = nameInput.text;
@@ -304,7 +304,7 @@ public class MultiplayerState : State
 		PlayerPrefs.SetString("playerName", enteredName);
 	}
 	
-	public override void UpdateFeedbackTexts(string[] feedback)
+	public virtual void UpdateFeedbackTexts(string[] feedback)
 	{
 		int num = 0;
 		// Indexes connectingFeedbackTxts by the feedback length, so feedback must not hold more
@@ -316,7 +316,7 @@ public class MultiplayerState : State
 		}
 	}
 	
-	public override void ShowMessage(string message, bool closable)
+	public virtual void ShowMessage(string message, bool closable)
 	{
 		if (debug)
 		{
@@ -328,7 +328,7 @@ public class MultiplayerState : State
 		( errorTxt as TextMeshProUGUI ).text = message;
 	}
 	
-	public override void CloseMessage()
+	public virtual void CloseMessage()
 	{
 		if (currentPanel == MpPanel.Error)
 		{
@@ -336,7 +336,7 @@ public class MultiplayerState : State
 		}
 	}
 	
-	public override void SetReadyState(bool hostReady, bool clientsReady)
+	public virtual void SetReadyState(bool hostReady, bool clientsReady)
 	{
 		// Start can only be pressed when both the host and the clients are ready.
 		bool flag = (!hostReady) ? false : clientsReady;
@@ -345,7 +345,7 @@ public class MultiplayerState : State
 		( startBtnReadyTxt as GameObject ).SetActive(flag);
 	}
 	
-	public override void SetRacePanel(int track, int laps, int difficulty)
+	public virtual void SetRacePanel(int track, int laps, int difficulty)
 	{
 		SetRaceTrack(track);
 		( lapTxtEdit as TextMeshProUGUI ).text = "x" + laps;
@@ -371,68 +371,68 @@ public class MultiplayerState : State
 		}
 	}
 	
-	public override void SetRaceTrack(int track)
+	public virtual void SetRaceTrack(int track)
 	{
 		( trackName as TextMeshProUGUI ).text = GameManager.levelDisplayName[track];
 	}
 	
-	public override void TrackArrowLeft()
+	public virtual void TrackArrowLeft()
 	{
 		MenuLogic.Instance.mpTrackChangeLeft();
 	}
 	
-	public override void TrackArrowRight()
+	public virtual void TrackArrowRight()
 	{
 		MenuLogic.Instance.mpTrackChangeRight();
 	}
 	
-	public override void ToggleUpgrades()
+	public virtual void ToggleUpgrades()
 	{
 		MenuLogic.Instance.toggleMpUpgrades();
 	}
 	
-	public override void ToggleLaps()
+	public virtual void ToggleLaps()
 	{
 		MenuLogic.Instance.toggleMpLaps();
 	}
 	
-	public override void ToggleCar()
+	public virtual void ToggleCar()
 	{
 		MenuLogic.Instance.toggleMpCarModel();
 	}
 	
-	public override void TogglePaint()
+	public virtual void TogglePaint()
 	{
 		MenuLogic.Instance.toggleMpCarSkin();
 	}
 	
-	public override void TapReady()
+	public virtual void TapReady()
 	{
 		MenuLogic.Instance.setHostReady();
 	}
 	
-	public override void TapEdit()
+	public virtual void TapEdit()
 	{
 		MenuLogic.Instance.setHostEdit();
 	}
 	
-	public override void StartGame()
+	public virtual void StartGame()
 	{
 		PhotonMatchMaker.Instance.disconnectFromMatch();
 		MenuLogic.Instance.startMpGame();
 	}
 	
-	public override void SetRaceEdit(bool isHost)
+	public virtual void SetRaceEdit(bool isHost)
 	{
 		SetPlayerReady(false, isHost);
 	}
 	
-	public override void SetRaceReady(bool isHost)
+	public virtual void SetRaceReady(bool isHost)
 	{
 		SetPlayerReady(true, isHost);
 	}
 	
-	public override void SetPlayerReady(bool ready, bool isHost)
+	public virtual void SetPlayerReady(bool ready, bool isHost)
 	{
 		// The edit controls and the upgrade button are enabled only for the host while not ready.
 		bool flag = (!ready) ? isHost : false;
@@ -444,7 +444,7 @@ public class MultiplayerState : State
 		( upgradeBG as GameObject ).SetActive(flag);
 	}
 	
-	public override void HidePlayerEntries()
+	public virtual void HidePlayerEntries()
 	{
 		int i = 0;
 		// Hides four player slots, so entries must hold at least four items.
@@ -455,12 +455,12 @@ public class MultiplayerState : State
 		}
 	}
 	
-	public override void HidePlayerEntry(int i)
+	public virtual void HidePlayerEntry(int i)
 	{
 		SetPlayerEntryDisplay(i, false);
 	}
 	
-	public override void UpdatePlayerEntry(int player, string name, string car, string paint, string status, bool ghosted)
+	public virtual void UpdatePlayerEntry(int player, string name, string car, string paint, string status, bool ghosted)
 	{
 		( nameEntries[player] as Text ).text = name;
 		( carEntries[player] as Text ).text = car;
@@ -469,12 +469,12 @@ public class MultiplayerState : State
 		SetPlayerEntryDisplay(player, true);
 	}
 	
-	public override void SetPlayerEntryDisplay(int i, bool show)
+	public virtual void SetPlayerEntryDisplay(int i, bool show)
 	{
 		( entries[i] as GameObject ).SetActive(show);
 	}
 	
-	public override void TappedOnline()
+	public virtual void TappedOnline()
 	{
 		AnalyticsMediator.FireEvent("Buttons:Multiplayer:Online");
 		if (!string.IsNullOrEmpty(MMRGameCenterFacilitator.Instance.WanNetID))
@@ -488,38 +488,38 @@ public class MultiplayerState : State
 		}
 	}
 	
-	public override void TappedWifi()
+	public virtual void TappedWifi()
 	{
 		AnalyticsMediator.FireEvent("Buttons:Multiplayer:Wifi");
 		_searchingForWifiGame = true;
 		MenuLogic.Instance.ChooseWiFi();
 	}
 	
-	public override void TappedBluetooth()
+	public virtual void TappedBluetooth()
 	{
 		MenuLogic.Instance.ChooseBluetooth();
 	}
 	
-	public override void TappedInvite()
+	public virtual void TappedInvite()
 	{
 		AnalyticsMediator.FireEvent("Buttons:Multiplayer:Invite");
 		SetPanel(MpPanel.ChooseInvite);
 	}
 	
-	public override void TappedRandom()
+	public virtual void TappedRandom()
 	{
 		AnalyticsMediator.FireEvent("Buttons:Multiplayer:Random");
 		MMRGameCenterFacilitator.Instance.SetupPhoton();
 		MenuLogic.Instance.ChooseOnlineAutoMatch();
 	}
 	
-	public override void TappedFacebook()
+	public virtual void TappedFacebook()
 	{
 		AnalyticsMediator.FireEvent("Buttons:Multiplayer:InvFacebook");
 		FacebookHandler.InviteFriendsToRace(OnFbFriendsInvited);
 	}
 	
-	public override void TappedHost()
+	public virtual void TappedHost()
 	{
 		MenuLogic.Instance.SwitchToHostMode();
 	}
@@ -529,7 +529,7 @@ public class MultiplayerState : State
 	/// resets the facilitator and leaves the join panel, so it never returns to connection choice
 	/// with a live session.
 	/// </summary>
-	public override void TappedBack()
+	public virtual void TappedBack()
 	{
 		MenuLogic.Instance.beep();
 		MpPanel mpPanel = currentPanel;
@@ -594,20 +594,20 @@ public class MultiplayerState : State
 		}
 	}
 	
-	public override void SetupPhotonFromInv()
+	public virtual void SetupPhotonFromInv()
 	{
 		SetPanel(MpPanel.Searching);
 		MMRGameCenterFacilitator.Instance.SetupPhoton();
 	}
 	
-	public override void TappedGameService()
+	public virtual void TappedGameService()
 	{
 		AnalyticsMediator.FireEvent("Buttons:Multiplayer:InvGameService");
 		MMRGameCenterFacilitator.Instance.SetupGameService();
 		MenuLogic.Instance.ChooseOnlineInvite();
 	}
 	
-	public override void SetPanel(MpPanel state)
+	public virtual void SetPanel(MpPanel state)
 	{
 		if (debug)
 		{
@@ -668,7 +668,7 @@ public class MultiplayerState : State
 		}
 	}
 	
-	public override void SetHostButton(bool show)
+	public virtual void SetHostButton(bool show)
 	{
 		hostBtnCanvas.interactable = show;
 		if (!_isSetupPhase)
@@ -677,13 +677,13 @@ public class MultiplayerState : State
 		}
 	}
 	
-	public override void TappedInvites()
+	public virtual void TappedInvites()
 	{
 		AnalyticsMediator.FireEvent("Buttons:Multiplayer:Invites");
 		SetPanel(MpPanel.Invites);
 	}
 	
-	public override void SetupInvites()
+	public virtual void SetupInvites()
 	{
 		RaceInv[] raceInvitations = MMRGameCenterFacilitator.Instance.GetInviteData();
 		int i = 0;
@@ -711,7 +711,7 @@ public class MultiplayerState : State
 		gameServicesInvAltTxt.SetActive(GameCenterBinding.isPlayerAuthenticated());
 	}
 	
-	public override void Race(bool topEntry)
+	public virtual void Race(bool topEntry)
 	{
 		if (debug)
 		{
@@ -737,7 +737,7 @@ public class MultiplayerState : State
 		}
 	}
 	
-	public override void OnJoinFbMatch()
+	public virtual void OnJoinFbMatch()
 	{
 		if (debug)
 		{
@@ -745,7 +745,7 @@ public class MultiplayerState : State
 		}
 	}
 	
-	public override void TappedInvFacebook()
+	public virtual void TappedInvFacebook()
 	{
 		if (FacebookHandler.IsLoggedIn)
 		{
@@ -757,7 +757,7 @@ public class MultiplayerState : State
 		}
 	}
 	
-	public override void TappedInvGameService()
+	public virtual void TappedInvGameService()
 	{
 		if (GameCenterBinding.isPlayerAuthenticated())
 		{
@@ -770,7 +770,7 @@ public class MultiplayerState : State
 		}
 	}
 	
-	public override void OnDestroy()
+	public virtual void OnDestroy()
 	{
 		MMRGameCenterFacilitator.OnInvitesUpdated -= new System.Action(SetupInvites);
 	}

@@ -26,12 +26,12 @@ public class OptionsState : State
 		LerpItems(true);
 	}
 	
-	public override void LerpItems(bool show)
+	public virtual void LerpItems(bool show)
 	{
 		LerpItems(show, false);
 	}
 	
-	public override void LerpItems(bool show, bool instant)
+	public virtual void LerpItems(bool show, bool instant)
 	{
 		int i = 0;
 		while (i < (paneLerps as System.Array).Length)
@@ -41,13 +41,13 @@ public class OptionsState : State
 		}
 	}
 	
-	public override void TapMenu()
+	public virtual void TapMenu()
 	{
 		LerpItems(false);
 		StartCoroutine(MenuLogic.Instance.leaveOptions());
 	}
 	
-	public override void TapBeep()
+	public virtual void TapBeep()
 	{
 		MenuLogic.Beep();
 	}

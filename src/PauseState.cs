@@ -46,17 +46,17 @@ public class PauseState : State
 		UnityEngine.Object.Destroy(gameObject);
 	}
 	
-	public override bool IsMultiplayer()
+	public virtual bool IsMultiplayer()
 	{
 		return GameManager.game_Mode == gameMode.multiplayer;
 	}
 	
-	public override void LerpItems(bool show)
+	public virtual void LerpItems(bool show)
 	{
 		LerpItems(show, false);
 	}
 	
-	public override void LerpItems(bool show, bool instant)
+	public virtual void LerpItems(bool show, bool instant)
 	{
 		int i = 0;
 		while (i < (paneLerps as System.Array).Length)
@@ -74,12 +74,12 @@ public class PauseState : State
 		}
 	}
 	
-	public override void LerpPause(bool show)
+	public virtual void LerpPause(bool show)
 	{
 		LerpPause(show, false);
 	}
 	
-	public override void LerpPause(bool show, bool instant)
+	public virtual void LerpPause(bool show, bool instant)
 	{
 		int i = 0;
 		while (i < (pauseLerps as System.Array).Length)
@@ -89,12 +89,12 @@ public class PauseState : State
 		}
 	}
 	
-	public override void LerpOptions(bool show)
+	public virtual void LerpOptions(bool show)
 	{
 		LerpOptions(show, false);
 	}
 	
-	public override void LerpOptions(bool show, bool instant)
+	public virtual void LerpOptions(bool show, bool instant)
 	{
 		int i = 0;
 		while (i < (optionsLerps as System.Array).Length)
@@ -104,7 +104,7 @@ public class PauseState : State
 		}
 	}
 	
-	public override void TapResume()
+	public virtual void TapResume()
 	{
 		// While options are blocked, resume does nothing.
 		if (GlobalEventController.blockOptions)
@@ -122,7 +122,7 @@ public class PauseState : State
 		}
 	}
 	
-	public override IEnumerator AnimateResume()
+	public virtual IEnumerator AnimateResume()
 	{
 		LerpItems(false);
 		LerpPause(false);
@@ -134,7 +134,7 @@ public class PauseState : State
 		StateMachine.CloseState();
 	}
 	
-	public override void TapRestart()
+	public virtual void TapRestart()
 	{
 		// Multiplayer restarts through the race logic. Single player unpauses before reloading the
 		// scene, so the new scene does not start paused.
@@ -150,7 +150,7 @@ public class PauseState : State
 		}
 	}
 	
-	public override void TapOptions()
+	public virtual void TapOptions()
 	{
 		optionsView.firstSetup = true;
 		optionsView.SetupPanel(1);
@@ -159,14 +159,14 @@ public class PauseState : State
 		LerpOptions(true, instant);
 	}
 	
-	public override void TapCloseOptions()
+	public virtual void TapCloseOptions()
 	{
 		bool instant = IsMultiplayer();
 		LerpPause(true, instant);
 		LerpOptions(false, instant);
 	}
 	
-	public override void TapExit()
+	public virtual void TapExit()
 	{
 		// An open network session is closed before quitting. The career and quick race flags
 		// choose the screen the main menu opens on.

@@ -52,7 +52,7 @@ public class QuickRaceCarState : State
 		SyncPips();
 	}
 	
-	public override void SpawnPips()
+	public virtual void SpawnPips()
 	{
 		int num = (GameManager.carDisplayName as System.Array).Length;
 		pips = new Image[num];
@@ -76,7 +76,7 @@ public class QuickRaceCarState : State
 		}
 	}
 	
-	public override void SyncPips()
+	public virtual void SyncPips()
 	{
 		int currentQRCarIndex = MenuLogic.Instance.GetCurrentQRCarIndex();
 		int i = 0;
@@ -115,7 +115,7 @@ public class QuickRaceCarState : State
 		}
 	}
 	
-	public override string GetLockText(int id)
+	public virtual string GetLockText(int id)
 	{
 		int num = id;
 		string result;
@@ -153,12 +153,12 @@ public class QuickRaceCarState : State
 		return result;
 	}
 	
-	public override void LerpItems(bool show)
+	public virtual void LerpItems(bool show)
 	{
 		LerpItems(show, false);
 	}
 	
-	public override void LerpItems(bool show, bool instant)
+	public virtual void LerpItems(bool show, bool instant)
 	{
 		int i = 0;
 		while (i < (paneLerps as System.Array).Length)
@@ -168,19 +168,19 @@ public class QuickRaceCarState : State
 		}
 	}
 	
-	public override void Left()
+	public virtual void Left()
 	{
 		MenuLogic.Instance.QuickRaceCarSelectLeftArrow();
 		SyncPips();
 	}
 	
-	public override void Right()
+	public virtual void Right()
 	{
 		MenuLogic.Instance.QuickRaceCarSelectRightArrow();
 		SyncPips();
 	}
 	
-	public override void Menu()
+	public virtual void Menu()
 	{
 		MenuLogic.Beep();
 		LerpItems(false);
@@ -188,7 +188,7 @@ public class QuickRaceCarState : State
 		StartCoroutine(MenuLogic.Instance.leaveQuickRace());
 	}
 	
-	public override void Select()
+	public virtual void Select()
 	{
 		MenuLogic.Beep();
 		LerpItems(false);
@@ -196,7 +196,7 @@ public class QuickRaceCarState : State
 		StartCoroutine(SelectWait());
 	}
 	
-	public override IEnumerator SelectWait()
+	public virtual IEnumerator SelectWait()
 	{
 		// Scaled time, unlike the pause menu. The 0.22 s lets the panes finish sliding out before
 		// the track select opens.
@@ -204,7 +204,7 @@ public class QuickRaceCarState : State
 		MenuLogic.Instance.GoToQuickRaceTrackSelect();
 	}
 	
-	public override void Paint()
+	public virtual void Paint()
 	{
 		MenuLogic.Instance.incrementQuickCarMaterial();
 	}

@@ -45,7 +45,7 @@ public class QuickRaceTrackState : State {
         }
     }
 
-    public override void SetState() {
+    public virtual void SetState() {
         {
             // Pips are created only once per object; later calls reuse them and just restyle them.
             if (!spawnedPips) SpawnPips();
@@ -95,32 +95,32 @@ public class QuickRaceTrackState : State {
         }
     }
 
-    public override void LerpItems(bool show) {
+    public virtual void LerpItems(bool show) {
         {
             LerpItems(show, false);
         }
     }
 
-    public override void LerpItems(bool show, bool instant) {
+    public virtual void LerpItems(bool show, bool instant) {
         {
             for (int i = 0; i < paneLerps.Length; i++) paneLerps[i].Show(show, instant);
         }
     }
 
-    public override void LerpFill(bool show) {
+    public virtual void LerpFill(bool show) {
         {
             LerpFill(show, false);
         }
     }
 
-    public override void LerpFill(bool show, bool instant) {
+    public virtual void LerpFill(bool show, bool instant) {
         {
             for (int i = 0; i < barLerps.Length; i++) barLerps[i].Show(show, instant);
             if (instant) fillLerp.SetVisibleInstant(show); else fillLerp.SetVisible(show);
         }
     }
 
-    public override void SpawnPips() {
+    public virtual void SpawnPips() {
         {
             // The first pip is the scene template itself and the rest are clones placed under the
             // same parent, so there is one pip per entry in quickraceTrackLocked.
@@ -138,7 +138,7 @@ public class QuickRaceTrackState : State {
         }
     }
 
-    public override void SyncPips(int current) {
+    public virtual void SyncPips(int current) {
         {
             for (int i = 0; i < pips.Length; i++) {
                 bool qRTrackLocked = MenuLogic.Instance.GetQRTrackLocked(i);
@@ -153,21 +153,21 @@ public class QuickRaceTrackState : State {
         }
     }
 
-    public override void Left() {
+    public virtual void Left() {
         {
             MenuLogic.Instance.QuickRaceTrackSelectLeftArrow();
             SetState();
         }
     }
 
-    public override void Right() {
+    public virtual void Right() {
         {
             MenuLogic.Instance.QuickRaceTrackSelectRightArrow();
             SetState();
         }
     }
 
-    public override void Menu() {
+    public virtual void Menu() {
         {
             MenuLogic.Beep();
             LerpItems(false);
@@ -178,7 +178,7 @@ public class QuickRaceTrackState : State {
         }
     }
 
-    public override System.Collections.IEnumerator MenuWait() {
+    public virtual System.Collections.IEnumerator MenuWait() {
         {
             yield return new UnityEngine.WaitForSeconds(0.22f);
             MenuLogic.Instance.GoToQuickRaceCarSelect();
@@ -186,7 +186,7 @@ public class QuickRaceTrackState : State {
         }
     }
 
-    public override void Select() {
+    public virtual void Select() {
         {
             // The fade group is reset to invisible before its object is turned on, so the fade
             // into loading always starts from zero.
@@ -285,7 +285,7 @@ public class ResultsState : State {
         }
     }
 
-    public override System.Collections.IEnumerator LerpInNextFrame() {
+    public virtual System.Collections.IEnumerator LerpInNextFrame() {
         {
             LerpItems(false, true);
             yield return null;
@@ -303,41 +303,41 @@ public class ResultsState : State {
         }
     }
 
-    public override void LerpItems(bool show) {
+    public virtual void LerpItems(bool show) {
         {
             LerpItems(show, false);
         }
     }
 
-    public override void LerpItems(bool show, bool instant) {
+    public virtual void LerpItems(bool show, bool instant) {
         {
             for (int i = 0; i < paneLerps.Length; i++) paneLerps[i].Show(show, instant);
         }
     }
 
     [UnityEngine.ContextMenu("Assign Child Enablers")]
-    public override void FindEnablers() {
+    public virtual void FindEnablers() {
         {
             modeEnablers = ((UnityEngine.Component)this).GetComponentsInChildren<ResultsModeEnabler>(true);
         }
     }
 
     [UnityEngine.ContextMenu("Set Quick Race")]
-    public override void SetQuickRace() {
+    public virtual void SetQuickRace() {
         {
             for (int i = 0; i < modeEnablers.Length; i++) modeEnablers[i].SetQuickRace();
         }
     }
 
     [UnityEngine.ContextMenu("Set Career")]
-    public override void SetCareer() {
+    public virtual void SetCareer() {
         {
             for (int i = 0; i < modeEnablers.Length; i++) modeEnablers[i].SetCareer();
         }
     }
 
     [UnityEngine.ContextMenu("Set Multiplayer")]
-    public override void SetMultiplayer() {
+    public virtual void SetMultiplayer() {
         {
             for (int i = 0; i < modeEnablers.Length; i++) modeEnablers[i].SetMultiplayer();
             // Only in play mode is the stored flag applied, so the editor context menu never
@@ -347,20 +347,20 @@ public class ResultsState : State {
     }
 
     [UnityEngine.ContextMenu("Set None")]
-    public override void SetNone() {
+    public virtual void SetNone() {
         {
             for (int i = 0; i < modeEnablers.Length; i++) modeEnablers[i].SetNone();
         }
     }
 
     [UnityEngine.ContextMenu("Set All")]
-    public override void SetAll() {
+    public virtual void SetAll() {
         {
             for (int i = 0; i < modeEnablers.Length; i++) modeEnablers[i].SetAll();
         }
     }
 
-    public override void TapQuickRaceMenu() {
+    public virtual void TapQuickRaceMenu() {
         {
             // Input is blocked right away so a second tap cannot start another scene load while
             // the fade runs.
@@ -370,7 +370,7 @@ public class ResultsState : State {
         }
     }
 
-    public override System.Collections.IEnumerator ToMenuAfter() {
+    public virtual System.Collections.IEnumerator ToMenuAfter() {
         {
             GameManager.fadeLoadingScreen(0);
             yield return new UnityEngine.WaitForSeconds(1f);
@@ -378,7 +378,7 @@ public class ResultsState : State {
         }
     }
 
-    public override System.Collections.IEnumerator RestartAfter() {
+    public virtual System.Collections.IEnumerator RestartAfter() {
         {
             GameManager.fadeLoadingScreen(GameManager.race_Track);
             yield return new UnityEngine.WaitForSeconds(1f);
@@ -386,7 +386,7 @@ public class ResultsState : State {
         }
     }
 
-    public override System.Collections.IEnumerator ToQuickRaceAfter() {
+    public virtual System.Collections.IEnumerator ToQuickRaceAfter() {
         {
             GameManager.mainMenu_LaunchAtQuickRaceTrackSelect = true;
             GameManager.fadeLoadingScreen(0);
@@ -395,7 +395,7 @@ public class ResultsState : State {
         }
     }
 
-    public override void TapQuickRaceNewRace() {
+    public virtual void TapQuickRaceNewRace() {
         {
             group.interactable = false;
             LerpItems(false);
@@ -403,7 +403,7 @@ public class ResultsState : State {
         }
     }
 
-    public override void TapQuickRaceRaceAgain() {
+    public virtual void TapQuickRaceRaceAgain() {
         {
             group.interactable = false;
             LerpItems(false);
@@ -411,7 +411,7 @@ public class ResultsState : State {
         }
     }
 
-    public override System.Collections.IEnumerator ToCareerAfter() {
+    public virtual System.Collections.IEnumerator ToCareerAfter() {
         {
             GameManager.mainMenu_LaunchAtCareerCupSelect = true;
             GameManager.fadeLoadingScreen(0);
@@ -420,7 +420,7 @@ public class ResultsState : State {
         }
     }
 
-    public override void TapCareerRaceAgain() {
+    public virtual void TapCareerRaceAgain() {
         {
             group.interactable = false;
             LerpItems(false);
@@ -428,7 +428,7 @@ public class ResultsState : State {
         }
     }
 
-    public override void TapCareerContinue() {
+    public virtual void TapCareerContinue() {
         {
             group.interactable = false;
             LerpItems(false);
@@ -436,7 +436,7 @@ public class ResultsState : State {
         }
     }
 
-    public override void TapMultiplayerMenu() {
+    public virtual void TapMultiplayerMenu() {
         {
             group.interactable = false;
             // The state is closed before the mode check, so a stray multiplayer button outside
@@ -450,7 +450,7 @@ public class ResultsState : State {
         }
     }
 
-    public override System.Collections.IEnumerator ToMenuMpError() {
+    public virtual System.Collections.IEnumerator ToMenuMpError() {
         {
             NetService.CloseSession();
             GameManager.showLoadingScreen(0);
@@ -459,7 +459,7 @@ public class ResultsState : State {
         }
     }
 
-    public override void TapMultiplayerRaceAgain() {
+    public virtual void TapMultiplayerRaceAgain() {
         {
             group.interactable = false;
             StateMachine.CloseState();
@@ -467,7 +467,7 @@ public class ResultsState : State {
         }
     }
 
-    public override void TapMultiplayerLobby() {
+    public virtual void TapMultiplayerLobby() {
         {
             group.interactable = false;
             StateMachine.CloseState();
@@ -478,7 +478,7 @@ public class ResultsState : State {
         }
     }
 
-    public override void DisplayRecords(string lapRecord, bool lapHighlight, string trackRecord, bool trackHighlight) {
+    public virtual void DisplayRecords(string lapRecord, bool lapHighlight, string trackRecord, bool trackHighlight) {
         {
             ((TMPro.TMP_Text)lapRecordText).text = lapRecord;
             ((TMPro.TMP_Text)trackRecordText).text = trackRecord;
@@ -487,14 +487,14 @@ public class ResultsState : State {
         }
     }
 
-    public override void DisplayTrophy(int position) {
+    public virtual void DisplayTrophy(int position) {
         {
             trophy.Display(position);
             DisplayPosition(position);
         }
     }
 
-    public override void DisplayPosition(int position) {
+    public virtual void DisplayPosition(int position) {
         {
             string text = null;
             int num = position;
@@ -505,7 +505,7 @@ public class ResultsState : State {
         }
     }
 
-    public override void DisplayTrack(string trackName, bool dayTime, bool reverse) {
+    public virtual void DisplayTrack(string trackName, bool dayTime, bool reverse) {
         {
             ((TMPro.TMP_Text)trackNameText).text = trackName;
             // timeSprites[0] is the day sprite and timeSprites[1] the night sprite.
@@ -514,14 +514,14 @@ public class ResultsState : State {
         }
     }
 
-    public override void DisplayCareerTrack(string trackName, bool reverse) {
+    public virtual void DisplayCareerTrack(string trackName, bool reverse) {
         {
             ((TMPro.TMP_Text)careerTrackNameText).text = trackName;
             careerReverseObject.SetActive(reverse);
         }
     }
 
-    public override void DisplayCash(int prize, int pickups, int total) {
+    public virtual void DisplayCash(int prize, int pickups, int total) {
         {
             ((TMPro.TMP_Text)careerPrizeText).text = Boo.Lang.Runtime.RuntimeServices.op_Addition("$", (object)prize);
             ((TMPro.TMP_Text)careerPickupsText).text = Boo.Lang.Runtime.RuntimeServices.op_Addition("$", (object)pickups);
@@ -529,19 +529,19 @@ public class ResultsState : State {
         }
     }
 
-    public override void DisplayDoubled(bool show) {
+    public virtual void DisplayDoubled(bool show) {
         {
             doubleDisplay.SetActive(show);
         }
     }
 
-    public override void SpawnSlides(int amount) {
+    public virtual void SpawnSlides(int amount) {
         {
             SpawnSlides(amount, true);
         }
     }
 
-    public override void SpawnSlides(int amount, bool deactivate) {
+    public virtual void SpawnSlides(int amount, bool deactivate) {
         {
             // The first slide is the scene template itself; more slides are cloned under
             // slideParent only when the list is shorter than needed.
@@ -560,7 +560,7 @@ public class ResultsState : State {
         }
     }
 
-    public override void DisplayResult(int placeNum, string driverName, string carName, string fastestLap, string totalTime, bool isHighlight) {
+    public virtual void DisplayResult(int placeNum, string driverName, string carName, string fastestLap, string totalTime, bool isHighlight) {
         {
             // placeNum is zero-based, yet SpawnSlides(placeNum) makes only indexes 0..placeNum-1,
             // so a missing row is left to any slides already in the list.
@@ -571,7 +571,7 @@ public class ResultsState : State {
         }
     }
 
-    public override void TapLeaderboard() {
+    public virtual void TapLeaderboard() {
         {
             GameCenterBinding.showLeaderboard(UnityEngine.Application.loadedLevelName);
         }
@@ -611,21 +611,21 @@ public class StoreState : State {
         StartCoroutine(LerpInAfter());
     }
 
-    public override System.Collections.IEnumerator LerpInAfter() {
+    public virtual System.Collections.IEnumerator LerpInAfter() {
         {
             yield return null;
             LerpItems(true);
         }
     }
 
-    public override void SetupPanels() {
+    public virtual void SetupPanels() {
         {
             ((TMPro.TMP_Text)feedbackText).text = string.Empty;
             SetPanelStates();
         }
     }
 
-    public override void SetPanelStates() {
+    public virtual void SetPanelStates() {
         {
             if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator((object)slides, (object)null)) slides = new System.Collections.Generic.List<ProductBtn>(data.products.Length);
             for (int i = 0; i < data.products.Length; i++) {
@@ -643,13 +643,13 @@ public class StoreState : State {
         }
     }
 
-    public override void LerpItems(bool show) {
+    public virtual void LerpItems(bool show) {
         {
             LerpItems(show, false);
         }
     }
 
-    public override void LerpItems(bool show, bool instant) {
+    public virtual void LerpItems(bool show, bool instant) {
         {
             for (int i = 0; i < paneLerps.Length; i++) paneLerps[i].Show(show, instant);
             if (instant) {
@@ -663,7 +663,7 @@ public class StoreState : State {
         }
     }
 
-    public override void Purchase(ProductBtn btn) {
+    public virtual void Purchase(ProductBtn btn) {
         {
             // Only one purchase runs at a time: later taps are ignored until PurchaseComplete
             // clears the flag.
@@ -679,14 +679,14 @@ public class StoreState : State {
         }
     }
 
-    public override System.Collections.IEnumerator FakePurchase() {
+    public virtual System.Collections.IEnumerator FakePurchase() {
         {
             yield return new UnityEngine.WaitForSeconds(2f);
             PurchaseComplete(string.Empty);
         }
     }
 
-    public override void PurchaseComplete(string error) {
+    public virtual void PurchaseComplete(string error) {
         {
             // An empty error string means success; any other text is shown to the player as the
             // failure reason.
@@ -711,14 +711,14 @@ public class StoreState : State {
         }
     }
 
-    public override System.Collections.IEnumerator ResetFeedbackAfterDelay() {
+    public virtual System.Collections.IEnumerator ResetFeedbackAfterDelay() {
         {
             yield return new UnityEngine.WaitForSeconds(3f);
             ((TMPro.TMP_Text)feedbackText).text = string.Empty;
         }
     }
 
-    public override void ApplyProduct(Product product, bool restoring) {
+    public virtual void ApplyProduct(Product product, bool restoring) {
         {
             UnityEngine.Debug.Log((object)"applying product : product");
             // Analytics events are fired only for new purchases, never for restores.
@@ -763,19 +763,19 @@ public class StoreState : State {
         }
     }
 
-    public override void AddCash(int amount) {
+    public virtual void AddCash(int amount) {
         {
             LANTAVAN.DataStore.Public.GameStateAssistant.UpdateCareerCash(amount, false);
         }
     }
 
-    public override void DoubleWinnings(bool save) {
+    public virtual void DoubleWinnings(bool save) {
         {
             LANTAVAN.DataStore.Public.GameStateAssistant.SetWinningsMultiplier(2f, save);
         }
     }
 
-    public override void UnlockCars(bool save) {
+    public virtual void UnlockCars(bool save) {
         {
             // Only cars with a purchase price above zero are unlocked one by one; their keys are
             // the display name plus "_unlocked".
@@ -784,7 +784,7 @@ public class StoreState : State {
         }
     }
 
-    public override void UnlockTracks(bool save) {
+    public virtual void UnlockTracks(bool save) {
         {
             // The in-memory lock flags are cleared so track select shows every track open at once.
             for (int i = 0; i < GameManager.quickraceTrackLocked.Length; i++) GameManager.quickraceTrackLocked[i] = false;
@@ -792,7 +792,7 @@ public class StoreState : State {
         }
     }
 
-    public override void PurchaseSpecial(SpecialProductType type) {
+    public virtual void PurchaseSpecial(SpecialProductType type) {
         {
             SpecialProductType specialProductType = type;
             if (specialProductType == SpecialProductType.Gift) UnityEngine.Debug.Log((object)"TODO Friend Gifting"); else if (specialProductType == SpecialProductType.Restore) {
@@ -803,7 +803,7 @@ public class StoreState : State {
         }
     }
 
-    public override void RestorePurchases() {
+    public virtual void RestorePurchases() {
         {
             System.Collections.Generic.List<string> durablePurchases = PurchaseHandler.Instance.GetDurablePurchases();
             // With nothing to restore the player is told so, and the message clears itself after 3
@@ -830,7 +830,7 @@ public class StoreState : State {
         }
     }
 
-    public override void Back() {
+    public virtual void Back() {
         {
             MenuLogic.Beep();
             LerpItems(false);
@@ -838,7 +838,7 @@ public class StoreState : State {
         }
     }
 
-    public override System.Collections.IEnumerator BackAfter() {
+    public virtual System.Collections.IEnumerator BackAfter() {
         {
             yield return new UnityEngine.WaitForSeconds(0.22f);
             // A non-negative specialAdExit sends Back to the matching career ad resource and is

@@ -1,0 +1,79 @@
+// Stand-in for UnityEngine.Application, SceneManager and Screen: scene loads by name, the data folder, quitting.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Application
+    {
+        static string data;
+        public static string loadedLevelName { get; private set; } = "";
+        public static int loadedLevel { get; private set; }
+        public static bool isPlaying { get { return true; } }
+        public static bool isEditor { get { return false; } }
+        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        public static int targetFrameRate { get; set; } = -1;
+
+        /// <summary>The data folder: the setting GAME_DATA_DIR, else a folder under the user's home.</summary>
+        public static string persistentDataPath
+        {
+            get
+            {
+                if (data == null)
+                {
+                    data = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+                    if (string.IsNullOrEmpty(data)) data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".racing-game-data");
+                    Directory.CreateDirectory(data);
+                }
+                return data;
+            }
+            set { data = value; Directory.CreateDirectory(data); }
+        }
+
+        internal static void SetLevel(string name)
+        {
+            loadedLevelName = name;
+            loadedLevel = Array.IndexOf(SceneData.Names, name);
+        }
+        public static void LoadLevel(string name) { Engine.RequestScene(name); }
+        public static void LoadLevel(int index) { Engine.RequestScene(SceneData.Names[index]); }
+        public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
+        public static void Quit() { Debug.Log("Application.Quit"); PlayerPrefs.Save(); Engine.quitRequested = true; }
+    }
+
+    public static class Screen
+    {
+        public static int width { get; set; } = 1280;
+        public static int height { get; set; } = 720;
+        public static float dpi { get; set; } = 96f;
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+        public static bool autorotateToPortrait { get; set; }
+        public static bool autorotateToPortraitUpsideDown { get; set; }
+        public static bool autorotateToLandscapeLeft { get; set; } = true;
+        public static bool autorotateToLandscapeRight { get; set; } = true;
+        public static int sleepTimeout { get; set; }
+    }
+
+    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+    public enum SystemLanguage { Chinese, English, French, German, Italian, Japanese, Korean, Spanish, Unknown }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        public string name { get; internal set; }
+        public int buildIndex { get; internal set; }
+    }
+    public enum LoadSceneMode { Single, Additive }
+
+    public static class SceneManager
+    {
+        public static event Action<Scene, LoadSceneMode> sceneLoaded;
+        public static void LoadScene(string sceneName) { Engine.RequestScene(sceneName); }
+        public static Scene GetActiveScene() { return new Scene { name = Application.loadedLevelName, buildIndex = Application.loadedLevel }; }
+        internal static void RaiseLoaded(string name, int index) { sceneLoaded?.Invoke(new Scene { name = name, buildIndex = index }, LoadSceneMode.Single); }
+    }
+}

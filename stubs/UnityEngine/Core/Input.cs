@@ -1,0 +1,58 @@
+// Stand-in for UnityEngine.Input: what the host sets from the typed lines (keys, mouse, touches, acceleration).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public static class Input
+    {
+        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static readonly bool[] mouse = new bool[3], mouseDown = new bool[3], mouseUp = new bool[3];
+        public static Vector3 acceleration { get; set; } = new Vector3(0, 0, -1);
+        public static Vector3 mousePosition { get; set; }
+        public static Touch[] touches { get; set; } = new Touch[0];
+        public static int touchCount { get { return touches.Length; } }
+        public static Touch GetTouch(int index) { return touches[index]; }
+
+        public static void Press(KeyCode key) { if (held.Add(key)) down.Add(key); }
+        public static void Release(KeyCode key) { if (held.Remove(key)) up.Add(key); }
+        public static void SetMouseButton(int button, bool pressed)
+        {
+            if (pressed && !mouse[button]) mouseDown[button] = true;
+            if (!pressed && mouse[button]) mouseUp[button] = true;
+            mouse[button] = pressed;
+        }
+        internal static void EndFrame()
+        {
+            down.Clear(); up.Clear();
+            for (int i = 0; i < 3; i++) mouseDown[i] = mouseUp[i] = false;
+        }
+
+        public static bool GetKey(KeyCode key) { return held.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
+        public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
+        public static bool GetKey(string name)
+        {
+            foreach (KeyCode k in held) if (k.ToString().ToLowerInvariant() == name.Replace(" ", "")) return true;
+            return false;
+        }
+        public static bool GetMouseButton(int button) { return mouse[button]; }
+        public static bool GetMouseButtonDown(int button) { return mouseDown[button]; }
+        public static bool GetMouseButtonUp(int button) { return mouseUp[button]; }
+        public static float GetAxis(string axisName)
+        {
+            if (axisName == "Horizontal") return (GetKey(KeyCode.RightArrow) ? 1 : 0) - (GetKey(KeyCode.LeftArrow) ? 1 : 0);
+            if (axisName == "Vertical") return (GetKey(KeyCode.UpArrow) ? 1 : 0) - (GetKey(KeyCode.DownArrow) ? 1 : 0);
+            return 0;
+        }
+    }
+
+    public enum KeyCode { None = 0, Return = 13, Escape = 27, Space = 32, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, RightShift = 303, LeftShift = 304 }
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public TouchPhase phase { get; set; }
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+// Plays the game the way a user does: the host program with typed lines, in a data folder of its own.
+public class Play : IDisposable
+{
+    public readonly string Data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+    public Play() { Directory.CreateDirectory(Data); }
+    public void Dispose() { Directory.Delete(Data, true); }
+
+    public string Run(params string[] lines)
+    {
+        var start = new ProcessStartInfo("dotnet", typeof(Program).Assembly.Location)
+        {
+            RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false
+        };
+        start.Environment["GAME_DATA_DIR"] = Data;
+        using (Process p = Process.Start(start))
+        {
+            var output = p.StandardOutput.ReadToEndAsync();
+            foreach (string line in lines) p.StandardInput.WriteLine(line);
+            p.StandardInput.Close();
+            Assert.True(p.WaitForExit(120000), "the game did not stop");
+            return output.Result;
+        }
+    }
+
+    public string Prefs { get { return File.ReadAllText(Path.Combine(Data, "prefs.json")); } }
+}
