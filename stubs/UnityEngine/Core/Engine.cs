@@ -263,7 +263,7 @@ namespace UnityEngine
 
         internal static Type FindType(string name)
         {
-            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies().Prepend(Assembly.Load("Assembly-CSharp")))
             {
                 Type t = a.GetType(name) ?? a.GetType("UnityEngine." + name) ?? a.GetType("UnityEngine.UI." + name) ?? a.GetType("TMPro." + name);
                 if (t != null) return t;

@@ -12,6 +12,7 @@ namespace UnityEngine
     {
         static JsonElement root;
         static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
+        static readonly HashSet<(Component, string)> kept = new HashSet<(Component, string)>();
 
         static JsonElement Root
         {
@@ -82,7 +83,7 @@ namespace UnityEngine
                         Component c = go.components.First(x => x.GetType().Name == tf[0]);
                         MemberInfo m = (MemberInfo)c.GetType().GetField(tf[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                             ?? c.GetType().GetProperty(tf[1]);
-                        if (m is FieldInfo f) f.SetValue(c, Value(p.Value, f.FieldType, made, roots));
+                        if (m is FieldInfo f) { f.SetValue(c, Value(p.Value, f.FieldType, made, roots)); kept.Add((c, f.Name)); }
                         else ((PropertyInfo)m).SetValue(c, Value(p.Value, ((PropertyInfo)m).PropertyType, made, roots));
                     }
                 if (e.TryGetProperty("click", out JsonElement click))
@@ -97,7 +98,7 @@ namespace UnityEngine
                 }
             }
             foreach (GameObject go in made.Values.ToList())
-                foreach (Component c in go.components.ToList()) Fill(c, made.Values);
+                foreach (Component c in go.components.ToList()) Fill(c, made.Values, 0);
             return roots.ToArray();
         }
 
@@ -174,23 +175,24 @@ namespace UnityEngine
         }
 
         /// <summary>Fills each serialized reference still null with a blank placeholder.</summary>
-        static void Fill(Component c, IEnumerable<GameObject> tree)
+        static void Fill(Component c, IEnumerable<GameObject> tree, int depth)
         {
             foreach (FieldInfo f in Serialized(c.GetType()))
             {
+                if (kept.Contains((c, f.Name)) && f.GetValue(c) == null) continue;
                 Type t = f.FieldType;
                 object v = f.GetValue(c);
                 if (t.IsArray && typeof(Object).IsAssignableFrom(t.GetElementType()))
                 {
                     var a = (Array)v;
                     for (int i = 0; a != null && i < a.Length; i++)
-                        if (a.GetValue(i) == null) a.SetValue(Placeholder(c, f.Name + i, t.GetElementType(), tree), i);
+                        if (a.GetValue(i) == null) a.SetValue(Placeholder(c, f.Name + i, t.GetElementType(), tree, depth), i);
                 }
-                else if (typeof(Object).IsAssignableFrom(t) && v == null) f.SetValue(c, Placeholder(c, f.Name, t, tree));
+                else if (typeof(Object).IsAssignableFrom(t) && v == null) f.SetValue(c, Placeholder(c, f.Name, t, tree, depth));
             }
         }
 
-        static Object Placeholder(Component owner, string name, Type type, IEnumerable<GameObject> tree)
+        static Object Placeholder(Component owner, string name, Type type, IEnumerable<GameObject> tree, int depth)
         {
             if (typeof(Component).IsAssignableFrom(type) && type.Assembly != typeof(Object).Assembly)
             {
@@ -206,6 +208,7 @@ namespace UnityEngine
                 if (type == typeof(Transform) || type == typeof(RectTransform)) return go.transform;
                 var c = (Component)Activator.CreateInstance(type, true);
                 c.gameObject = go; InitSerialized(c); go.components.Add(c);
+                if (depth < 2) Fill(c, tree, depth + 1);
                 return c;
             }
             return Blank(type, name);

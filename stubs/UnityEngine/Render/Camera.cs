@@ -12,6 +12,12 @@ namespace UnityEngine
         public static Camera main => FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera"));
 
         public Ray ScreenPointToRay(Vector3 p) => new Ray(transform.position, transform.forward);
+        public Vector3 WorldToViewportPoint(Vector3 p)
+        {
+            Vector3 l = transform.InverseTransformDirection(p - transform.position);
+            float h = (float)System.Math.Tan(fieldOfView * System.Math.PI / 360) * l.z;
+            return h == 0 ? new Vector3(0.5f, 0.5f, l.z) : new Vector3(0.5f + l.x / (2 * h * aspect), 0.5f + l.y / (2 * h), l.z);
+        }
         public Vector3 ScreenToWorldPoint(Vector3 p) => transform.position + transform.forward * p.z;
     }
 }
