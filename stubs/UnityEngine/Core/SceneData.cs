@@ -1,4 +1,4 @@
-// Stand-in for the engine's scenes and prefabs: builds them from the placeholder data file scenes.json and fills serialized fields as the engine does.
+// Stand-in for the engine's scenes and prefabs: builds them from the placeholder data files Scenes/*.json and fills serialized fields as the engine does.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,51 +10,63 @@ namespace UnityEngine
 {
     internal static class SceneData
     {
-        static JsonElement root;
+        static string[] names;
+        static readonly Dictionary<string, string> alias = new Dictionary<string, string>();
+        static readonly Dictionary<string, List<JsonElement>> objects = new Dictionary<string, List<JsonElement>>(), prefabList = new Dictionary<string, List<JsonElement>>();
         static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
         static readonly HashSet<(Component, string)> kept = new HashSet<(Component, string)>();
 
-        static JsonElement Root
+        // Every Scenes/*.json adds its objects to the scenes and prefabs it names.
+        static void Load()
         {
-            get
+            if (names != null) return;
+            Assembly asm = typeof(SceneData).Assembly;
+            foreach (string res in asm.GetManifestResourceNames().Where(r => r.StartsWith("Scenes/")).OrderBy(r => r))
+                using (var s = asm.GetManifestResourceStream(res))
+                {
+                    JsonElement root = JsonDocument.Parse(s, new JsonDocumentOptions { AllowTrailingCommas = true }).RootElement.Clone();
+                    if (root.TryGetProperty("scenes", out JsonElement n)) names = n.EnumerateArray().Select(e => e.GetString()).ToArray();
+                    if (root.TryGetProperty("alias", out JsonElement a))
+                        foreach (JsonProperty p in a.EnumerateObject())
+                            foreach (JsonElement e in p.Value.EnumerateArray()) alias[e.GetString()] = p.Name;
+                    Merge(root, "objects", objects);
+                    Merge(root, "prefabs", prefabList);
+                }
+        }
+        static void Merge(JsonElement root, string part, Dictionary<string, List<JsonElement>> into)
+        {
+            if (!root.TryGetProperty(part, out JsonElement o)) return;
+            foreach (JsonProperty p in o.EnumerateObject())
             {
-                if (root.ValueKind == JsonValueKind.Undefined)
-                    using (var s = typeof(SceneData).Assembly.GetManifestResourceStream("scenes.json"))
-                        root = JsonDocument.Parse(s, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true }).RootElement.Clone();
-                return root;
+                if (!into.ContainsKey(p.Name)) into[p.Name] = new List<JsonElement>();
+                into[p.Name].AddRange(p.Value.EnumerateArray());
             }
         }
-        internal static string[] Names { get { return Root.GetProperty("scenes").EnumerateArray().Select(e => e.GetString()).ToArray(); } }
+
+        internal static string[] Names { get { Load(); return names; } }
+
         // Many scenes or prefabs share one placeholder: "alias" maps the placeholder's name to theirs.
-        static string Template(string name)
-        {
-            foreach (JsonProperty p in Root.GetProperty("alias").EnumerateObject())
-                if (p.Value.EnumerateArray().Any(e => e.GetString() == name)) return p.Name;
-            return name;
-        }
+        static string Template(string name) { Load(); return alias.TryGetValue(name, out string t) ? t : name; }
 
         internal static GameObject[] Build(string scene, bool asset)
         {
-            JsonElement list;
-            if (!Root.GetProperty("objects").TryGetProperty(Template(scene), out list)) return new GameObject[0];
-            return BuildTree(list, asset);
+            return objects.TryGetValue(Template(scene), out List<JsonElement> list) ? BuildTree(list, asset) : new GameObject[0];
         }
 
         internal static GameObject Prefab(string name)
         {
             if (prefabs.TryGetValue(name, out GameObject p)) return p;
-            JsonElement list;
-            if (!Root.GetProperty("prefabs").TryGetProperty(Template(name), out list)) return null;
+            if (!prefabList.TryGetValue(Template(name), out List<JsonElement> list)) return null;
             p = prefabs[name] = BuildTree(list, true)[0];
             p.name = name.Substring(name.LastIndexOf('/') + 1);
             return p;
         }
 
-        static GameObject[] BuildTree(JsonElement list, bool asset)
+        static GameObject[] BuildTree(List<JsonElement> list, bool asset)
         {
             var made = new Dictionary<string, GameObject>();
             var roots = new List<GameObject>();
-            var entries = list.EnumerateArray().ToList();
+            var entries = list;
             foreach (JsonElement e in entries)
             {
                 GameObject go = Node(e.GetProperty("path").GetString(), made, roots, asset);
@@ -62,7 +74,7 @@ namespace UnityEngine
                     foreach (JsonElement t in add.EnumerateArray())
                     {
                         Type type = Engine.FindType(t.GetString());
-                        if (type == null) throw new Exception("scenes.json: no type " + t.GetString());
+                        if (type == null) throw new Exception("Scenes/*.json: no type " + t.GetString());
                         var c = (Component)Activator.CreateInstance(type, true);
                         c.gameObject = go; InitSerialized(c); go.components.Add(c);
                     }
