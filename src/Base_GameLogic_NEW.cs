@@ -711,7 +711,7 @@ public class Base_GameLogic_NEW : MonoBehaviour
         int carRaceInfoIndex = currentCarToRank[carNo];
 
         //check car is not already finished
-        if (carRaceData[carRaceInfoIndex].markersPassed >= totalMarks * maxNoOfMarkers)
+        if (carRaceData[carRaceInfoIndex].markersPassed >= totalLaps * maxNoOfMarkers)
         {
             return;
         }

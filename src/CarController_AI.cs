@@ -8,7 +8,10 @@ public class CarController_AI : CarControllerLogic
 	public float waypointRadius = 4;
 	public float fullLockAngle = 30;
 	public float cornerAngle = 60;
+	public float maxDrift = 80;
 	public float cornerThrottle = 0.6f;
+	public float cornerBrake = -0.4f;
+	public float cornerSpeed = 8;
 	public float slowLineThrottle = 0.85f;
 	public int currentWaypoint;
 	public bool onSlowLine;
@@ -51,7 +54,17 @@ public class CarController_AI : CarControllerLogic
 			return;
 		Vector3 toTarget = line[currentWaypoint].position - transform.position;
 		toTarget.y = 0;
-		if (toTarget.magnitude < waypointRadius)
+		// The car drives along its right axis and positive steering turns that axis toward up.
+		Vector3 heading = transform.right;
+		heading.y = 0;
+		float angle = Vector3.Angle(heading, toTarget);
+		if (Vector3.Angle(transform.up, toTarget) > 90)
+			angle = -angle;
+		// The car slides: drift is where it moves, measured like angle from where it points.
+		float drift = Script__CarBaseLogic.Script__BodyRoll.drift;
+		// A way point is reached within waypointRadius, or passed when it lies beside or behind the
+		// motion nearby (a slide too wide to reach it).
+		if (toTarget.magnitude < waypointRadius || (toTarget.magnitude < 3 * waypointRadius && Mathf.Abs(angle - drift) > 90))
 		{
 			bool slow = IsAheadOfTarget();
 			if (slow != onSlowLine)
@@ -63,14 +76,14 @@ public class CarController_AI : CarControllerLogic
 				currentWaypoint = (currentWaypoint + 1) % line.Length;
 			return;
 		}
-		// The car drives along its right axis and positive steering turns that axis toward up.
-		Vector3 heading = transform.right;
-		heading.y = 0;
-		float angle = Vector3.Angle(heading, toTarget);
-		if (Vector3.Angle(transform.up, toTarget) > 90)
-			angle = -angle;
-		output_Steering = Mathf.Clamp(angle / fullLockAngle, -1, 1);
-		output_Accelerator = (Mathf.Abs(angle) > cornerAngle) ? cornerThrottle : 1;
+		// The heading turns toward the target but stays within maxDrift of the motion, so the car
+		// does not spin.
+		float turn = Mathf.Clamp(angle, drift - maxDrift, drift + maxDrift);
+		output_Steering = Mathf.Clamp(turn / fullLockAngle, -1, 1);
+		output_Accelerator = 1;
+		// A sharp turn brakes while fast (an accelerator above -0.5 pushes back), else eases off.
+		if (Mathf.Abs(angle - drift) > cornerAngle)
+			output_Accelerator = (Script__CarBaseLogic.carCurrentSpeed > cornerSpeed) ? cornerBrake : cornerThrottle;
 		if (onSlowLine)
 			output_Accelerator *= slowLineThrottle;
 		if (Time.time - startTime < aiManager.aiStartDelayTime)

@@ -102,9 +102,9 @@ public class CarLapCounterHandler : MonoBehaviour
 
 	public virtual void RecalculateTotal(int thisMarker)
 	{
-		// Progress is 12 per lap plus the last marker plus markUp. For example, lap 2 with last
-		// marker 5 and markUp 2 gives 24 + 5 + 2 = 31.
-		totalMarks = ((lastMarkerPassed == 12) ? (highestLap * 12 + markUp) : (highestLap * 12 + lastMarkerPassed + markUp));
+		// Progress is 12 per lap plus the marker just passed plus markUp. For example, lap 2 at
+		// marker 5 with markUp 2 gives 24 + 5 + 2 = 31.
+		totalMarks = ((lastMarkerPassed == 12) ? (highestLap * 12 + markUp) : (highestLap * 12 + thisMarker + markUp));
 	}
 
 	public virtual void Main()

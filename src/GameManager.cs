@@ -2663,8 +2663,9 @@ public class GameManager : MonoBehaviour {
 						int appliedUpgrade = 0;
 						// After more than 50 rejected picks the stat choice stops being random,
 						// and nitro is tried every time.
+						if(appliedUpgradeTimeout > 60){ break; }
 						if( appliedUpgradeTimeout > 50 ) { appliedUpgrade += 1; }
-						else { if(appliedUpgradeTimeout > 60){ break; } appliedUpgrade = Random.Range(0,4); }
+						else { appliedUpgrade = Random.Range(0,4); }
 						
 						switch( appliedUpgrade )
 						{

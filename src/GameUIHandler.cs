@@ -837,7 +837,7 @@ public class GameUIHandler : UnityEngine.MonoBehaviour
 			if (GameManager.game_Mode == gameMode.multiplayer)
 			{
 				UnityEngine.MonoBehaviour.print("Attempting to unlock GameCenter achievement 'Pwned'...");
-				if (UnityEngine.PlayerPrefs.GetInt("achievmentUnlocked_Pwned") != 1) SocialKit.UnlockAchievement("Powned");
+				if (UnityEngine.PlayerPrefs.GetInt("achievmentUnlocked_Powned") != 1) SocialKit.UnlockAchievement("Powned");
 			}
 		}
 		if (GameManager.game_Mode == gameMode.multiplayer)

@@ -79,6 +79,7 @@ public virtual void DestroyNetworkPlayer( string playerNetID  ){
 				player.carObject.SetActive (false);
 				player.carObject = null;
 				player._netID = string.Empty;
+				GameManager.MPplayer[i] = player;
 			}
 		}
 
@@ -117,6 +118,7 @@ public virtual void OnNetDisconnectedFromServer(){
 				player.carObject.SetActive (false);
 				player.carObject = null;
 				player._netID = string.Empty;
+				GameManager.MPplayer[i] = player;
 			}
 		}
 	}	

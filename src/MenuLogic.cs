@@ -335,10 +335,10 @@ public class MenuLogic : MonoBehaviour
 		// the cleared values are read fresh.
 		for (int i = 0; i < GameManager.carDisplayName.Length; i++)
 		{
-			GameStateAssistant.UpgradeCar("car" + i + "Tires", 0, false);
-			GameStateAssistant.UpgradeCar("car" + i + "Nitro", 0, false);
-			GameStateAssistant.UpgradeCar("car" + i + "Accel", 0, false);
-			GameStateAssistant.UpgradeCar("car" + i + "Speed", 0, false);
+			GameStateAssistant.UpgradeCar("car" + (i + 1) + "Tires", 0, false);
+			GameStateAssistant.UpgradeCar("car" + (i + 1) + "Nitro", 0, false);
+			GameStateAssistant.UpgradeCar("car" + (i + 1) + "Accel", 0, false);
+			GameStateAssistant.UpgradeCar("car" + (i + 1) + "Speed", 0, false);
 		}
 		Application.LoadLevel("Main_Menu_PC");
 	}
@@ -491,10 +491,8 @@ public class MenuLogic : MonoBehaviour
 
 	public virtual void jumpToQRTrackSelect()
 	{
-		// Jumps the camera to the end pose of Start-To-Quick by sampling it, with no playback. The
-		// time used is Garage-To-Cups's length, so that clip's length must reach Start-To-Quick's
-		// end frame.
-		mainCamera.GetComponent<Animation>()["Start-To-Quick"].time = mainCamera.GetComponent<Animation>()["Garage-To-Cups"].length;
+		// Jumps the camera to the end pose of Start-To-Quick by sampling it, with no playback.
+		mainCamera.GetComponent<Animation>()["Start-To-Quick"].time = mainCamera.GetComponent<Animation>()["Start-To-Quick"].length;
 		mainCamera.GetComponent<Animation>()["Start-To-Quick"].enabled = true;
 		mainCamera.GetComponent<Animation>().Sample();
 
@@ -2429,8 +2427,8 @@ public class MenuLogic : MonoBehaviour
 	{
 		print("ChoseBluetooth()");
 		beep();
-		multiplayerGUILogic.SetBluetoothMode();
 		MultiplayerState.Instance.SetPanel(MpPanel.Searching);
+		multiplayerGUILogic.SetBluetoothMode();
 	}
 	
 	public virtual void ChooseOnlinePanel()
@@ -2451,8 +2449,8 @@ public class MenuLogic : MonoBehaviour
 		NetService.CloseSession();
 		print("ChooseOnlineInvite()");
 		beep();
-		multiplayerGUILogic.SetOnlineInviteMode();
 		MultiplayerState.Instance.SetPanel(MpPanel.Searching);
+		multiplayerGUILogic.SetOnlineInviteMode();
 	}
 	
 	public virtual void ChooseOnlineAutoMatch() 
@@ -2553,6 +2551,8 @@ public class MenuLogic : MonoBehaviour
 			openHostPanel();
 		}
 		else if (newMenuState == MultiplayerGUIState.ChooseServerOrClientMode) MultiplayerState.Instance.SetPanel(MpPanel.ChooseConnection);
+		else if (newMenuState == MultiplayerGUIState.SearchingForGame) MultiplayerState.Instance.SetPanel(MpPanel.Searching);
+		else if (newMenuState == MultiplayerGUIState.ShowNetworkNotAvailable) ShowMPError("Network not available.");
 	}
 	
 	public virtual IEnumerator RetryMenuChange(MultiplayerGUIState menuToChangeTo)

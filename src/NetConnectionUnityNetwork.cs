@@ -99,12 +99,15 @@ public class NetConnectionUnityNetwork : NetConnection
 			NetService.ClientConnectedToServer(Network.player.ipAddress, hostAddress);
 	}
 
-	// A client keeps searching for the host until it is found or the session is closed.
+	// A client keeps searching for the host until it is found or the session is closed; the
+	// searching panel says that none was found so far.
 	public virtual void OnFailedToConnect(NetworkConnectionError error)
 	{
 		Debug.Log("NetConnectionUnityNetwork: could not connect to " + hostAddress + ": " + error);
-		if (searching)
-			Invoke("RetryConnect", retryTime);
+		if (!searching)
+			return;
+		MMRGameCenterFacilitator.CustomLoadingString = "No game found, searching";
+		Invoke("RetryConnect", retryTime);
 	}
 
 	public virtual void OnDisconnectedFromServer(NetworkDisconnection info)

@@ -63,6 +63,7 @@ public static class NetService
 		// Cleared first, so the transport's own disconnect messages are not reported back.
 		NetConnection closing = connection;
 		connection = null;
+		Debug.Log("NetService.CloseSession");
 		closing.CloseSession();
 		UnityEngine.Object.Destroy(closing.gameObject);
 		netID = string.Empty;

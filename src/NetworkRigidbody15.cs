@@ -14,7 +14,7 @@ public class NetworkRigidbody15 : MonoBehaviour
 	[System.NonSerialized]
 	public Transform MPPlayerName;
 
-	private CarBaseLogic car;
+	protected CarBaseLogic car;
 	private Rigidbody body;
 	private float nextSend;
 	private bool hasState;
@@ -41,10 +41,7 @@ public class NetworkRigidbody15 : MonoBehaviour
 			if (NetService.isConnected && Time.time >= nextSend)
 			{
 				nextSend = Time.time + 1 / sendRate;
-				Vector3 p = transform.position;
-				Quaternion r = transform.rotation;
-				Vector3 v = body.velocity;
-				NetService.SendMessageToOthers(this, "RecieveRigidbodyState", Pack(p.x, p.y, p.z, r.x, r.y, r.z, r.w, v.x, v.y, v.z), false);
+				NetService.SendMessageToOthers(this, "RecieveRigidbodyState", Pack(GetState()), false);
 			}
 		}
 		else if (hasState)
@@ -63,12 +60,30 @@ public class NetworkRigidbody15 : MonoBehaviour
 			MPPlayerName.position = Camera.main.WorldToViewportPoint(transform.position + nameOffset);
 	}
 
+	// Where the car is and how it moves.
+	public virtual float[] GetState()
+	{
+		Vector3 p = transform.position;
+		Quaternion r = transform.rotation;
+		Vector3 v = body.velocity;
+		return new float[] { p.x, p.y, p.z, r.x, r.y, r.z, r.w, v.x, v.y, v.z };
+	}
+
 	[RPC]
 	public virtual void RecieveRigidbodyState(string data)
 	{
 		float[] f = Unpack(data);
-		if (f.Length != 10)
-			return;
+		if (f.Length == StateLength())
+			SetState(f);
+	}
+
+	public virtual int StateLength()
+	{
+		return 10;
+	}
+
+	public virtual void SetState(float[] f)
+	{
 		statePosition = new Vector3(f[0], f[1], f[2]);
 		stateRotation = new Quaternion(f[3], f[4], f[5], f[6]);
 		stateVelocity = new Vector3(f[7], f[8], f[9]);

@@ -3,75 +3,23 @@ using UnityEngine;
 // As NetworkRigidbody15, for clients of version 1.6 on: the state also carries the driver's
 // steering and throttle, so the copy's controller turns its wheels and drives between states.
 [System.Serializable]
-public class NetworkRigidbody16 : MonoBehaviour
+public class NetworkRigidbody16 : NetworkRigidbody15
 {
-	public float sendRate = 15;
-	public float extrapolationLimit = 0.5f;
-	public float smoothing = 10;
-	public Vector3 nameOffset = new Vector3(0, 1.5f, 0);
-	[System.NonSerialized]
-	public Transform MPPlayerName;
-
-	private CarBaseLogic car;
-	private Rigidbody body;
-	private float nextSend;
-	private bool hasState;
-	private float stateTime;
-	private Vector3 statePosition;
-	private Quaternion stateRotation;
-	private Vector3 stateVelocity;
-
-	public virtual void Awake()
+	public override float[] GetState()
 	{
-		car = (CarBaseLogic)GetComponent(typeof(CarBaseLogic));
-		body = (Rigidbody)GetComponent(typeof(Rigidbody));
+		CarControllerLogic input = car.Script__ControllerLogic;
+		float[] f = base.GetState();
+		return new float[] { f[0], f[1], f[2], f[3], f[4], f[5], f[6], f[7], f[8], f[9], input.output_Steering, input.output_Accelerator };
 	}
 
-	public virtual void SetTransformMPPlayerName(Transform nameTransform)
+	public override int StateLength()
 	{
-		MPPlayerName = nameTransform;
+		return 12;
 	}
 
-	public virtual void FixedUpdate()
+	public override void SetState(float[] f)
 	{
-		if (car.isLocalPlayer)
-		{
-			if (NetService.isConnected && Time.time >= nextSend)
-			{
-				nextSend = Time.time + 1 / sendRate;
-				Vector3 p = transform.position;
-				Quaternion r = transform.rotation;
-				Vector3 v = body.velocity;
-				CarControllerLogic input = car.Script__ControllerLogic;
-				NetService.SendMessageToOthers(this, "RecieveRigidbodyState", NetworkRigidbody15.Pack(p.x, p.y, p.z, r.x, r.y, r.z, r.w, v.x, v.y, v.z, input.output_Steering, input.output_Accelerator), false);
-			}
-		}
-		else if (hasState)
-		{
-			Vector3 target = statePosition + stateVelocity * Mathf.Min(Time.time - stateTime, extrapolationLimit);
-			transform.position = Vector3.Lerp(transform.position, target, Mathf.Min(1, Time.deltaTime * smoothing));
-			transform.rotation = stateRotation;
-			body.velocity = stateVelocity;
-		}
-	}
-
-	public virtual void LateUpdate()
-	{
-		if (MPPlayerName)
-			MPPlayerName.position = Camera.main.WorldToViewportPoint(transform.position + nameOffset);
-	}
-
-	[RPC]
-	public virtual void RecieveRigidbodyState(string data)
-	{
-		float[] f = NetworkRigidbody15.Unpack(data);
-		if (f.Length != 12)
-			return;
-		statePosition = new Vector3(f[0], f[1], f[2]);
-		stateRotation = new Quaternion(f[3], f[4], f[5], f[6]);
-		stateVelocity = new Vector3(f[7], f[8], f[9]);
-		stateTime = Time.time;
-		hasState = true;
+		base.SetState(f);
 		CarController_Network remote = car.Script__ControllerLogic as CarController_Network;
 		if (remote != null)
 			remote.SetInputs(f[10], f[11]);

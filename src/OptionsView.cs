@@ -259,7 +259,7 @@ public class OptionsView : MonoBehaviour {
 
 	public void SetCreditPanel () {
 		creditScrollCooldown = 2f;
-		if(creditTabBtn != null)
+		if(creditScroll != null)
 			creditScroll.normalizedPosition = new Vector2(0, 1);
 	}
 
@@ -267,7 +267,7 @@ public class OptionsView : MonoBehaviour {
 	public void Update () {
 		if(tabActive != 2)
 			return;
-		if(creditTabBtn == null)
+		if(creditScroll == null)
 			return;
 
 		if(Input.GetMouseButton(0))

@@ -22,13 +22,11 @@ public class PlaySoundOnTriggerEntry : MonoBehaviour {
 	public void OnTriggerEnter(Collider other){
 		
 		
-		// Volume and pitch are set on this object's AudioSource even if sourceToPlayFrom is
-		// another one.
-		GetComponent<AudioSource>().volume = GameManager.user_settings_SoundVolume;
+		sourceToPlayFrom.volume = GameManager.user_settings_SoundVolume;
 		
 		// Pitch is drawn between 0.8 and 1.2.
 		if (varyPitch)
-			GetComponent<AudioSource>().pitch = Random.Range(1-pitchDeviation,1+pitchDeviation);
+			sourceToPlayFrom.pitch = Random.Range(1-pitchDeviation,1+pitchDeviation);
 		
 		if (sourceToPlayFrom != null)
 			sourceToPlayFrom.Play();

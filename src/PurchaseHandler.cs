@@ -55,6 +55,8 @@ public class PurchaseHandler : MonoBehaviour, IStoreListener {
 			
 			if(product != null && product.availableToPurchase) 
 				storeController.InitiatePurchase(product);
+			else if(callback != null)
+				callback("Product not available");
 			
 		} else {
 			if(callback != null)

@@ -16,14 +16,12 @@ public class SnowGlobeWorking : MonoBehaviour
 
     public virtual void Update()
     {
-        // Only the x value is a low-pass filter (10% new, 90% old); the y and z lines and all
-        // three differences use the filtered x.
         myAccelerometer1 = Input.acceleration.x * 0.1f + myAccelerometer1 * 0.9f;
-        myAccelerometer2 = Input.acceleration.y * 0.1f + myAccelerometer1 * 0.9f;
-        myAccelerometer3 = Input.acceleration.z * 0.1f + myAccelerometer1 * 0.9f;
+        myAccelerometer2 = Input.acceleration.y * 0.1f + myAccelerometer2 * 0.9f;
+        myAccelerometer3 = Input.acceleration.z * 0.1f + myAccelerometer3 * 0.9f;
         float num = Input.acceleration.x - myAccelerometer1;
-        float num2 = Input.acceleration.y - myAccelerometer1;
-        float num3 = Input.acceleration.z - myAccelerometer1;
+        float num2 = Input.acceleration.y - myAccelerometer2;
+        float num3 = Input.acceleration.z - myAccelerometer3;
         float num4 = Mathf.Sqrt(num * num + num2 * num2 + num3 * num3);
         intertia -= 0.008f * intertia;
         if (intertia < 0)

@@ -111,7 +111,7 @@ public class UITimerHandler : MonoBehaviour {
 			Object__minutesTens.active = true;
 			
 			// minutes (tens column)
-			uOffset = Mathf.FloorToInt(currentTime * (1f/600f)) % 10 * uvs_Usize;
+			uOffset = Mathf.FloorToInt(showTime * (1f/600f)) % 10 * uvs_Usize;
 			
 			this.uvs[0] = new Vector2(this.uvs_default[0].x + uOffset, this.uvs_default[0].y);
 			this.uvs[1] = new Vector2(this.uvs_default[1].x + uOffset, this.uvs_default[1].y);

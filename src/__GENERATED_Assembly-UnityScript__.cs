@@ -562,9 +562,8 @@ public class ResultsState : State {
 
     public virtual void DisplayResult(int placeNum, string driverName, string carName, string fastestLap, string totalTime, bool isHighlight) {
         {
-            // placeNum is zero-based, yet SpawnSlides(placeNum) makes only indexes 0..placeNum-1,
-            // so a missing row is left to any slides already in the list.
-            if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator((object)slides, (object)null) || placeNum >= slides.Count) SpawnSlides(placeNum, false);
+            // placeNum is zero-based, so rows up to index placeNum are made.
+            if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator((object)slides, (object)null) || placeNum >= slides.Count) SpawnSlides(placeNum + 1, false);
             ((UnityEngine.Component)slides[placeNum]).gameObject.SetActive(true);
             // The position shown is one-based: placeNum 0 is shown as "1".
             slides[placeNum].SetInfo((placeNum + 1).ToString(), driverName, carName, fastestLap, totalTime, isHighlight);

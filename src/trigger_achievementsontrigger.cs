@@ -10,13 +10,13 @@ public class trigger_achievementsontrigger : MonoBehaviour{
 	public void OnTriggerEnter(Collider other){
 		
 		// Looks for a LogicCollider child under an object with the entering collider's name. When
-		// none is found, this trigger's own tag is checked instead.
+		// none is found, the entering collider's own tag is checked instead.
 		GameObject logicParent = GameObject.Find(other.gameObject.name + "/LogicCollider");
 		
 		
 		if (flyMeToMoon){
 			if (!logicParent)
-				logicParent = gameObject;
+				logicParent = other.gameObject;
 			
 			if (logicParent.tag == "PlayerCar")
 				SocialKit.UnlockAchievement("FlyMeToTheMoon");
@@ -24,7 +24,7 @@ public class trigger_achievementsontrigger : MonoBehaviour{
 		
 		if (jumpIsland){
 			if (!logicParent)
-				logicParent = gameObject;
+				logicParent = other.gameObject;
 			
 			if (logicParent.tag == "PlayerCar")
 				SocialKit.UnlockAchievement("UpNOver");

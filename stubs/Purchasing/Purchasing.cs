@@ -33,7 +33,7 @@ namespace UnityEngine.Purchasing
 
     public class ProductMetadata
     {
-        public string localizedPriceString = "";
+        public string localizedPriceString = "-";
         public string isoCurrencyCode = "";
     }
 

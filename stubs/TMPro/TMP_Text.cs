@@ -5,7 +5,7 @@ namespace TMPro
 {
     public class TMP_Text : MaskableGraphic
     {
-        public string text = "";
+        public string text { get; set; } = "";
     }
 
     public class TextMeshProUGUI : TMP_Text { }

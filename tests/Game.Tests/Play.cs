@@ -3,6 +3,8 @@ using System.Diagnostics;
 using System.IO;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 // Plays the game the way a user does: the host program with typed lines, in a data folder of its own.
 public class Play : IDisposable
 {

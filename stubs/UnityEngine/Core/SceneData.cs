@@ -136,6 +136,15 @@ namespace UnityEngine
                 return a;
             }
             if (v.ValueKind == JsonValueKind.Null) return null;
+            if (v.ValueKind == JsonValueKind.Object)
+            {
+                // An asset (ScriptableObject) or [Serializable] value written out field by field.
+                object o = typeof(Object).IsAssignableFrom(type) ? Blank(type, type.Name) : Activator.CreateInstance(type);
+                InitSerialized(o);
+                foreach (JsonProperty p in v.EnumerateObject())
+                    type.GetField(p.Name).SetValue(o, Value(p.Value, type.GetField(p.Name).FieldType, made, roots));
+                return o;
+            }
             if (type == typeof(Vector3) || type == typeof(Vector2) || type == typeof(Color))
             {
                 float[] f = v.EnumerateArray().Select(x => x.GetSingle()).ToArray();

@@ -21,7 +21,7 @@ namespace UnityEngine
 
     public class GUIText : Behaviour
     {
-        public string text = "";
+        public string text { get; set; } = "";
         public Font font;
     }
 

@@ -24,6 +24,6 @@ namespace UnityEngine.UI
 
     public class Text : MaskableGraphic
     {
-        public string text = "";
+        public string text { get; set; } = "";
     }
 }

@@ -39,7 +39,7 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public string text = "";
+        public string text { get; set; } = "";
     }
 
     public class ScrollRect : UIBehaviour

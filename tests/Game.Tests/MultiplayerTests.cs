@@ -1,0 +1,124 @@
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class MultiplayerTests
+{
+    static readonly string[] Host = { "tap MultiplayerState.TappedWifi", "wait 1", "tap MultiplayerState.TappedHost", "wait 1" };
+    static readonly string[] Race = Host.Concat(new[] { "tap MultiplayerState.TapReady", "tap MultiplayerState.StartGame", "wait 15" }).ToArray();
+
+    // Opens multiplayer with this saved name, plays the lines; the result is split at each "show".
+    static string[] MpAs(string name, params string[] lines)
+    {
+        using (var play = new Play())
+        {
+            File.WriteAllText(Path.Combine(play.Data, "prefs.json"), "{\"playerName\": \"" + name + "\"}");
+            return play.Run(new[] { "wait 5", "tap MainMenuState.Multiplayer", "wait 2" }.Concat(lines).Concat(new[] { "show", "quit" }).ToArray())
+                .Split("> show");
+        }
+    }
+
+    static string[] Mp(params string[] lines) { return MpAs("Tester", lines); }
+
+    [Fact]
+    public void OpensWithTheSavedNameInTheNameField()
+    {
+        string o = Mp()[1];
+        Assert.Contains("state: MultiplayerState", o);
+        Assert.Contains("ChooseConnection/Name: Tester", o);
+    }
+
+    [Fact]
+    public void SavingANameTheFilterFlagsSavesPlayer()
+    {
+        string[] o = MpAs("Bloody Fool", "tap MultiplayerState.SaveName x", "prefs");
+        Assert.Contains("playerName = Player", o[0]);
+        Assert.Contains("ChooseConnection/Name: Player", o[1]);
+    }
+
+    [Fact]
+    public void HostingShowsTheLobbyAndItsSettingsChange()
+    {
+        string[] o = Mp(Host.Concat(new[] { "show", "tap MultiplayerState.TrackArrowRight", "tap MultiplayerState.ToggleLaps" }).ToArray());
+        Assert.Contains("NetService.StartSession LocalNetwork as Server", o[0]);
+        Assert.Contains("MatchSettings/Track: Island (Day)", o[1]);
+        Assert.Contains("MatchSettings/Laps: x5", o[1]);
+        Assert.Contains("Player0/Name: Tester", o[1]);
+        Assert.DoesNotContain("Player1/", o[1]);
+        Assert.Contains("MatchSettings/Track: Island (Night)", o[2]);
+        Assert.Contains("MatchSettings/Laps: x1", o[2]);
+    }
+
+    [Fact]
+    public void TheLobbyTakesTheOthersSettingsAndPlayersAndWaitsForThemToBeReady()
+    {
+        string[] o = Mp(Host.Concat(new[] {
+            "tap MultiplayerGUI.RecieveRaceInfoNetworkMessage 4;2;7", "tap MultiplayerGUI.RecieveRaceInfoNetworkMessage 40;0;3",
+            "tap MultiplayerGUI.RecievePlayerInfoNetworkMessage 10.0.0.2;Guest;1;2;False;g",
+            "tap MultiplayerGUI.RecievePlayerInfoNetworkMessage 10.0.0.2;Guest2;1;2;False;g",
+            "tap MultiplayerState.TapReady", "tap MultiplayerState.StartGame", "wait 3" }).ToArray());
+        Assert.Contains("MatchSettings/Track: Desert (Night)", o[1]);
+        Assert.Contains("MatchSettings/Laps: x7", o[1]);
+        Assert.Contains("MatchSettings/Upgrades: High", o[1]);
+        Assert.Contains("Player1/Name: Guest2", o[1]);
+        Assert.Contains("Player1/Status: Waiting...", o[1]);
+        Assert.DoesNotContain("Player2/", o[1]);
+        Assert.Contains("scene: MainMenu", o[1]);
+    }
+
+    [Fact]
+    public void JoiningOverWifiSaysNoGameWasFound()
+    {
+        string o = Mp("tap MultiplayerState.TappedWifi", "wait 3")[1];
+        Assert.Contains("Searching/Text: No game found, searching", o);
+    }
+
+    [Fact]
+    public void BluetoothAndOnlineSayTheyAreNotAvailable()
+    {
+        string[] o = Mp("tap MultiplayerState.TappedBluetooth", "show", "tap MultiplayerState.TappedBack", "tap MultiplayerState.TappedOnline",
+            "wait 11", "show", "tap MultiplayerState.TappedBack", "tap MultiplayerState.TappedInvite", "tap MultiplayerState.TappedGameService");
+        Assert.Contains("Error/Text: Network not available.", o[1]);
+        Assert.Contains("Error/Text: Couldn't configure online.", o[2]);
+        Assert.Contains("Error/Text: Network not available.", o[3]);
+    }
+
+    [Fact]
+    public void ReadyAndStartRacesTheLobbysOnePlayer()
+    {
+        string[] o = Mp(Race);
+        Assert.Contains("scene: Track1", o[1]);
+        Assert.Contains("/MPNameText0: Tester", o[1]);
+        Assert.Contains("RecievePlayerReadyToStart> 127.0.0.1 ALL READY", o[0]);
+        Assert.Single(Regex.Matches(o[0], "initialiseCarData. Activate isLocalPlayer"));
+        Assert.DoesNotContain("car num = 1", o[0]);
+    }
+
+    [Fact]
+    public void AnotherPlayersCarLeavesTheRaceOnceWhenTheyDisconnect()
+    {
+        string[] o = Mp(Host.Concat(new[] { "tap MultiplayerGUI.RecievePlayerInfoNetworkMessage 10.0.0.2;Guest;1;2;True;g",
+            "tap MultiplayerState.TapReady", "tap MultiplayerState.StartGame", "wait 5", "tap GlobalEventController.RecieveLevelWasLoadedForPlayer 10.0.0.2",
+            "wait 5", "show", "tap GlobalEventController.OnNetServerPlayerDisconnected 10.0.0.2", "tap GlobalEventController.OnNetServerPlayerDisconnected 10.0.0.2" }).ToArray());
+        Assert.Contains("---- Adding network controller", o[0]);
+        Assert.Contains("/MPNameText1: Guest", o[1]);
+        Assert.Single(Regex.Matches(o[1], "car disconnected"));
+        Assert.DoesNotContain("MPNameText1", o[2]);
+    }
+
+    [Fact]
+    public void LeavingClosesTheSessionAndGoesBackToTheMenuOrTheLobby()
+    {
+        string[] lobby = Mp(Host.Concat(new[] { "show", "tap MultiplayerState.TappedBack", "tap MultiplayerState.TappedBack", "wait 2" }).ToArray());
+        Assert.Contains("NetService.CloseSession", lobby[1]);
+        Assert.Contains("state: MainMenuState", lobby[2]);
+        string[] pause = Mp(Race.Concat(new[] { "key Escape", "show", "tap PauseState.TapExit", "wait 5" }).ToArray());
+        Assert.Contains("state: PauseState", pause[1]);
+        Assert.Contains("NetService.CloseSession", pause[1]);
+        Assert.Contains("state: MainMenuState", pause[2]);
+        string again = Mp(Race.Concat(new[] { "tap GlobalEventController.MPallQuit x", "wait 5" }).ToArray())[1];
+        Assert.Contains("state: MultiplayerState", again);
+        Assert.Contains("Player0/Name: Tester", again);
+    }
+}
