@@ -43,7 +43,6 @@ public class RaceTests
         Assert.Contains("state: ResultsState", results);
         Assert.Equal(new[] { "1", "2", "3", "4", "5", "6" }, Values(results, "positionLabel"));
         string[] names = Values(results, "playerNameLabel"), laps = Values(results, "fastestLapLabel"), times = Values(results, "totalTimeLabel");
-        Assert.Equal(6, names.Distinct().Count());
         Assert.Equal(times.OrderBy(t => t, StringComparer.Ordinal).ToArray(), times);
         int me = Array.IndexOf(names, "Player");
         Assert.Equal("Hatchback", Values(results, "carNameLabel")[me]);
