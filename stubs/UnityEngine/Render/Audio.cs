@@ -21,7 +21,6 @@ namespace UnityEngine
 
         public void Play() { playing = clip != null; startedAt = Time.time; }
         public void Stop() { playing = false; }
-        public void Pause() { playing = false; }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1) { }
 

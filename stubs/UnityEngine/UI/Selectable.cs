@@ -26,15 +26,7 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        float v;
-
-        public UnityEvent<float> onValueChanged = new UnityEvent<float>();
-
-        public float value
-        {
-            get => v;
-            set { if (v == value) return; v = value; onValueChanged.Invoke(value); }
-        }
+        public float value { get; set; }
     }
 
     public class InputField : Selectable
