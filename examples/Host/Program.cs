@@ -21,7 +21,6 @@ public static class Program
             catch (Exception e) { Console.WriteLine("! " + (e.InnerException ?? e).Message); }
         }
         PlayerPrefs.Save();
-        LANTAVAN.DataStore.Public.UserAssistant.Save();
     }
 
     static void Run(string[] w)
