@@ -116,7 +116,7 @@ namespace UnityEngine
         internal static void Call(Component c, string name, object value = null, bool hasValue = false)
         {
             object r = Invoke(c, name, value, hasValue, out _);
-            if (r is IEnumerator e && c is MonoBehaviour mb) StartRoutine(mb, e, name);
+            if (r is IEnumerator e && c is MonoBehaviour mb) StartRoutine(mb, e);
         }
         internal static bool Send(GameObject go, string name, object value, bool hasValue)
         {
@@ -124,15 +124,15 @@ namespace UnityEngine
             foreach (Component c in go.components.OfType<MonoBehaviour>().ToList())
             {
                 object r = Invoke(c, name, value, hasValue, out bool found);
-                if (r is IEnumerator e) StartRoutine((MonoBehaviour)c, e, name);
+                if (r is IEnumerator e) StartRoutine((MonoBehaviour)c, e);
                 any |= found;
             }
             return any;
         }
 
-        internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator e, string method)
+        internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator e)
         {
-            var c = new Coroutine { owner = owner, root = e, method = method };
+            var c = new Coroutine { owner = owner };
             c.stack.Push(e);
             owner.routines.Add(c);
             Step(c);

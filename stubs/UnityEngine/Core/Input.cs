@@ -15,12 +15,6 @@ namespace UnityEngine
 
         public static void Press(KeyCode key) { if (held.Add(key)) down.Add(key); }
         public static void Release(KeyCode key) { if (held.Remove(key)) up.Add(key); }
-        public static void SetMouseButton(int button, bool pressed)
-        {
-            if (pressed && !mouse[button]) mouseDown[button] = true;
-            if (!pressed && mouse[button]) mouseUp[button] = true;
-            mouse[button] = pressed;
-        }
         internal static void EndFrame()
         {
             down.Clear(); up.Clear();
@@ -28,7 +22,6 @@ namespace UnityEngine
         }
 
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
         public static bool GetKey(string name)
         {
@@ -46,7 +39,7 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None = 0, Return = 13, Escape = 27, Space = 32, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, RightShift = 303, LeftShift = 304 }
+    public enum KeyCode { Return = 13, Escape = 27, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, RightShift = 303, LeftShift = 304 }
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public struct Touch
     {

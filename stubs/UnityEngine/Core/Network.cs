@@ -9,7 +9,6 @@ namespace UnityEngine
         public static bool isServer { get { return peerType == NetworkPeerType.Server; } }
         public static bool isClient { get { return peerType == NetworkPeerType.Client; } }
         public static NetworkPlayer player { get { return new NetworkPlayer { ipAddress = "127.0.0.1", guid = "local" }; } }
-        public static NetworkPlayer[] connections { get { return new NetworkPlayer[0]; } }
 
         static void Tell(string message, object arg = null)
         {
@@ -42,14 +41,13 @@ namespace UnityEngine
         public override string ToString() { return "0"; }
     }
     public struct NetworkViewID { }
-    public enum NetworkPeerType { Disconnected, Server, Client, Connecting }
+    public enum NetworkPeerType { Disconnected, Server, Client }
     public enum NetworkConnectionError { NoError = 0, ConnectionFailed = 15 }
     public enum NetworkDisconnection { LostConnection = 20, Disconnected = 19 }
-    public enum RPCMode { Server, Others, OthersBuffered, All, AllBuffered }
+    public enum RPCMode { Server, Others, All, AllBuffered }
 
     public class NetworkView : Behaviour
     {
-        public NetworkViewID viewID { get; set; }
         public bool isMine { get { return true; } }
         public void RPC(string name, RPCMode mode, params object[] args)
         {

@@ -10,13 +10,9 @@ namespace UnityEngine
     public class Object
     {
         internal bool destroyed;
-        static int nextId;
-        readonly int id = ++nextId;
 
         public string name { get; set; } = "";
-        public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID() { return id; }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
@@ -56,7 +52,6 @@ namespace UnityEngine
         }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Copy(original, parent, null); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
@@ -64,7 +59,6 @@ namespace UnityEngine
             Object copy = Copy(original, null, go => { go.transform.position = position; go.transform.rotation = rotation; });
             return copy;
         }
-        public static Object Instantiate(Object original, Transform parent) { return Copy(original, parent, null); }
         public static Object Instantiate(Object original) { return Copy(original, null, null); }
 
         static Object Copy(Object original, Transform parent, Action<GameObject> place)
@@ -108,6 +102,4 @@ namespace UnityEngine
     }
 
     public class MissingReferenceException : Exception { public MissingReferenceException(string message) : base(message) { } }
-
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
 }

@@ -61,10 +61,9 @@ namespace UnityEngine
         public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider { get; set; }
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
     }
 
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, Impulse, VelocityChange }
 
     public class Rigidbody : Component
     {
@@ -83,8 +82,6 @@ namespace UnityEngine
         public void AddForce(Vector3 f, ForceMode mode = ForceMode.Force) { Add(ref force, f, mode); }
         public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
         public void AddRelativeForce(Vector3 f, ForceMode mode = ForceMode.Force) { AddForce(transform.TransformDirection(f), mode); }
-        public void AddTorque(Vector3 t, ForceMode mode = ForceMode.Force) { torque += mode == ForceMode.Force || mode == ForceMode.Impulse ? t / mass : t; }
-        public void AddRelativeTorque(Vector3 t, ForceMode mode = ForceMode.Force) { AddTorque(transform.TransformDirection(t), mode); }
         void Add(ref Vector3 acc, Vector3 f, ForceMode mode)
         {
             if (mode == ForceMode.Impulse) velocity += f / mass;
@@ -137,8 +134,6 @@ namespace UnityEngine
     {
         public Collider collider { get; set; }
         public Vector3 relativeVelocity { get; set; }
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
     }
 
     public class Collider : Component
@@ -185,6 +180,4 @@ namespace UnityEngine
         public float radius { get; set; } = 0.5f;
         public override Bounds bounds { get { return new Bounds(transform.position, Vector3.one * 2 * radius * transform.lossyScale.x); } }
     }
-
-    public class MeshCollider : Collider { }
 }

@@ -31,8 +31,6 @@ namespace UnityEngine
             Debug.Log("Social.ReportScore " + board + " " + score);
             callback?.Invoke(false);
         }
-        public static void ShowAchievementsUI() { Debug.Log("Social.ShowAchievementsUI"); }
-        public static void ShowLeaderboardUI() { Debug.Log("Social.ShowLeaderboardUI"); }
     }
 }
 
@@ -42,12 +40,10 @@ namespace UnityEngine.SocialPlatforms
     {
         bool authenticated { get; }
         string userName { get; }
-        void Authenticate(Action<bool> callback);
     }
     class LocalUser : ILocalUser
     {
         public bool authenticated { get { return false; } }
         public string userName { get { return ""; } }
-        public void Authenticate(Action<bool> callback) { Debug.Log("Social: not signed in"); callback?.Invoke(false); }
     }
 }

@@ -4,8 +4,6 @@ namespace UnityEngine
     public struct Keyframe
     {
         public float time, value;
-
-        public Keyframe(float time, float value) { this.time = time; this.value = value; }
     }
 
     [System.Serializable]

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine's ParticleSystem and legacy ParticleEmitter (plain: nothing is emitted).
 namespace UnityEngine
 {
-    public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
+    public enum ParticleSystemStopBehavior { StopEmittingAndClear }
 
     public class ParticleSystem : Component
     {
