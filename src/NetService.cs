@@ -1,6 +1,4 @@
 using System;
-using System.Collections;
-using System.Reflection;
 using UnityEngine;
 
 public static class NetService
@@ -86,20 +84,7 @@ public static class NetService
 	public static void BroadcastMessageToEveryone(MonoBehaviour target, string method, string data, bool reliable)
 	{
 		SendMessageToOthers(target, method, data, reliable);
-		Deliver(target, method, data);
-	}
-
-	public static void Deliver(MonoBehaviour target, string method, string data)
-	{
-		MethodInfo receiver = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new Type[] { typeof(string) }, null);
-		if (receiver == null)
-		{
-			Debug.Log("NetService: " + method + " has no receiver on " + target.name);
-			return;
-		}
-		object result = receiver.Invoke(target, new object[] { data });
-		if (result is IEnumerator)
-			target.StartCoroutine((IEnumerator)result);
+		target.SendMessage(method, data);
 	}
 
 	// Called by the transports.

@@ -16,8 +16,7 @@ public static class SocialKit
 	// time, whether or not the service took the report.
 	public static void UnlockAchievement(string id)
 	{
-		PlayerPrefs.SetInt("achievmentUnlocked_" + id, 1);
-		Social.ReportProgress(id, 100.0, ok => Debug.Log("SocialKit: achievement " + id + " reported: " + ok));
+		UpdateAchievement(100, id);
 	}
 
 	public static void UpdateAchievement(float percent, string id)

@@ -25,17 +25,4 @@ public class PropsTests
             Assert.DoesNotContain("ReportProgress First", next);
         }
     }
-
-    // The race time goes to the leaderboard named after the track's scene, in hundredths of a second.
-    [Fact]
-    public void AQuickRaceTimeGoesToTheTracksLeaderboard()
-    {
-        using (var play = new Play())
-        {
-            File.WriteAllText(Path.Combine(play.Data, "prefs.json"), "{\"tutorialQuickrace\": 1, \"hasSeenControlsTutorial\": 1}");
-            string o = play.Run("wait 5", "tap MainMenuState.Quickrace", "wait 2", "tap QuickRaceCarState.Select", "wait 2",
-                "tap QuickRaceTrackState.Select", "wait 3", "hold RightShift", "wait 180", "quit");
-            Assert.Matches("Social.ReportScore Track1 [0-9]{4,5}\n", o);
-        }
-    }
 }

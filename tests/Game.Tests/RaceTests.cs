@@ -50,6 +50,8 @@ public class RaceTests
         Assert.Equal(new[] { laps[me] }, Values(results, "lapRecordText"));
         Assert.Equal(new[] { times[me] }, Values(results, "trackRecordText"));
         Assert.Contains("bestQRLapTimeForTrack0 = ", o);
+        // The race time goes to the leaderboard named after the track's scene, in hundredths of a second.
+        Assert.Matches("Social.ReportScore Track1 [0-9]{4,5}\n", o);
         Assert.Contains("hasSeenControlsTutorial = 1", o);
         Assert.Contains("state: QuickRaceTrackState", Show(o, 2));
         Assert.Equal(new[] { laps[me] }, Values(Show(o, 2), "TrackRecord"));

@@ -113,20 +113,16 @@ namespace UnityEngine
             if (value is IConvertible && typeof(IConvertible).IsAssignableFrom(type) && !type.IsEnum) return System.Convert.ChangeType(value, type);
             return value;
         }
-        internal static void Call(Component c, string name, object value = null, bool hasValue = false)
+        internal static bool Call(Component c, string name, object value = null, bool hasValue = false)
         {
-            object r = Invoke(c, name, value, hasValue, out _);
+            object r = Invoke(c, name, value, hasValue, out bool found);
             if (r is IEnumerator e && c is MonoBehaviour mb) StartRoutine(mb, e);
+            return found;
         }
         internal static bool Send(GameObject go, string name, object value, bool hasValue)
         {
             bool any = false;
-            foreach (Component c in go.components.OfType<MonoBehaviour>().ToList())
-            {
-                object r = Invoke(c, name, value, hasValue, out bool found);
-                if (r is IEnumerator e) StartRoutine((MonoBehaviour)c, e);
-                any |= found;
-            }
+            foreach (Component c in go.components.OfType<MonoBehaviour>().ToList()) any |= Call(c, name, value, hasValue);
             return any;
         }
 
@@ -201,7 +197,7 @@ namespace UnityEngine
             foreach (Component c in go.components.ToList())
             {
                 if (c is Behaviour b && b.enabled && c.awoken) Call(c, "OnDisable");
-                if (c is MonoBehaviour m) { foreach (Coroutine r in m.routines) r.done = true; }
+                if (c is MonoBehaviour m) m.StopAllCoroutines();
             }
         }
 
@@ -225,7 +221,7 @@ namespace UnityEngine
         {
             if (active && c is Behaviour b && b.enabled && c.awoken) Call(c, "OnDisable");
             if (c.awoken) Call(c, "OnDestroy");
-            if (c is MonoBehaviour m) { foreach (Coroutine r in m.routines) r.done = true; m.invokes.Clear(); }
+            if (c is MonoBehaviour m) { m.StopAllCoroutines(); m.invokes.Clear(); }
             c.destroyed = true;
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input: what the host sets from the typed lines (keys, mouse, touches, acceleration).
+// Stand-in for UnityEngine.Input: what the host sets from the typed lines (keys, touches, acceleration; no mouse).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -6,7 +6,6 @@ namespace UnityEngine
     public static class Input
     {
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-        static readonly bool[] mouse = new bool[3], mouseDown = new bool[3], mouseUp = new bool[3];
         public static Vector3 acceleration { get; set; } = new Vector3(0, 0, -1);
         public static Vector3 mousePosition { get; set; }
         public static Touch[] touches { get; set; } = new Touch[0];
@@ -18,7 +17,6 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             down.Clear(); up.Clear();
-            for (int i = 0; i < 3; i++) mouseDown[i] = mouseUp[i] = false;
         }
 
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
@@ -28,9 +26,9 @@ namespace UnityEngine
             foreach (KeyCode k in held) if (k.ToString().ToLowerInvariant() == name.Replace(" ", "")) return true;
             return false;
         }
-        public static bool GetMouseButton(int button) { return mouse[button]; }
-        public static bool GetMouseButtonDown(int button) { return mouseDown[button]; }
-        public static bool GetMouseButtonUp(int button) { return mouseUp[button]; }
+        public static bool GetMouseButton(int button) { return false; }
+        public static bool GetMouseButtonDown(int button) { return false; }
+        public static bool GetMouseButtonUp(int button) { return false; }
         public static float GetAxis(string axisName)
         {
             if (axisName == "Horizontal") return (GetKey(KeyCode.RightArrow) ? 1 : 0) - (GetKey(KeyCode.LeftArrow) ? 1 : 0);

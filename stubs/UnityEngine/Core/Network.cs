@@ -52,13 +52,7 @@ namespace UnityEngine
         public void RPC(string name, RPCMode mode, params object[] args)
         {
             bool self = mode == RPCMode.All || mode == RPCMode.AllBuffered || (mode == RPCMode.Server && Network.isServer);
-            if (!self) return;
-            foreach (MonoBehaviour b in gameObject.components.OfType<MonoBehaviour>().ToList())
-            {
-                var m = b.GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
-                    .FirstOrDefault(x => x.Name == name && x.GetParameters().Length == args.Length);
-                if (m != null) { object r = m.Invoke(b, args); if (r is System.Collections.IEnumerator e) b.StartCoroutine(e); }
-            }
+            if (self) Engine.Send(gameObject, name, args.Length > 0 ? args[0] : null, args.Length > 0);
         }
     }
 }

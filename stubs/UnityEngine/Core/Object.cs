@@ -52,16 +52,16 @@ namespace UnityEngine
         }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Copy(original, parent, null); }
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Copy(original, go => go.transform.SetParent(parent, worldPositionStays)); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            Object copy = Copy(original, null, go => { go.transform.position = position; go.transform.rotation = rotation; });
+            Object copy = Copy(original, go => { go.transform.position = position; go.transform.rotation = rotation; });
             return copy;
         }
-        public static Object Instantiate(Object original) { return Copy(original, null, null); }
+        public static Object Instantiate(Object original) { return Copy(original, null); }
 
-        static Object Copy(Object original, Transform parent, Action<GameObject> place)
+        static Object Copy(Object original, Action<GameObject> place)
         {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
@@ -71,7 +71,6 @@ namespace UnityEngine
             copy.name = src.name + "(Clone)";
             foreach (var pair in map.ToList())
                 if (pair.Key is Component c && !(c is Transform)) Engine.CopyFields(c, (Component)pair.Value, map);
-            if (parent != null) copy.transform.SetParent(parent, false);
             place?.Invoke(copy);
             Engine.Register(copy);
             Engine.Activate(copy);

@@ -63,13 +63,10 @@ namespace UnityEngine
         public Collider collider { get; set; }
     }
 
-    public enum ForceMode { Force, Impulse, VelocityChange }
-
     public class Rigidbody : Component
     {
-        Vector3 force, torque;
+        Vector3 force;
         public Vector3 velocity { get; set; }
-        public Vector3 angularVelocity { get; set; }
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
         public float angularDrag { get; set; } = 0.05f;
@@ -79,28 +76,17 @@ namespace UnityEngine
         public bool isKinematic { get; set; }
         public Vector3 centerOfMass { get; set; }
 
-        public void AddForce(Vector3 f, ForceMode mode = ForceMode.Force) { Add(ref force, f, mode); }
+        public void AddForce(Vector3 f) { force += f / mass; }
         public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
-        public void AddRelativeForce(Vector3 f, ForceMode mode = ForceMode.Force) { AddForce(transform.TransformDirection(f), mode); }
-        void Add(ref Vector3 acc, Vector3 f, ForceMode mode)
-        {
-            if (mode == ForceMode.Impulse) velocity += f / mass;
-            else if (mode == ForceMode.VelocityChange) velocity += f;
-            else acc += mode == ForceMode.Force ? f / mass : f;
-        }
+        public void AddRelativeForce(Vector3 f) { AddForce(transform.TransformDirection(f)); }
 
         internal void Integrate(float dt, List<Collider> cols)
         {
-            if (isKinematic) { force = torque = Vector3.zero; return; }
+            if (isKinematic) { force = Vector3.zero; return; }
             velocity += (force + (useGravity ? Physics.gravity : Vector3.zero)) * dt;
             velocity *= 1f / (1f + drag * dt);
-            angularVelocity += torque * dt;
-            angularVelocity *= 1f / (1f + angularDrag * dt);
-            if (angularVelocity.magnitude > maxAngularVelocity) angularVelocity = angularVelocity.normalized * maxAngularVelocity;
-            force = torque = Vector3.zero;
+            force = Vector3.zero;
             transform.position += velocity * dt;
-            if (angularVelocity != Vector3.zero)
-                transform.rotation = Quaternion.AngleAxis(angularVelocity.magnitude * dt * Mathf.Rad2Deg, angularVelocity) * transform.rotation;
             Collide(cols);
         }
 

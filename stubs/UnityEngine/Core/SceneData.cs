@@ -14,7 +14,6 @@ namespace UnityEngine
         static readonly Dictionary<string, string> alias = new Dictionary<string, string>();
         static readonly Dictionary<string, List<JsonElement>> objects = new Dictionary<string, List<JsonElement>>(), prefabList = new Dictionary<string, List<JsonElement>>();
         static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
-        static readonly HashSet<(Component, string)> kept = new HashSet<(Component, string)>();
 
         // Every Scenes/*.json adds its objects to the scenes and prefabs it names.
         static void Load()
@@ -66,8 +65,8 @@ namespace UnityEngine
         {
             var made = new Dictionary<string, GameObject>();
             var roots = new List<GameObject>();
-            var entries = list;
-            foreach (JsonElement e in entries)
+            var kept = new HashSet<(Component, string)>();
+            foreach (JsonElement e in list)
             {
                 GameObject go = Node(e.GetProperty("path").GetString(), made, roots, asset);
                 if (e.TryGetProperty("add", out JsonElement add))
@@ -75,8 +74,7 @@ namespace UnityEngine
                     {
                         Type type = Engine.FindType(t.GetString());
                         if (type == null) throw new Exception("Scenes/*.json: no type " + t.GetString());
-                        var c = (Component)Activator.CreateInstance(type, true);
-                        c.gameObject = go; InitSerialized(c); go.components.Add(c);
+                        Engine.AddComponent(go, type);
                     }
                 if (e.TryGetProperty("tag", out JsonElement tag)) go.tag = tag.GetString();
                 if (e.TryGetProperty("layer", out JsonElement layer)) go.layer = layer.GetInt32();
@@ -85,7 +83,7 @@ namespace UnityEngine
                 if (e.TryGetProperty("rot", out JsonElement rot)) go.transform.localEulerAngles = (Vector3)Value(rot, typeof(Vector3), made, roots);
                 if (e.TryGetProperty("scale", out JsonElement sc)) go.transform.localScale = (Vector3)Value(sc, typeof(Vector3), made, roots);
             }
-            foreach (JsonElement e in entries)
+            foreach (JsonElement e in list)
             {
                 GameObject go = made[e.GetProperty("path").GetString()];
                 if (e.TryGetProperty("set", out JsonElement set))
@@ -110,7 +108,7 @@ namespace UnityEngine
                 }
             }
             foreach (GameObject go in made.Values.ToList())
-                foreach (Component c in go.components.ToList()) Fill(c, made.Values, 0);
+                foreach (Component c in go.components.ToList()) Fill(c, made.Values, kept, 0);
             return roots.ToArray();
         }
 
@@ -196,7 +194,7 @@ namespace UnityEngine
         }
 
         /// <summary>Fills each serialized reference still null with a blank placeholder.</summary>
-        static void Fill(Component c, IEnumerable<GameObject> tree, int depth)
+        static void Fill(Component c, IEnumerable<GameObject> tree, HashSet<(Component, string)> kept, int depth)
         {
             foreach (FieldInfo f in Serialized(c.GetType()))
             {
@@ -207,13 +205,13 @@ namespace UnityEngine
                 {
                     var a = (Array)v;
                     for (int i = 0; a != null && i < a.Length; i++)
-                        if (a.GetValue(i) == null) a.SetValue(Placeholder(c, f.Name + i, t.GetElementType(), tree, depth), i);
+                        if (a.GetValue(i) == null) a.SetValue(Placeholder(c, f.Name + i, t.GetElementType(), tree, kept, depth), i);
                 }
-                else if (typeof(Object).IsAssignableFrom(t) && v == null) f.SetValue(c, Placeholder(c, f.Name, t, tree, depth));
+                else if (typeof(Object).IsAssignableFrom(t) && v == null) f.SetValue(c, Placeholder(c, f.Name, t, tree, kept, depth));
             }
         }
 
-        static Object Placeholder(Component owner, string name, Type type, IEnumerable<GameObject> tree, int depth)
+        static Object Placeholder(Component owner, string name, Type type, IEnumerable<GameObject> tree, HashSet<(Component, string)> kept, int depth)
         {
             if (typeof(Component).IsAssignableFrom(type) && type.Assembly != typeof(Object).Assembly)
             {
@@ -227,9 +225,8 @@ namespace UnityEngine
                 go.transform.SetParent(owner.transform, false);
                 if (type == typeof(GameObject)) return go;
                 if (type == typeof(Transform) || type == typeof(RectTransform)) return go.transform;
-                var c = (Component)Activator.CreateInstance(type, true);
-                c.gameObject = go; InitSerialized(c); go.components.Add(c);
-                if (depth < 2) Fill(c, tree, depth + 1);
+                Component c = Engine.AddComponent(go, type);
+                if (depth < 2) Fill(c, tree, kept, depth + 1);
                 return c;
             }
             return Blank(type, name);

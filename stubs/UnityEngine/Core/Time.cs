@@ -8,7 +8,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float smoothDeltaTime { get { return deltaTime; } }
         public static float unscaledDeltaTime { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static float timeSinceLevelLoad { get { return time - levelLoaded; } }
         public static float timeScale { get; set; } = 1f;
@@ -19,7 +18,6 @@ namespace UnityEngine
         {
             frameCount++;
             unscaledDeltaTime = frame;
-            unscaledTime += frame;
             realtimeSinceStartup += frame;
             deltaTime = frame * timeScale;
             time += deltaTime;
