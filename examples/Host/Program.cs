@@ -5,6 +5,8 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
 
 public static class Program
 {
@@ -12,15 +14,17 @@ public static class Program
     {
         Engine.Start();
         string line;
-        while (!Engine.quitRequested && (line = Console.ReadLine()) != null)
-        {
-            string[] w = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
-            if (w.Length == 0) continue;
-            Console.WriteLine("> " + line.Trim());
-            try { Run(w); }
-            catch (Exception e) { Console.WriteLine("! " + (e.InnerException ?? e).Message); }
-        }
+        while (!Engine.quitRequested && (line = Console.ReadLine()) != null) Line(line);
         PlayerPrefs.Save();
+    }
+
+    public static void Line(string line)
+    {
+        string[] w = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+        if (w.Length == 0) return;
+        Console.WriteLine("> " + line.Trim());
+        try { Run(w); }
+        catch (Exception e) { Console.WriteLine("! " + (e.InnerException ?? e).Message); }
     }
 
     static void Run(string[] w)
@@ -28,7 +32,7 @@ public static class Program
         switch (w[0])
         {
             case "wait": Engine.RunSeconds(float.Parse(w[1], CultureInfo.InvariantCulture)); break;
-            case "tap": Tap(w[1], w.Length > 2 ? w[2] : null); Engine.Frame(); break;
+            case "tap": if (Tap(w[1], w.Length > 2 ? w[2] : null)) Engine.Frame(); break;
             case "key": Input.Press(Key(w[1])); Engine.Frame(); Input.Release(Key(w[1])); Engine.Frame(); break;
             case "hold": Input.Press(Key(w[1])); break;
             case "release": Input.Release(Key(w[1])); break;
@@ -41,15 +45,33 @@ public static class Program
 
     static KeyCode Key(string name) { return (KeyCode)Enum.Parse(typeof(KeyCode), name, true); }
 
-    static void Tap(string target, string arg)
+    // Presses an active button wired to Type.Method with that argument, as the player's tap does; a button that takes no
+    // argument is picked by a text it shows. A slider or an input field wired to it takes arg as its new value.
+    static bool Tap(string target, string arg)
     {
-        int dot = target.LastIndexOf('.');
-        Type type = typeof(StateMachine).Assembly.GetType(target.Substring(0, dot));
-        Component c = type == null ? null : UnityEngine.Object.FindObjectsOfType(type).Cast<Component>().FirstOrDefault();
-        if (c == null) { Console.WriteLine("! no active " + target.Substring(0, dot)); return; }
-        MethodInfo m = type.GetMethods().First(x => x.Name == target.Substring(dot + 1) && x.GetParameters().Length == (arg == null ? 0 : 1));
-        object[] args = arg == null ? new object[0] : new[] { Convert.ChangeType(arg, m.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
-        if (m.Invoke(c, args) is IEnumerator e) ((MonoBehaviour)c).StartCoroutine(e);
+        foreach (Selectable s in Engine.Live().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Selectable>()).Where(s => s.IsInteractable()))
+        {
+            UnityEventBase e = s is Button b ? b.onClick : s is Slider sl ? sl.onValueChanged : (s as InputField)?.onEndEdit;
+            for (int i = 0; e != null && i < e.GetPersistentEventCount(); i++)
+            {
+                if (e.GetPersistentTarget(i).GetType().Name + "." + e.GetPersistentMethodName(i) != target) continue;
+                string fixedArg = e.GetPersistentArgument(i);
+                if (s is Button button && (fixedArg == arg || fixedArg == null && Texts(s.gameObject).Contains(arg))) button.onClick.Invoke();
+                else if (s is Slider slider && arg != null) slider.value = float.Parse(arg, CultureInfo.InvariantCulture);
+                else if (s is InputField field && arg != null) { field.text = arg; field.onEndEdit.Invoke(arg); }
+                else continue;
+                return true;
+            }
+        }
+        Console.WriteLine("! no button for " + target + (arg == null ? "" : " " + arg));
+        return false;
+    }
+
+    // The texts shown on an object and its active children.
+    static string[] Texts(GameObject go)
+    {
+        return go.GetComponentsInChildren<Behaviour>().Where(c => c.enabled && c.gameObject.activeInHierarchy)
+            .Select(c => c.GetType().GetProperty("text", typeof(string))?.GetValue(c) as string).Where(t => !string.IsNullOrEmpty(t)).ToArray();
     }
 
     static string PathOf(Transform t) { return t.parent == null ? "/" + t.name : PathOf(t.parent) + "/" + t.name; }

@@ -93,13 +93,14 @@ public class CareerTests
         {
             string out1 = play.Run(Career("tap CareerCarSelectState.TapSelect", "wait 2", "tap CareerCarSelectState.TapUpgradeStat 3",
                 "tap CareerCarSelectState.TapUpgradeStat 3", "show", "tap CareerCarSelectState.TapCars", "wait 1",
-                "tap CareerCarSelectState.TapPopupConfirm", "wait 1", "prefs", "tap MenuLogic.ResetAllCarStats", "prefs"));
+                "tap CareerCarSelectState.TapPopupConfirm", "wait 1", "prefs"));
             Assert.Contains("Garage/Speed: MAXED", out1);
             Assert.Contains("\"CareerCash\":12000,", out1);
             Assert.Contains("\"car1Speed\":5", out1);
             Assert.Contains("Social.ReportProgress Tuner 100", out1);
-            Assert.Contains("\"car1Speed\":0", out1);
-            Assert.DoesNotContain("car0Speed", out1);
+            string reset = play.RunHere("wait 5", (Action)(() => MenuLogic.Instance.ResetAllCarStats()), "prefs");
+            Assert.Contains("\"car1Speed\":0", reset);
+            Assert.DoesNotContain("car0Speed", reset);
         }
     }
 
@@ -142,7 +143,7 @@ public class CareerTests
         {
             string out1 = play.Run(Career("tap CareerCarSelectState.TapNext", "wait 2", "tap ExtendedAdState.TapSkip", "wait 1",
                 "tap ChampionshipSelectState.TapChampionship 0", "wait 2", "tap CupSelectState.TapRight", "show", "tap CupSelectState.TapLeft", "show",
-                "tap MenuLogic.LaunchCupTrack 1", "wait 2", "show", "tap CupSelectPane.TapCup", "wait 3", "show"));
+                "tap CupSelectPane.TapCup", "wait 3", "show"));
             Assert.Contains("PageNo: Page 2/30", out1);
             Assert.Contains("CupTitle: Beginner Cup", out1);
             Assert.Contains("Cup0/PrizeAmount: $200", out1);

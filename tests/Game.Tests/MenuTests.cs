@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -86,7 +87,7 @@ public class MenuTests
         using (var play = new Play())
         {
             string o = play.Run("wait 5", "tap MainMenuState.Facebook", "wait 1", "tap FacebookState.ToggleLogin", "show",
-                "tap FacebookState.Like", "wait 1", "tap GenericPopup.TapButton", "wait 1", "tap FacebookState.InviteToGame", "wait 1", "show",
+                "tap FacebookState.Like", "wait 1", "tap GenericPopup.TapButton", "wait 1", "tap FacebookState.SetupPanel 1", "tap FacebookState.InviteToGame", "wait 1", "show",
                 "tap GenericPopup.TapButton", "tap FacebookState.TapMenu", "wait 1", "tap MainMenuState.TapTwitter", "wait 1",
                 "tap GenericPopup.TapButton", "wait 1", "show", "prefs");
             Assert.Contains("Facebook: not available", o);
@@ -103,7 +104,7 @@ public class MenuTests
     {
         using (var play = new Play())
         {
-            string o = play.Run("wait 5", "tap MenuLogic.ShowCredits", "wait 3", "show", "wait 55", "show", "wait 10", "show", "prefs");
+            string o = play.RunHere("wait 5", (Action)(() => MenuLogic.Instance.ShowCredits()), "wait 3", "show", "wait 55", "show", "wait 10", "show", "prefs");
             Assert.Equal("Track_Credits,Track_Credits,MainMenu", Shown(o, "scene: (\\w+)"));
             Assert.EndsWith("MainMenu", Shown(o));
             Assert.Contains("Credits = 1", o);

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -5,21 +6,25 @@ using Xunit;
 
 public class MultiplayerTests
 {
-    static readonly string[] Host = { "tap MultiplayerState.TappedWifi", "wait 1", "tap MultiplayerState.TappedHost", "wait 1" };
-    static readonly string[] Race = Host.Concat(new[] { "tap MultiplayerState.TapReady", "tap MultiplayerState.StartGame", "wait 15" }).ToArray();
+    static readonly object[] Host = { "tap MultiplayerState.TappedWifi", "wait 1", "tap MultiplayerState.TappedHost", "wait 1" };
+    static readonly object[] Race = Host.Concat(new[] { "tap MultiplayerState.TapReady", "tap MultiplayerState.StartGame", "wait 15" }).ToArray();
 
-    // Opens multiplayer with this saved name, plays the lines; the result is split at each "show".
-    static string[] MpAs(string name, params string[] lines)
+    // Opens multiplayer with this saved name, plays the steps (in this process where one is the test's own call); the
+    // result is split at each "show".
+    static string[] MpAs(string name, params object[] steps)
     {
         using (var play = new Play())
         {
             File.WriteAllText(Path.Combine(play.Data, "prefs.json"), "{\"playerName\": \"" + name + "\"}");
-            return play.Run(new[] { "wait 5", "tap MainMenuState.Multiplayer", "wait 2" }.Concat(lines).Concat(new[] { "show", "quit" }).ToArray())
-                .Split("> show");
+            object[] all = new object[] { "wait 5", "tap MainMenuState.Multiplayer", "wait 2" }.Concat(steps).Concat(new[] { "show", "quit" }).ToArray();
+            return (steps.Any(s => s is Action) ? play.RunHere(all) : play.Run(all.Cast<string>().ToArray())).Split("> show");
         }
     }
 
-    static string[] Mp(params string[] lines) { return MpAs("Tester", lines); }
+    static string[] Mp(params object[] steps) { return MpAs("Tester", steps); }
+
+    // What another peer's game sends to this one's script.
+    static Action Peer<T>(Action<T> message) where T : UnityEngine.Object { return () => message(UnityEngine.Object.FindObjectOfType<T>()); }
 
     [Fact]
     public void OpensWithTheSavedNameInTheNameField()
@@ -32,7 +37,7 @@ public class MultiplayerTests
     [Fact]
     public void SavingANameTheFilterFlagsSavesPlayer()
     {
-        string[] o = MpAs("Bloody Fool", "tap MultiplayerState.SaveName x", "prefs");
+        string[] o = Mp("tap MultiplayerState.SaveName Bloody Fool", "prefs");
         Assert.Contains("playerName = Player", o[0]);
         Assert.Contains("ChooseConnection/Name: Player", o[1]);
     }
@@ -53,10 +58,10 @@ public class MultiplayerTests
     [Fact]
     public void TheLobbyTakesTheOthersSettingsAndPlayersAndWaitsForThemToBeReady()
     {
-        string[] o = Mp(Host.Concat(new[] {
-            "tap MultiplayerGUI.RecieveRaceInfoNetworkMessage 4;2;7", "tap MultiplayerGUI.RecieveRaceInfoNetworkMessage 40;0;3",
-            "tap MultiplayerGUI.RecievePlayerInfoNetworkMessage 10.0.0.2;Guest;1;2;False;g",
-            "tap MultiplayerGUI.RecievePlayerInfoNetworkMessage 10.0.0.2;Guest2;1;2;False;g",
+        string[] o = Mp(Host.Concat(new object[] {
+            Peer<MultiplayerGUI>(g => g.RecieveRaceInfoNetworkMessage("4;2;7")), Peer<MultiplayerGUI>(g => g.RecieveRaceInfoNetworkMessage("40;0;3")),
+            Peer<MultiplayerGUI>(g => g.RecievePlayerInfoNetworkMessage("10.0.0.2;Guest;1;2;False;g")),
+            Peer<MultiplayerGUI>(g => g.RecievePlayerInfoNetworkMessage("10.0.0.2;Guest2;1;2;False;g")),
             "tap MultiplayerState.TapReady", "tap MultiplayerState.StartGame", "wait 3" }).ToArray());
         Assert.Contains("MatchSettings/Track: Desert (Night)", o[1]);
         Assert.Contains("MatchSettings/Laps: x7", o[1]);
@@ -75,13 +80,11 @@ public class MultiplayerTests
     }
 
     [Fact]
-    public void BluetoothAndOnlineSayTheyAreNotAvailable()
+    public void BluetoothCannotBePressedAndOnlineSaysItIsNotAvailable()
     {
-        string[] o = Mp("tap MultiplayerState.TappedBluetooth", "show", "tap MultiplayerState.TappedBack", "tap MultiplayerState.TappedOnline",
-            "wait 11", "show", "tap MultiplayerState.TappedBack", "tap MultiplayerState.TappedInvite", "tap MultiplayerState.TappedGameService");
-        Assert.Contains("Error/Text: Network not available.", o[1]);
-        Assert.Contains("Error/Text: Couldn't configure online.", o[2]);
-        Assert.Contains("Error/Text: Network not available.", o[3]);
+        string[] o = Mp("tap MultiplayerState.TappedBluetooth", "tap MultiplayerState.TappedOnline", "wait 11");
+        Assert.Contains("! no button for MultiplayerState.TappedBluetooth", o[0]);
+        Assert.Contains("Error/Text: Couldn't configure online.", o[1]);
     }
 
     [Fact]
@@ -98,9 +101,10 @@ public class MultiplayerTests
     [Fact]
     public void AnotherPlayersCarLeavesTheRaceOnceWhenTheyDisconnect()
     {
-        string[] o = Mp(Host.Concat(new[] { "tap MultiplayerGUI.RecievePlayerInfoNetworkMessage 10.0.0.2;Guest;1;2;True;g",
-            "tap MultiplayerState.TapReady", "tap MultiplayerState.StartGame", "wait 5", "tap GlobalEventController.RecieveLevelWasLoadedForPlayer 10.0.0.2",
-            "wait 5", "show", "tap GlobalEventController.OnNetServerPlayerDisconnected 10.0.0.2", "tap GlobalEventController.OnNetServerPlayerDisconnected 10.0.0.2" }).ToArray());
+        Action left = Peer<GlobalEventController>(g => g.OnNetServerPlayerDisconnected("10.0.0.2"));
+        string[] o = Mp(Host.Concat(new object[] { Peer<MultiplayerGUI>(g => g.RecievePlayerInfoNetworkMessage("10.0.0.2;Guest;1;2;True;g")),
+            "tap MultiplayerState.TapReady", "tap MultiplayerState.StartGame", "wait 5", Peer<GlobalEventController>(g => g.RecieveLevelWasLoadedForPlayer("10.0.0.2")),
+            "wait 5", "show", left, left }).ToArray());
         Assert.Contains("---- Adding network controller", o[0]);
         Assert.Contains("/MPNameText1: Guest", o[1]);
         Assert.Single(Regex.Matches(o[1], "car disconnected"));
@@ -110,14 +114,14 @@ public class MultiplayerTests
     [Fact]
     public void LeavingClosesTheSessionAndGoesBackToTheMenuOrTheLobby()
     {
-        string[] lobby = Mp(Host.Concat(new[] { "show", "tap MultiplayerState.TappedBack", "tap MultiplayerState.TappedBack", "wait 2" }).ToArray());
+        string[] lobby = Mp(Host.Concat(new[] { "show", "tap MultiplayerState.TappedBack", "key Escape", "wait 2" }).ToArray());
         Assert.Contains("NetService.CloseSession", lobby[1]);
         Assert.Contains("state: MainMenuState", lobby[2]);
         string[] pause = Mp(Race.Concat(new[] { "key Escape", "show", "tap PauseState.TapExit", "wait 5" }).ToArray());
         Assert.Contains("state: PauseState", pause[1]);
         Assert.Contains("NetService.CloseSession", pause[1]);
         Assert.Contains("state: MainMenuState", pause[2]);
-        string again = Mp(Race.Concat(new[] { "tap GlobalEventController.MPallQuit x", "wait 5" }).ToArray())[1];
+        string again = Mp(Race.Concat(new object[] { Peer<GlobalEventController>(g => g.MPallQuit("x")), "wait 5" }).ToArray())[1];
         Assert.Contains("state: MultiplayerState", again);
         Assert.Contains("Player0/Name: Tester", again);
     }

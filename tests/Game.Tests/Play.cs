@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -30,5 +32,23 @@ public class Play : IDisposable
         }
     }
 
-    public string Prefs { get { return File.ReadAllText(Path.Combine(Data, "prefs.json")); } }
+    // The same lines in this process, so that a step can be the test's own call: what another peer's game sends,
+    // or what no button on the game's screens calls.
+    public string RunHere(params object[] steps)
+    {
+        Application.persistentDataPath = Data;
+        foreach (GameObject left in Engine.Live().ToList()) UnityEngine.Object.DestroyImmediate(left);
+        Engine.quitRequested = false;
+        TextWriter was = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            Engine.Start();
+            foreach (object step in steps)
+                if (step is Action call) call(); else Program.Line((string)step);
+        }
+        finally { Console.SetOut(was); }
+        return log.ToString();
+    }
 }

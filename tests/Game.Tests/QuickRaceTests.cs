@@ -26,7 +26,7 @@ public class QuickRaceTests
         string o = Run("{}", "{}", "tap QuickRaceCarState.Right", "tap QuickRaceCarState.Right", "show",
             "tap QuickRaceCarState.Right", "tap QuickRaceCarState.Right", "show", "tap QuickRaceCarState.Select", "wait 1", "show",
             "tap QuickRaceCarState.Left", "tap QuickRaceCarState.Left", "tap QuickRaceCarState.Paint", "tap QuickRaceCarState.Select", "wait 1",
-            "show", "prefs", "quit");
+            "show", "key Escape", "wait 1", "show", "key Escape", "wait 1", "show", "prefs", "quit");
         Assert.Contains("state: TutorialState", Show(o, 0));
         Assert.Contains("state: QuickRaceCarState", Show(o, 1));
         Assert.DoesNotContain("UnlockText", Show(o, 1));
@@ -34,6 +34,8 @@ public class QuickRaceTests
         Assert.Contains("state: QuickRaceCarState", Show(o, 3));
         Assert.Contains("Analytics: Quickrace:Car:Pickup-Skin2", o);
         Assert.Contains("state: QuickRaceTrackState", Show(o, 4));
+        Assert.Contains("state: QuickRaceCarState", Show(o, 5));
+        Assert.Contains("state: MainMenuState", Show(o, 6));
         Assert.Contains("car_2_presentSkin = 2", o);
         Assert.Contains("tutorialQuickrace = 1", o);
     }

@@ -68,7 +68,7 @@ public class RaceTests
         Assert.Contains("state: none", Show(o, 0));
         Assert.Contains("state: PauseState", Show(o, 1));
         Assert.DoesNotContain("Reset Car", Between(o, "key Return", "tap PauseState.TapResume"));
-        Assert.Contains("autoAccelToggle: OFF", Show(o, 2));
+        Assert.Contains("Controls/AutoAccel: OFF", Show(o, 2));
         Assert.Contains("Reset Car", Between(o, "tap PauseState.TapResume", "key Escape"));
         Assert.Contains("state: PauseState", Show(o, 3));
         Assert.Contains("scene: Track1\nstate: none", Show(o, 4));

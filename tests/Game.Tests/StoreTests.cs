@@ -58,9 +58,11 @@ public class StoreTests : IClassFixture<StoreTests.InStore>
     [Fact]
     public void UnpaidPurchaseFailsGrantsNothingAndCanBeTriedAgain()
     {
-        string o = Store(Cash500, "tap ProductBtn.Purchase", "tap ProductBtn.Purchase");
+        string o = Store(Cash500, "tap ProductBtn.Purchase", "tap ProductBtn.Purchase", "tap StoreState.FakePurchase", "wait 3",
+            "tap StoreState.AddCash 1000000", "tap StoreState.UnlockCars true");
         Assert.Equal(2, o.Split('\n').Count(l => l == "Purchasing: doubleprize not paid"));
         Assert.Contains("Feedback: Purchase Failed - PaymentDeclined", o);
+        Assert.Equal(3, o.Split('\n').Count(l => l.StartsWith("! no button for StoreState.")));
         Assert.Contains(Unchanged, o);
     }
 
@@ -96,7 +98,7 @@ public class StoreTests : IClassFixture<StoreTests.InStore>
     [Fact]
     public void RestoreWithNothingPaidSaysSoAndGrantsNothing()
     {
-        string o = Store(Cash500, "tap StoreState.RestorePurchases");
+        string o = Store(Cash500, "tap ProductBtn.Purchase Restore Purchases");
         Assert.Contains("Feedback: No Products To Restore", o);
         Assert.Contains(Unchanged, o);
     }
@@ -104,7 +106,8 @@ public class StoreTests : IClassFixture<StoreTests.InStore>
     [Fact]
     public void BackReturnsToWhereTheStoreWasOpened()
     {
-        string o = Store(Cash500, "tap StoreState.Back", "wait 1", "show", "tap CareerCarSelectState.TapCash", "wait 1", "tap StoreState.Back", "wait 1", "show",
+        string o = Store(Cash500, "key Escape", "wait 1", "show", "tap MainMenuState.Career", "wait 3", "tap TutorialState.TapOkay", "wait 1",
+            "tap CareerCarSelectState.TapCash", "wait 1", "tap StoreState.Back", "wait 1", "show",
             "tap CareerCarSelectState.TapNext", "wait 4", "tap ExtendedAdState.TapStore", "wait 1", "tap StoreState.Back", "wait 1");
         Assert.Equal(new[] { "state: MainMenuState", "state: CareerCarSelectState", "state: ExtendedAdState" }, o.Split('\n').Where(l => l.StartsWith("state: ")));
     }

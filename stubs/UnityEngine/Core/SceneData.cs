@@ -96,20 +96,26 @@ namespace UnityEngine
                         if (m is FieldInfo f) { f.SetValue(c, Value(p.Value, f.FieldType, made, roots)); kept.Add((c, f.Name)); }
                         else ((PropertyInfo)m).SetValue(c, Value(p.Value, ((PropertyInfo)m).PropertyType, made, roots));
                     }
-                if (e.TryGetProperty("click", out JsonElement click))
-                {
-                    string[] tm = click.GetString().Split('.');
-                    Type target = Engine.FindType(tm[0]);
-                    go.GetComponent<UI.Button>().onClick.AddListener(() =>
-                    {
-                        Object o = Object.FindObjectOfType(target);
-                        if (o != null) Engine.Call((Component)o, tm[1]);
-                    });
-                }
+                if (e.TryGetProperty("click", out JsonElement click)) Wire(go, click.GetString(), made.Values);
             }
             foreach (GameObject go in made.Values.ToList())
                 foreach (Component c in go.components.ToList()) Fill(c, made.Values, kept, 0);
             return roots.ToArray();
+        }
+
+        // "Type.Method [argument]": the On Click (a slider's On Value Changed, an input field's On End Edit) that the
+        // inspector wires to that script in the same tree, the nearest one above the control first.
+        static void Wire(GameObject go, string call, IEnumerable<GameObject> tree)
+        {
+            string[] w = call.Split(' ', 2), tm = w[0].Split('.');
+            Type type = Engine.FindType(tm[0]);
+            Component target = null;
+            for (Transform t = go.transform; t != null && target == null; t = t.parent) target = t.GetComponent(type);
+            target = target ?? tree.Select(g => g.GetComponent(type)).FirstOrDefault(c => c != null);
+            if (target == null || type.GetMethod(tm[1]) == null) throw new Exception("Scenes/*.json: no " + w[0] + " for " + go.name);
+            Events.UnityEventBase e = (Events.UnityEventBase)go.GetComponent<UI.Button>()?.onClick ?? (Events.UnityEventBase)go.GetComponent<UI.Slider>()?.onValueChanged
+                ?? go.GetComponent<UI.InputField>().onEndEdit;
+            e.persistent.Add(new Events.PersistentCall { target = target, method = tm[1], argument = w.Length > 1 ? w[1] : null });
         }
 
         static GameObject Node(string path, Dictionary<string, GameObject> made, List<GameObject> roots, bool asset)

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI's Selectable, Button, Slider, InputField and ScrollRect (plain: values are kept; the host presses buttons through onClick).
+// Stand-in for UnityEngine.UI's Selectable, Button, Slider, InputField and ScrollRect (plain: values are kept; the host presses buttons through onClick, moves sliders and ends edits).
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -26,12 +26,20 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public float value { get; set; }
+        float current;
+        public UnityEvent<float> onValueChanged = new UnityEvent<float>();
+
+        public float value
+        {
+            get { return current; }
+            set { if (current == value) return; current = value; onValueChanged.Invoke(value); }
+        }
     }
 
     public class InputField : Selectable
     {
         public string text { get; set; } = "";
+        public UnityEvent<string> onEndEdit = new UnityEvent<string>();
     }
 
     public class ScrollRect : UIBehaviour
