@@ -48,7 +48,7 @@ public class Play : IDisposable
             foreach (object step in steps)
                 if (step is Action call) call(); else Program.Line((string)step);
         }
-        finally { Console.SetOut(was); }
+        finally { Console.SetOut(was); Engine.quitRequested = false; }
         return log.ToString();
     }
 }
