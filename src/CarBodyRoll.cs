@@ -9,7 +9,6 @@ public class CarBodyRoll : MonoBehaviour
 	public float maxRoll = 8;
 	public float rollSpeed = 6;
 	public float minDriftSpeed = 1;
-	public float rideHeight;
 	public float rollScale = 1;
 
 	private Rigidbody body;
@@ -29,7 +28,6 @@ public class CarBodyRoll : MonoBehaviour
 	// The body sits higher along the car's up axis, which is local forward on these models.
 	public virtual void setRideHeight(float height)
 	{
-		rideHeight = height;
 		carBody.localPosition = bodyPosition + Vector3.forward * height;
 	}
 

@@ -6,7 +6,6 @@ public class LerpBetween : MonoBehaviour
 	public Vector3 hiddenOffset = new Vector3(0, -1000, 0);
 	public Vector3 hiddenScale = Vector3.one;
 	public float lerpTime = 0.3f;
-	public bool unscaledTime;
 	public bool hidden;
 
 	private bool captured;
@@ -58,8 +57,7 @@ public class LerpBetween : MonoBehaviour
 	{
 		if (progress >= 1)
 			return;
-		float dt = unscaledTime ? Time.unscaledDeltaTime : Time.deltaTime;
-		progress = (lerpTime > 0) ? Mathf.Min(1, progress + dt / lerpTime) : 1;
+		progress = (lerpTime > 0) ? Mathf.Min(1, progress + Time.deltaTime / lerpTime) : 1;
 		Apply(Mathf.SmoothStep(0, 1, progress));
 	}
 

@@ -5,7 +5,6 @@ public class LerpCanvasGroup : MonoBehaviour
 {
 	public CanvasGroup group;
 	public float fadeTime = 0.25f;
-	public bool unscaledTime;
 	public bool visible;
 
 	private bool fading;
@@ -36,7 +35,7 @@ public class LerpCanvasGroup : MonoBehaviour
 	{
 		if (!fading)
 			return;
-		float step = (unscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) / fadeTime;
+		float step = Time.deltaTime / fadeTime;
 		group.alpha = Mathf.Clamp(group.alpha + (visible ? step : -step), 0, 1);
 		fading = group.alpha != (visible ? 1 : 0);
 	}

@@ -382,6 +382,7 @@ public class ResultsState : State {
         {
             GameManager.fadeLoadingScreen(GameManager.race_Track);
             yield return new UnityEngine.WaitForSeconds(1f);
+            StateMachine.CloseState();
             UnityEngine.Application.LoadLevel(GameManager.levelFileNameString(GameManager.race_Track));
         }
     }

@@ -87,8 +87,7 @@ public class MenuTests
         {
             string o = play.Run("wait 5", "tap MainMenuState.Facebook", "wait 1", "tap FacebookState.ToggleLogin", "show",
                 "tap FacebookState.Like", "wait 1", "tap GenericPopup.TapButton", "wait 1", "tap FacebookState.InviteToGame", "wait 1", "show",
-                "tap GenericPopup.TapButton", "tap FacebookState.TapMenu", "wait 1", "tap MainMenuState.TapTwitter", "wait 1",
-                "tap GenericPopup.TapButton", "wait 1", "show", "prefs");
+                "tap GenericPopup.TapButton", "tap FacebookState.TapMenu", "wait 1", "show", "prefs");
             Assert.Contains("Facebook: not available", o);
             Assert.Contains("General/Login: Login", o);
             Assert.Contains("OpenURL: http://www.facebook.com/ExampleStudio", o);

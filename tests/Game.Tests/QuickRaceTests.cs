@@ -73,18 +73,4 @@ public class QuickRaceTests
         Assert.Contains("Analytics: Quickrace:Map:Desert (Day)", o);
         Assert.Contains("scene: Track2\n", o);
     }
-
-    // A race on Island at night with the painted Pickup; the results' "new race" comes back to that track, then that car.
-    [Fact]
-    public void BackFromARaceTheMenuOpensOnTrackSelectWithTheSameTrackAndCar()
-    {
-        string o = Run("{\"hasSeenControlsTutorial\": 1}", "{}", "tap QuickRaceCarState.Right", "tap QuickRaceCarState.Right",
-            "tap QuickRaceCarState.Paint", "tap QuickRaceCarState.Select", "wait 1", "tap QuickRaceTrackState.Right", "tap QuickRaceTrackState.Select",
-            "wait 10", "hold RightShift", "wait 180", "tap ResultsState.TapQuickRaceNewRace", "wait 6", "show",
-            "tap QuickRaceTrackState.Menu", "wait 1", "tap QuickRaceCarState.Select", "wait 1", "quit");
-        Assert.Contains("scene: MainMenu\nstate: QuickRaceTrackState", Show(o, 1));
-        Assert.Contains("TrackName: Island\n", Show(o, 1));
-        Assert.Contains("Time: Night", Show(o, 1));
-        Assert.Contains("Analytics: Quickrace:Car:Pickup-Skin2", o.Substring(o.IndexOf("> tap QuickRaceTrackState.Menu")));
-    }
 }

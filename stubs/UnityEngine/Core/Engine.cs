@@ -240,7 +240,7 @@ namespace UnityEngine
             foreach (GameObject r in roots) Activate(r);
             int index = Application.loadedLevel;
             foreach (MonoBehaviour b in Behaviours().ToList()) Call(b, "OnLevelWasLoaded", index, true);
-            SceneManagement.SceneManager.RaiseLoaded(name, index);
+            SceneManagement.SceneManager.RaiseLoaded(name);
         }
 
         internal static GameObject FindPath(string path, bool fromRoot)
