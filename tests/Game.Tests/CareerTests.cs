@@ -162,27 +162,23 @@ public class CareerTests
     [Fact]
     public void AfterARaceWonTheCupScreenPaysAndOpensTheNextRace()
     {
-        string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-        Application.persistentDataPath = data;
-        File.WriteAllText(Path.Combine(data, "user.json"), "{\"CareerCash\": 1000, \"WinningsMultiplier\": 2}");
-        try
+        using (var play = With("{\"CareerCash\": 1000, \"WinningsMultiplier\": 2}", "{}"))
         {
-            Engine.Start();
-            Engine.RunSeconds(5);
-            GameManager.game_Mode = gameMode.career;
-            GameManager.cupCurrentChampionship = 0;
-            GameManager.cupCurrentRace[0] = 0;
-            GameManager.cupRaceProgressNewRank[0][0] = 1;
-            GameManager.cupRaceWinnings = 100;
-            GameManager.mainMenu_LaunchAtCareerCupSelect = true;
-            Application.LoadLevel("Track_Empty");
-            Engine.RunSeconds(10);
+            play.RunHere("wait 5", (Action)(() =>
+            {
+                GameManager.game_Mode = gameMode.career;
+                GameManager.cupCurrentChampionship = 0;
+                GameManager.cupCurrentRace[0] = 0;
+                GameManager.cupRaceProgressNewRank[0][0] = 1;
+                GameManager.cupRaceWinnings = 100;
+                GameManager.mainMenu_LaunchAtCareerCupSelect = true;
+                Application.LoadLevel("Track_Empty");
+            }), "wait 10");
             Assert.Equal(typeof(CupSelectState), StateMachine.currentState.GetType());
             Assert.Equal(1200, GameStateAssistant.CareerCash);
             Assert.Equal(new[] { 1, 9, 0 }, GameStateAssistant.GetProgress(0)[..3]);
             Assert.True(CupSelectState.GetInstance().cupPanes[0].trophy.trophy.enabled);
             Assert.False(GameManager.quickraceTrackLocked[Math.Abs(GameManager.cupTrack[0][1]) - 1]);
         }
-        finally { Directory.Delete(data, true); }
     }
 }

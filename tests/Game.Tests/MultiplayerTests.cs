@@ -9,50 +9,44 @@ public class MultiplayerTests
     static readonly object[] Host = { "tap MultiplayerState.TappedWifi", "wait 1", "tap MultiplayerState.TappedHost", "wait 1" };
     static readonly object[] Race = Host.Concat(new[] { "tap MultiplayerState.TapReady", "tap MultiplayerState.StartGame", "wait 15" }).ToArray();
 
-    // Opens multiplayer with this saved name, plays the steps (in this process where one is the test's own call); the
-    // result is split at each "show".
-    static string[] MpAs(string name, params object[] steps)
+    // Opens multiplayer with the saved name Tester, plays the steps (in this process where one is the test's own call);
+    // the result is split at each "show".
+    static string[] Mp(params object[] steps)
     {
         using (var play = new Play())
         {
-            File.WriteAllText(Path.Combine(play.Data, "prefs.json"), "{\"playerName\": \"" + name + "\"}");
+            File.WriteAllText(Path.Combine(play.Data, "prefs.json"), "{\"playerName\": \"Tester\"}");
             object[] all = new object[] { "wait 5", "tap MainMenuState.Multiplayer", "wait 2" }.Concat(steps).Concat(new[] { "show", "quit" }).ToArray();
             return (steps.Any(s => s is Action) ? play.RunHere(all) : play.Run(all.Cast<string>().ToArray())).Split("> show");
         }
     }
 
-    static string[] Mp(params object[] steps) { return MpAs("Tester", steps); }
-
     // What another peer's game sends to this one's script.
     static Action Peer<T>(Action<T> message) where T : UnityEngine.Object { return () => message(UnityEngine.Object.FindObjectOfType<T>()); }
 
     [Fact]
-    public void OpensWithTheSavedNameInTheNameField()
+    public void OpensWithTheSavedNameAndANameTheFilterFlagsSavesPlayer()
     {
-        string o = Mp()[1];
-        Assert.Contains("state: MultiplayerState", o);
-        Assert.Contains("ChooseConnection/Name: Tester", o);
+        string[] o = Mp("show", "tap MultiplayerState.SaveName Bloody Fool", "prefs");
+        Assert.Contains("state: MultiplayerState", o[1]);
+        Assert.Contains("ChooseConnection/Name: Tester", o[1]);
+        Assert.Contains("playerName = Player", o[1]);
+        Assert.Contains("ChooseConnection/Name: Player", o[2]);
     }
 
     [Fact]
-    public void SavingANameTheFilterFlagsSavesPlayer()
+    public void WifiFindsNoGameHostingShowsTheLobbyAndItsSettingsChange()
     {
-        string[] o = Mp("tap MultiplayerState.SaveName Bloody Fool", "prefs");
-        Assert.Contains("playerName = Player", o[0]);
-        Assert.Contains("ChooseConnection/Name: Player", o[1]);
-    }
-
-    [Fact]
-    public void HostingShowsTheLobbyAndItsSettingsChange()
-    {
-        string[] o = Mp(Host.Concat(new[] { "show", "tap MultiplayerState.TrackArrowRight", "tap MultiplayerState.ToggleLaps" }).ToArray());
-        Assert.Contains("NetService.StartSession LocalNetwork as Server", o[0]);
-        Assert.Contains("MatchSettings/Track: Island (Day)", o[1]);
-        Assert.Contains("MatchSettings/Laps: x5", o[1]);
-        Assert.Contains("Player0/Name: Tester", o[1]);
-        Assert.DoesNotContain("Player1/", o[1]);
-        Assert.Contains("MatchSettings/Track: Island (Night)", o[2]);
-        Assert.Contains("MatchSettings/Laps: x1", o[2]);
+        string[] o = Mp("tap MultiplayerState.TappedWifi", "wait 3", "show", "tap MultiplayerState.TappedHost", "wait 1", "show",
+            "tap MultiplayerState.TrackArrowRight", "tap MultiplayerState.ToggleLaps");
+        Assert.Contains("Searching/Text: No game found, searching", o[1]);
+        Assert.Contains("NetService.StartSession LocalNetwork as Server", o[1]);
+        Assert.Contains("MatchSettings/Track: Island (Day)", o[2]);
+        Assert.Contains("MatchSettings/Laps: x5", o[2]);
+        Assert.Contains("Player0/Name: Tester", o[2]);
+        Assert.DoesNotContain("Player1/", o[2]);
+        Assert.Contains("MatchSettings/Track: Island (Night)", o[3]);
+        Assert.Contains("MatchSettings/Laps: x1", o[3]);
     }
 
     [Fact]
@@ -70,13 +64,6 @@ public class MultiplayerTests
         Assert.Contains("Player1/Status: Waiting...", o[1]);
         Assert.DoesNotContain("Player2/", o[1]);
         Assert.Contains("scene: MainMenu", o[1]);
-    }
-
-    [Fact]
-    public void JoiningOverWifiSaysNoGameWasFound()
-    {
-        string o = Mp("tap MultiplayerState.TappedWifi", "wait 3")[1];
-        Assert.Contains("Searching/Text: No game found, searching", o);
     }
 
     [Fact]

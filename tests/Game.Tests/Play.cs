@@ -32,8 +32,10 @@ public class Play : IDisposable
         }
     }
 
-    // The same lines in this process, so that a step can be the test's own call: what another peer's game sends,
-    // or what no button on the game's screens calls.
+    // What the n-th "show" printed.
+    public static string Show(string output, int n) { return output.Split("> show")[n + 1].Split("\n> ")[0]; }
+
+    // The same lines in this process, where a step may be the test's own call (what another peer sends, what no button calls).
     public string RunHere(params object[] steps)
     {
         Application.persistentDataPath = Data;

@@ -1,5 +1,6 @@
 using System.IO;
 using Xunit;
+using static Play;
 
 public class QuickRaceTests
 {
@@ -16,9 +17,6 @@ public class QuickRaceTests
             return play.Run(all);
         }
     }
-
-    // What the n-th "show" printed (0 is the one before the tutorial is closed).
-    static string Show(string output, int n) { return output.Split("> show")[n + 1].Split("\n> ")[0]; }
 
     [Fact]
     public void ChoosingACarSkipsLockedOnesPaintsAndGoesOnToTheTracks()
@@ -53,17 +51,6 @@ public class QuickRaceTests
         Assert.Contains("TrackName: Desert", Show(o, 3));
         Assert.Contains("scene: MainMenu", Show(o, 3));
         Assert.DoesNotContain("initGame", o);
-    }
-
-    [Fact]
-    public void SelectOnAnOpenTrackStartsTheRaceAndLoadsTheTrack()
-    {
-        string o = Run("{}", "{}", "tap QuickRaceCarState.Right", "tap QuickRaceCarState.Select", "wait 1",
-            "tap QuickRaceTrackState.Select", "wait 2", "show", "quit");
-        Assert.Contains("GameManager.initGame()\n            race_NumLaps = 5", o);
-        Assert.Contains("game_Mode = quickRace", o);
-        Assert.Contains("Analytics: Quickrace:Map:Island (Day)", o);
-        Assert.Contains("scene: Track1\n", o);
     }
 
     // The unlock-tracks purchase opens every track: the locked Desert then starts.

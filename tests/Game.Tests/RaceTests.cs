@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Xunit;
+using static Play;
 
 // Races on the placeholder track, driven as a user does: the accelerator is held (RightShift; the arrows steer).
 // Out of bounds past each corner the game's own respawn turns a car that is not steered onto the next side.
@@ -15,9 +16,6 @@ public class RaceTests
             return play.Run(lines);
         }
     }
-
-    // What the n-th "show" printed.
-    static string Show(string output, int n) { return output.Split("> show")[n + 1].Split("\n> ")[0]; }
 
     static string[] Values(string shown, string label)
     {
@@ -42,6 +40,9 @@ public class RaceTests
             "show", "tap ResultsState.TapQuickRaceNewRace", "wait 6", "show", "tap QuickRaceTrackState.Menu", "wait 1",
             "tap QuickRaceCarState.Select", "wait 1", "quit");
         Assert.Contains("scene: Track1_Night\nstate: TutorialState", Show(o, 0));
+        Assert.Contains("GameManager.initGame()\n            race_NumLaps = 5", o);
+        Assert.Contains("game_Mode = quickRace", o);
+        Assert.Contains("Analytics: Quickrace:Map:Island (Night)", o);
         Assert.Contains("initialise LapCounter: 5", o);
         string results = Show(o, 1);
         Assert.Contains("state: ResultsState", results);
