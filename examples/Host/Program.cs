@@ -1,6 +1,5 @@
 // The host's part: starts the engine stand-in on the first scene and turns typed lines into the player's input.
 using System;
-using System.Collections;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
