@@ -2,7 +2,6 @@
 using System;
 using System.Globalization;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -69,9 +68,11 @@ public static class Program
     // The texts shown on an object and its active children.
     static string[] Texts(GameObject go)
     {
-        return go.GetComponentsInChildren<Behaviour>().Where(c => c.enabled && c.gameObject.activeInHierarchy)
-            .Select(c => c.GetType().GetProperty("text", typeof(string))?.GetValue(c) as string).Where(t => !string.IsNullOrEmpty(t)).ToArray();
+        return go.GetComponentsInChildren<Behaviour>().Where(c => c.enabled && c.gameObject.activeInHierarchy).Select(TextOf).Where(t => !string.IsNullOrEmpty(t)).ToArray();
     }
+
+    // What a text component (Text, TextMeshPro, GUIText ...) shows; null for any other.
+    static string TextOf(Behaviour c) { return c.GetType().GetProperty("text", typeof(string))?.GetValue(c) as string; }
 
     static string PathOf(Transform t) { return t.parent == null ? "/" + t.name : PathOf(t.parent) + "/" + t.name; }
 
@@ -80,12 +81,8 @@ public static class Program
         Console.WriteLine("scene: " + Application.loadedLevelName);
         Console.WriteLine("state: " + (StateMachine.currentState == null ? "none" : StateMachine.currentState.GetType().Name));
         foreach (GameObject go in Engine.Live().Where(g => g.activeInHierarchy))
-            foreach (Component c in go.GetComponents<Behaviour>().Where(b => b.enabled))
-            {
-                PropertyInfo p = c.GetType().GetProperty("text", typeof(string));
-                string text = p?.GetValue(c) as string;
-                if (!string.IsNullOrEmpty(text)) Console.WriteLine("  " + PathOf(go.transform) + ": " + text.Replace("\n", " | "));
-            }
+            foreach (string text in go.GetComponents<Behaviour>().Where(b => b.enabled).Select(TextOf).Where(t => !string.IsNullOrEmpty(t)))
+                Console.WriteLine("  " + PathOf(go.transform) + ": " + text.Replace("\n", " | "));
     }
 
     static void Prefs()

@@ -40,7 +40,6 @@ public class Play : IDisposable
     {
         Application.persistentDataPath = Data;
         foreach (GameObject left in Engine.Live().ToList()) UnityEngine.Object.DestroyImmediate(left);
-        Engine.quitRequested = false;
         TextWriter was = Console.Out;
         var log = new StringWriter();
         Console.SetOut(log);
