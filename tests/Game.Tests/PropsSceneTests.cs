@@ -20,6 +20,7 @@ public class PropsSceneTests : IDisposable
         Application.LoadLevel("-");
         Screen.width = 1280; Screen.height = 720;
         Input.acceleration = new Vector3(0, 0, -1);
+        GameManager.game_Mode = gameMode.none;
     }
 
     // What the scripts log while it runs; it fails on any exception they throw.
