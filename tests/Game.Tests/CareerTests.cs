@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using LANTAVAN.DataStore.Public;
 using UnityEngine;
 using Xunit;
@@ -152,6 +153,21 @@ public class CareerTests
             Assert.Contains("track num: 7 (Tarmac (Day))", out1);
             Assert.Equal(1, Count(out1, "GameManager.initGame()"));
             Assert.Contains("scene: Track4", out1);
+        }
+    }
+
+    // The last race of the first championship has 12 laps: the HUD's lap counter takes a tens digit.
+    [Fact]
+    public void ARaceOfMoreThanNineLapsStarts()
+    {
+        using (var play = With("{\"ChampionshipProgress\": {\"0\": [" + string.Join(",", new int[119].Select(_ => 1)) + ",9]}}",
+            "{\"tutorialCareer\": 1, \"hasSeenControlsTutorial\": 1}"))
+        {
+            string out1 = play.Run(Career("tap CareerCarSelectState.TapNext", "wait 2", "tap ExtendedAdState.TapSkip", "wait 1",
+                "tap ChampionshipSelectState.TapChampionship 0", "wait 2", "tap CupSelectPane.TapCup Grand Prix", "wait 5"));
+            Assert.Contains("initialise LapCounter: 12", out1);
+            Assert.Contains("Application.loadedLevelName = Track5_Night", out1);
+            Assert.DoesNotContain("Exception", out1);
         }
     }
 
