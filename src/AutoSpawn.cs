@@ -29,7 +29,9 @@ public class AutoSpawn : global::UnityEngine.MonoBehaviour
 
     public virtual void OnDisable()
     {
-        // Only the most recent instance is tracked, so only that one is destroyed here.
+        // Only the most recent instance is tracked, so only that one is destroyed here; a spawn
+        // still pending is called off.
+        this.CancelInvoke();
         if (((bool) ((UnityEngine.Object) this.spawned) && (bool) ((UnityEngine.Object) this.spawned.gameObject)))
         {
             UnityEngine.Object.Destroy(this.spawned.gameObject);

@@ -591,9 +591,9 @@ public class Base_GameLogic_NEW : MonoBehaviour
             int nextSpawn = Random.Range(0, pickupSpawnPoints.Length);
             if (nextSpawn == currentSpawn)
             {
-                // Avoids repeating the last spot by moving two ahead, wrapping. With one spawn
+                // Avoids repeating the last spot by moving one ahead, wrapping. With one spawn
                 // point it still repeats.
-                nextSpawn = (nextSpawn + 2) % pickupSpawnPoints.Length;
+                nextSpawn = (nextSpawn + 1) % pickupSpawnPoints.Length;
             }
 
             pickupObjects[currentObject].transform.position = pickupSpawnPoints[nextSpawn].position;

@@ -233,7 +233,7 @@ public class CarBaseLogic : MonoBehaviour
                     setUpgrades(GameManager.MPplayer[num].upgradeLevel_Tyres, GameManager.MPplayer[num].upgradeLevel_Accel, GameManager.MPplayer[num].upgradeLevel_Speed, GameManager.MPplayer[num].upgradeLevel_Nitro);
                     GameManager.MPplayer[num].carObject = gameObject;
                     // The name label is found by car number, so setCarID must run first.
-                    MP_NameObjectTransform = GameObject.Find(("MPNameText" + carNum)).transform;
+                    MP_NameObjectTransform = GameObject.Find(("MPNameText" + carNum))?.transform;
                     if ((bool) MP_NameObjectTransform)
                     {
                         MP_NameObjectTransform.GetComponent<GUIText>().font = GameManager.device_LabelFontStyle.font;
@@ -252,7 +252,7 @@ public class CarBaseLogic : MonoBehaviour
             GameManager.MPplayer[carNum].carObject = gameObject;
         }
         Debug.Log(("car num = " + carNum));
-        carShadow = GameObject.Find(("ShadowPlane" + carNum)).transform;
+        carShadow = GameObject.Find(("ShadowPlane" + carNum))?.transform;
         if ((bool) carShadow) Debug.Log("shadow exists"); else Debug.Log("shadow doesn't exist");
         UpdateShadow();
         DetectGround();
@@ -293,7 +293,7 @@ public class CarBaseLogic : MonoBehaviour
             else if (NetService.connectionMode == NetService.ConnectionMode.StateServer)
             {
                 // The client version decides which network rigidbody component is enabled.
-                if (!(double.Parse(GameManager.minClientVersion) <= 1.5f))
+                if (!(double.Parse(GameManager.minClientVersion, System.Globalization.CultureInfo.InvariantCulture) <= 1.5f))
                 {
                     NetworkRigidbody16 networkRigidbody = (NetworkRigidbody16) carObj.GetComponent(typeof(NetworkRigidbody16)) as NetworkRigidbody16;
                     networkRigidbody.SetTransformMPPlayerName(MP_NameObjectTransform);
@@ -476,8 +476,8 @@ public class CarBaseLogic : MonoBehaviour
         // When the local player is switched to AI, its LogicCollider is retagged so it is not
         // treated as the player car.
         if (isLocalPlayer) 
-            if (controlledByAI) GameObject.Find("LogicCollider").tag = "IgnoreMe"; 
-            else GameObject.Find("LogicCollider").tag = "PlayerCar";
+            if (controlledByAI) transform.Find("LogicCollider").tag = "IgnoreMe"; 
+            else transform.Find("LogicCollider").tag = "PlayerCar";
     }
 
     public virtual void setRespawnPoint(Transform newPoint)
@@ -1046,8 +1046,8 @@ public class CarBaseLogic : MonoBehaviour
         if (Application.loadedLevelName == "Track2" || Application.loadedLevelName == "Track2_Night")
             if (isLocalPlayer)
             {
-                minIterations += 6;
-                maxIterations += 4;
+                minIterations = 12;
+                maxIterations = 12;
                 rigidBody.solverIterations = minIterations;
                 rigidBody.angularDrag = 8f;
             }

@@ -497,8 +497,8 @@ public class CarController_UserInput : CarControllerLogic
 		}
 		foreach (Touch touch in Input.touches)
 		{
-			// An ended or cancelled touch stops the whole loop, so any touches after it in the
-			// same frame are not handled this frame.
+			// An ended or cancelled touch is skipped; the touches after it in the same frame are
+			// still handled.
 			if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
 			{
 				if (touch.fingerId == inputSteeringTouchIndex)
@@ -507,7 +507,7 @@ public class CarController_UserInput : CarControllerLogic
 					inputSteeringTouchStartX = -1f;
 					steeringTorque = 0f;
 				}
-				break;
+				continue;
 			}
 			float touchX = touch.position.x;
 			float touchY = touch.position.y;
@@ -636,7 +636,7 @@ public class CarController_UserInput : CarControllerLogic
 				UI_controls_Nitro_down = true;
 			}
 		}
-		else if (!(touch_X <= 0.5f * inverseAspect) && !(touch_Y >= 0.3f))
+		else if (!(touch_X <= 1f - 0.5f * inverseAspect) && !(touch_Y >= 0.3f))
 		{
 			UI_controls_Nitro_down = true;
 		}

@@ -179,8 +179,8 @@ public class ColorInterp : MonoBehaviour{
 					}
 				}
 				
-				// Stops every coroutine on this component, including any other fade still running.
-				StopAllCoroutines();
+				// Ends this fade only, so a trigger handler still waiting out the hold goes on.
+				yield break;
 			}
 			
 			yield return new WaitForSeconds(Time.deltaTime);

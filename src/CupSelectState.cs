@@ -226,11 +226,11 @@ public class CupSelectState : State
     {
         float pauseTime = 0.55f;
 
-        // The instant call sets the start position so the following Show(false) animates in from
+        // The instant call sets the start position so the following Show(true) animates in from
         // there.
-        cashObject.Show(true, true);
+        cashObject.Show(false, true);
         cashText.text = "$" + from;
-        cashObject.Show(false);
+        cashObject.Show(true);
 
         yield return new WaitForSeconds(cashObject.GetLerpTime() + pauseTime);
 
@@ -250,7 +250,7 @@ public class CupSelectState : State
 
         yield return new WaitForSeconds(pauseTime);
 
-        cashObject.Show(true);
+        cashObject.Show(false);
 
         yield return new WaitForSeconds(cashObject.GetLerpTime() + pauseTime);
     }

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 [System.Serializable]
 public class GameKitTestObjectJS : MonoBehaviour
@@ -12,7 +13,7 @@ public class GameKitTestObjectJS : MonoBehaviour
     public Transform someTransform;
 
     /// <summary>
-    /// Handlers are added in Start and never removed, so a destroyed instance stays subscribed.
+    /// Handlers are added in Start and removed in OnDestroy.
     /// </summary>
     public virtual void Start()
     {
@@ -25,6 +26,18 @@ public class GameKitTestObjectJS : MonoBehaviour
         GameKitManager.receivedConnectionRequestFromPeer += receivedConnectionRequestFromPeer ;
         GameKitManager.peerConnectedForVoiceChat += onPeerConnectedForVoiceChat ;
         GameKitManager.peerDisconnectedFromVoiceChat += onPeerDisconnectedFromVoiceChat ;
+    }
+
+    public virtual void OnDestroy()
+    {
+        GameKitManager.peerConnected -= onPeerConnected;
+        GameKitManager.peerDisconnected -= onPeerDisconnect;
+        GameKitManager.peerPickerCancelled -= onPeerPickerCanceled ;
+        GameKitManager.peerBecameAvailable -= peerBecameAvailable ;
+        GameKitManager.peerBecameUnavailable -= peerBecameUnavailable ;
+        GameKitManager.receivedConnectionRequestFromPeer -= receivedConnectionRequestFromPeer ;
+        GameKitManager.peerConnectedForVoiceChat -= onPeerConnectedForVoiceChat ;
+        GameKitManager.peerDisconnectedFromVoiceChat -= onPeerDisconnectedFromVoiceChat ;
     }
 
 
@@ -103,7 +116,7 @@ public class GameKitTestObjectJS : MonoBehaviour
                         // projected.
                         var touchPoint = new Vector3(touch.position.x, touch.position.y, 10);
                         var fixedTouch = Camera.main.ScreenToWorldPoint(touchPoint);
-                        var touchData = fixedTouch.x + "," + fixedTouch.y;
+                        var touchData = fixedTouch.x.ToString(CultureInfo.InvariantCulture) + "," + fixedTouch.y.ToString(CultureInfo.InvariantCulture);
 
                         GameKitBinding.sendData("GameKitTestObject", "touchMovedToLocation", touchData, false);
                     }
@@ -123,10 +136,9 @@ public class GameKitTestObjectJS : MonoBehaviour
     {
         var loc = param.Split(","[0]);
         if(loc.Length == 2){
-            // float.Parse uses the current culture, so both ends must agree on the decimal
-            // separator.
-            float x = float.Parse(loc[0]);
-            float y = float.Parse(loc[1]);
+            // Both ends use the invariant culture, so the decimal separator is always a point.
+            float x = float.Parse(loc[0], CultureInfo.InvariantCulture);
+            float y = float.Parse(loc[1], CultureInfo.InvariantCulture);
             var point = new Vector3(x, y, 0);
             someTransform.position = point;
         }

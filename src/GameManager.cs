@@ -24,6 +24,7 @@ public class GameManager : MonoBehaviour {
 	/// When false, Awake halves cash prices and doubles winnings.
 	/// </summary>
 	public static bool hasStore = true;
+	static bool pricesHalved;
 	
 	// graphics options
 	public static bool brakeLights;
@@ -1715,20 +1716,20 @@ public class GameManager : MonoBehaviour {
 		
 		
 		// This runs before the singleton check, so it runs for every GameManager that wakes. The
-		// halfPrice pref keeps a second pass from halving again, and -1 prices are left as they
-		// are.
+		// prices are halved once a run, as the table is built anew each run, and -1 prices are
+		// left as they are.
 		if( !hasStore )
 		{
 			// we'll effectively revive the older prices
 			for( int i = 0; i < carPurchasePrice.Length; i++ )
 			{
 				int cPP = carPurchasePrice[i];
-				if( cPP != -1 && PlayerPrefs.GetInt("halfPrice") != 1 )
+				if( cPP != -1 && !pricesHalved )
 				{ carPurchasePrice[i] = cPP / 2; }
 			}
 			
 			GameStateAssistant.SetWinningsMultiplier(2.0f, false);
-			PlayerPrefs.SetInt("halfPrice",1);
+			pricesHalved = true;
 		}
 		
 		// Also before the singleton check. PC builds load the PC variants of the menu and of
@@ -2902,15 +2903,16 @@ public class GameManager : MonoBehaviour {
 			}
 		}
 		
-		// go through both cups and save it
+		// go through every championship and save it
 		int ccc = cupCurrentChampionship;
 		
-		// This saves championships 0 and 1, then the one that was selected, and restores
+		// This saves every championship, then the one that was selected, and restores
 		// cupCurrentChampionship.
-		cupCurrentChampionship = 0;
-		saveCareerModeProgress();
-		cupCurrentChampionship = 1;
-		saveCareerModeProgress();
+		for(int i = 0; i < numChampionships; i++ )
+		{
+			cupCurrentChampionship = i;
+			saveCareerModeProgress();
+		}
 		
 		cupCurrentChampionship = ccc;
 		saveCareerModeProgress();

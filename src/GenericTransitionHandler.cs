@@ -113,7 +113,7 @@ public class GenericTransitionHandler : global::UnityEngine.MonoBehaviour
                 // Each frame covers the fraction Time.deltaTime * moveSpeed of the way, so the
                 // motion slows as it closes in. For example, at 60 fps and moveSpeed 1, each frame
                 // covers about 1/60 of the gap.
-                tempVector = global::UnityEngine.Vector3.Slerp(this.myTrans.position, new global::UnityEngine.Vector3(this.resetX, this.resetY, 0f), Time.deltaTime * this.moveSpeed);
+                tempVector = global::UnityEngine.Vector3.Lerp(this.myTrans.position, new global::UnityEngine.Vector3(this.resetX, this.resetY, 0f), Time.deltaTime * this.moveSpeed);
                 float newPos = tempVector.y;
                 global::UnityEngine.Vector3 temp = this.myTrans.position;
                 temp.y = newPos;
@@ -121,7 +121,7 @@ public class GenericTransitionHandler : global::UnityEngine.MonoBehaviour
             }
             else
             {
-                tempVector = global::UnityEngine.Vector3.Slerp(this.myTrans.position, new global::UnityEngine.Vector3(this.resetX, this.resetY, 0f), Time.deltaTime * this.moveSpeed);
+                tempVector = global::UnityEngine.Vector3.Lerp(this.myTrans.position, new global::UnityEngine.Vector3(this.resetX, this.resetY, 0f), Time.deltaTime * this.moveSpeed);
                 float newPos = tempVector.x;
                 global::UnityEngine.Vector3 temp = this.myTrans.position;
                 temp.x = newPos;
@@ -190,7 +190,7 @@ public class GenericTransitionHandler : global::UnityEngine.MonoBehaviour
                 this.myTrans.position = temp;
             }
 
-            if (!(global::UnityEngine.Vector3.Distance(new global::UnityEngine.Vector3(this.resetX, this.resetY, 0f), new global::UnityEngine.Vector3(this.myTrans.position.x, this.myTrans.position.y, 0f)) >= this.distanceTolerance))
+            if (!(global::UnityEngine.Vector3.Distance(this.vertTrans ? new global::UnityEngine.Vector3(this.resetX, this.startPos, 0f) : new global::UnityEngine.Vector3(this.startPos, this.resetY, 0f), new global::UnityEngine.Vector3(this.myTrans.position.x, this.myTrans.position.y, 0f)) >= this.distanceTolerance))
             {
                 break;
             }

@@ -11,11 +11,10 @@ public class GizmoScript_NavPaths : MonoBehaviour {
 		fastWaypoints = AIManager.GatherWaypoints(gameObject,WaypointType.Fast);
 		slowWaypoints = AIManager.GatherWaypoints(gameObject,WaypointType.Slow);
 		
-		// When only one list is found it is used for both. The count comes from the fast list, so
-		// a shorter slow list would index past its end.
+		// When only one list is found it is used for both. The count is that of the shorter list.
 		if (fastWaypoints.Length == 0) fastWaypoints = slowWaypoints;
 		if (slowWaypoints.Length == 0) slowWaypoints = fastWaypoints;
-		totalNavPoints = fastWaypoints.Length;
+		totalNavPoints = Mathf.Min(fastWaypoints.Length, slowWaypoints.Length);
 	}
 	
 	

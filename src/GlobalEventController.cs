@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 [System.Serializable]
 public class GlobalEventController : MonoBehaviour{
@@ -39,8 +40,8 @@ public virtual void RecieveEndOfRaceTime(string data){
 	if(reads.Length == 3){
 		
 		int car = int.Parse(reads[0]);
-		float raceTime = float.Parse(reads[1]);
-		float lapTime = float.Parse(reads[2]);
+		float raceTime = float.Parse(reads[1], CultureInfo.InvariantCulture);
+		float lapTime = float.Parse(reads[2], CultureInfo.InvariantCulture);
 		
 		if (car >= 0 && car < lapStore.Length && car < raceStore.Length && car < carStore.Length){
 			lapStore[car] = lapTime;
@@ -57,7 +58,7 @@ public static void SendEndOfRaceEvent (int carNo, float raceTime, float bestLapT
 	
 	string data = null;
 	
-	data = carNo+";"+raceTime+";"+bestLapTime;
+	data = carNo+";"+raceTime.ToString(CultureInfo.InvariantCulture)+";"+bestLapTime.ToString(CultureInfo.InvariantCulture);
 	Debug.Log("Sending end of race event with data: "+data);
 	NetService.BroadcastMessageToEveryone( GlobalEventController._instance, "RecieveEndOfRaceTime", data, true );
 	
@@ -340,6 +341,7 @@ public virtual void RecievePlayerFireNitro( string senderNetID  ){
 	GameObject senderCar;
 	CarBaseLogic senderCarLogic;
 	senderCar = GameObject.Find("Car"+senderNetID);
+	if (!senderCar) return;
 	senderCarLogic = (CarBaseLogic) senderCar.GetComponent("CarBaseLogic");
 	senderCarLogic.control_FireNitro = true;
 }

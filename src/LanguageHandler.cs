@@ -86,7 +86,7 @@ public class LanguageHandler : MonoBehaviour
     {
         if (debugLocale != 0) print("LanguageHandler.ReadLanguageFile()");            
         languageText = new String[450];
-        System.IO.StreamReader file = new System.IO.StreamReader("Assets/LanguageText.txt");
+        System.IO.StreamReader file = new System.IO.StreamReader(Application.streamingAssetsPath + "/LanguageText.txt");
         String line = null;
         String[] allWords = null;
         int counter = 0;

@@ -18,10 +18,9 @@ public class LapCounter : MonoBehaviour
         if (str.Length > 6)
         {
             // The marker index is whatever follows the first six characters of the object name;
-            // markers outside 0..12 are disabled.
+            // markers outside 0..12, or with no number there, are disabled.
             str = str.Substring(6);
-            if (int.TryParse(str, out num))
-                if (num < 0 || num > 12)
+            if (!int.TryParse(str, out num) || num < 0 || num > 12)
                 {
                     num = -1;
                     gameObject.active = false;

@@ -214,10 +214,11 @@ public class MenuLogic : MonoBehaviour
 
 		print(Application.systemLanguage);
 			
-		// On PC this adds 50000 career cash every time this Start runs.
-		if(GameManager.isPC)
+		// On PC this adds 50000 career cash once, keyed on "giftedForPC".
+		if(GameManager.isPC && !PlayerPrefs.HasKey("giftedForPC"))
 		{
 			GameStateAssistant.UpdateCareerCash(50000, true);
+			PlayerPrefs.SetInt("giftedForPC", 1);
 		}
 		
 		// The gift objects are looked up only on platforms that show them; gift methods must not
@@ -1463,9 +1464,9 @@ public class MenuLogic : MonoBehaviour
 					SocialKit.UpdateAchievement(100, "ProTuner");
 					
 					PlayerPrefs.SetInt("achievmentUnlocked_ProTuner", 1);
-				}
 					
-				AnalyticsMediator.FullyUpgradedCar(GameManager.carDisplayName[currentCar]);
+					AnalyticsMediator.FullyUpgradedCar(GameManager.carDisplayName[currentCar]);
+				}
 				
 			}
 		}

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 [System.Serializable]
 public class MultiplayerGUI : MonoBehaviour
@@ -268,15 +269,16 @@ public class MultiplayerGUI : MonoBehaviour
             if (o._netID == playerNetID)
             {
 				// Clients sending to a game whose minimum client version is below 1.5 fall back to
-				// car type 0 before the local entry is packed and sent, so the stored entry
-				// changes as well as the outgoing copy.
-				if(double.Parse(GameManager.minClientVersion) < 1.5f)
+				// car type 0 in the packed copy that is sent; the stored entry keeps the chosen car.
+				int carType = o._carType;
+				if(double.Parse(GameManager.minClientVersion, CultureInfo.InvariantCulture) < 1.5f)
 				{
 					Debug.Log("!!!!!!!!!ROLLING BACK CAR VERSION");
 					o._carType = 0;
 				}
 				
                 string dataPlayerStruct = o.PackItself();
+				o._carType = carType;
                 NetService.SendMessageToOthers(this, "RecievePlayerInfoNetworkMessage", dataPlayerStruct, true);
                 Debug.Log("local _netID " + playerNetID + " found among array of NetworkPlayerDesc, sending: " + dataPlayerStruct);
                 break;
@@ -380,7 +382,7 @@ public class MultiplayerGUI : MonoBehaviour
 			// Before the new client is sent the roster, any car type of 18 or above is reset to 0
 			// when the minimum client version is 1.5 or lower. The change is made on the stored
 			// entries, so the host's own list keeps the reset value.
-			if(double.Parse(GameManager.minClientVersion) <= 1.5f && connectedPlayer._carType >= 18)
+			if(double.Parse(GameManager.minClientVersion, CultureInfo.InvariantCulture) <= 1.5f && connectedPlayer._carType >= 18)
 				connectedPlayer._carType =  0;
 
 			string serialisedData = connectedPlayer.PackItself();

@@ -12,7 +12,7 @@ public class PickupTransmitter : MonoBehaviour
         // Pickups are detected through the parent of the entering collider, where the car logic
         // lives.
         Transform transform = other.transform.parent;
-        if (transform.tag == "Car")
+        if (transform != null && transform.tag == "Car")
         {
             ((CarBaseLogic)transform.GetComponent(typeof(CarBaseLogic))).getPickup(pickupType);
             // The pickup is disabled with its children after one car takes it.

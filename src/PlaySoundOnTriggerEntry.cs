@@ -12,20 +12,23 @@ public class PlaySoundOnTriggerEntry : MonoBehaviour {
 	
 	public void Awake() {
 		
-		// With no source assigned, the component's own AudioSource is used and given the clip.
+		// With no source assigned, the component's own AudioSource is used and given the clip;
+		// with neither, the clip is played at this point on entry.
 		if (sourceToPlayFrom == null)
 			sourceToPlayFrom = GetComponent<AudioSource>();
 		
-		sourceToPlayFrom.clip = soundToPlay;
+		if (sourceToPlayFrom != null)
+			sourceToPlayFrom.clip = soundToPlay;
 	}
 	
 	public void OnTriggerEnter(Collider other){
 		
 		
-		sourceToPlayFrom.volume = GameManager.user_settings_SoundVolume;
+		if (sourceToPlayFrom != null)
+			sourceToPlayFrom.volume = GameManager.user_settings_SoundVolume;
 		
 		// Pitch is drawn between 0.8 and 1.2.
-		if (varyPitch)
+		if (varyPitch && sourceToPlayFrom != null)
 			sourceToPlayFrom.pitch = Random.Range(1-pitchDeviation,1+pitchDeviation);
 		
 		if (sourceToPlayFrom != null)

@@ -58,11 +58,14 @@ public class ReplayHandler : MonoBehaviour
 
     public virtual void trackerHitTrigger(Collider hit)
     {
-        // If triggers overlap, the last matching index wins.
+        // If triggers overlap, the last matching index wins. The replay view is the enabled replay
+        // camera, so the view moves to the camera of the trigger hit.
         for (int i = 0; i < replayCameraTrigger.Length; i++)
             if (hit == replayCameraTrigger[i])
             {
+                ((Behaviour)replayCamera[activeCamera]).enabled = false;
                 activeCamera = i;
+                ((Behaviour)replayCamera[i]).enabled = true;
                 mainCamera.transform.position = replayCamera[i].transform.position;
                 mainCamera.transform.rotation = replayCamera[i].transform.rotation;
                 mainCamera.fieldOfView = replayCamera[i].fieldOfView;

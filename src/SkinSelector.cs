@@ -51,8 +51,10 @@ public class SkinSelector : MonoBehaviour
             }
 
             int n = default(int);
-            // Range with ints excludes the upper bound, so this gives 0 to 3 extra skin steps.
+            // Range with ints excludes the upper bound, so this gives 0 to 3 extra skin steps; the
+            // saved career car takes none, as its saved skin is put on below.
             n = UnityEngine.Random.Range(0, 4);
+            if (((int)(PlayerPrefs.GetInt("careerCar")) == (int)(car)) && chooseSkinOnBoot) n = 0;
             int n_iter = 0;
             while (n_iter++ < n)
             {

@@ -32,6 +32,8 @@ public void Start () {
 public void OnBecameVisible() {
 	
 	allowMove = true;
+	// A wait from an earlier exit is called off, so only the latest exit repositions the weed.
+	StopAllCoroutines();
 	
 	GetComponent<Rigidbody>().isKinematic = false;
 	PushWeed();

@@ -178,6 +178,7 @@ public class UITimerHandler : MonoBehaviour {
 	//----------
     public virtual void setTime (float newTime){
         currentTime = newTime;
+        startTime = Time.time - newTime;
     }
     
     public virtual float getTime() {

@@ -821,9 +821,9 @@ public class UIUserInputs : MonoBehaviour {
 	
 		float spawnPip = 2.6f + (nitrosMax-3)*0.2f;
 		// Spreads the pips evenly from +spawnPip to -spawnPip. For example, with max 3, spawnPip
-		// is 2.6, and remaining values 1, 2 and 3 give x positions of 2.6, 0 and -2.6. When
-		// nitrosMax is 1, the divisor becomes zero.
-		float spawnX = spawnPip - (nitrosRemaining-1)*(spawnPip*2)/(nitrosMax-1);
+		// is 2.6, and remaining values 1, 2 and 3 give x positions of 2.6, 0 and -2.6. A lone pip
+		// sits at spawnPip.
+		float spawnX = spawnPip - (nitrosRemaining-1)*(spawnPip*2)/Mathf.Max(nitrosMax-1, 1);
 		
 		setLocalPositionX(UI_hud_Particles_NitroUsed.transform, spawnX);
 		
@@ -869,7 +869,7 @@ public class UIUserInputs : MonoBehaviour {
 			// Emit nitro added particles 
 			float spawnPip = 2.6f + (nitrosMax-3)*0.2f;
 			// This uses the same pip spread as fireNitro.
-			float spawnX = spawnPip - (nitrosRemaining-1)*(spawnPip*2)/(nitrosMax-1);
+			float spawnX = spawnPip - (nitrosRemaining-1)*(spawnPip*2)/Mathf.Max(nitrosMax-1, 1);
 			
 			setLocalPositionX(UI_hud_Particles_NitroAdded.transform, spawnX);
 			

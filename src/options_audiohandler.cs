@@ -105,6 +105,7 @@ public class options_audiohandler : MonoBehaviour {
 			if( collision.relativeVelocity.magnitude > collisionThreshold ){
 				crashAudioPlayer.clip = crashSound[ Random.Range( 0 , crashSound.Length ) ];
 				crashAudioPlayer.time = 0;
+				crashAudioPlayer.volume = GameManager.user_settings_SoundVolume;
 				crashAudioPlayer.Play();
 			}
 	}

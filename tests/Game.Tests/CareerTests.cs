@@ -171,6 +171,16 @@ public class CareerTests
         }
     }
 
+    [Fact]
+    public void UnlockingAllCupsSavesEveryChampionship()
+    {
+        using (var play = With("{}", "{}"))
+        {
+            play.RunHere("wait 5", (Action)(() => GameManager.Script__GameManager.UnlockAllCareerCups()));
+            for (int c = 0; c < GameManager.numChampionships; c++) Assert.DoesNotContain(0, GameStateAssistant.GetProgress(c));
+        }
+    }
+
     static int Count(string s, string part) { return s.Split(part).Length - 1; }
 
     // The race is not played here: its result is set as Base_GameLogic_NEW.RaceFinish leaves it (first place in
@@ -192,6 +202,8 @@ public class CareerTests
             }), "wait 10");
             Assert.Equal(typeof(CupSelectState), StateMachine.currentState.GetType());
             Assert.Equal(1200, GameStateAssistant.CareerCash);
+            // The cash box slid in for the count and out again.
+            Assert.True(CupSelectState.GetInstance().cashObject.lerp.hidden);
             Assert.Equal(new[] { 1, 9, 0 }, GameStateAssistant.GetProgress(0)[..3]);
             Assert.True(CupSelectState.GetInstance().cupPanes[0].trophy.trophy.enabled);
             Assert.False(GameManager.quickraceTrackLocked[Math.Abs(GameManager.cupTrack[0][1]) - 1]);

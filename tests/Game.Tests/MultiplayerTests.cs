@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -24,6 +25,17 @@ public class MultiplayerTests
     // What another peer's game sends to this one's script.
     static Action Peer<T>(Action<T> message) where T : UnityEngine.Object { return () => message(UnityEngine.Object.FindObjectOfType<T>()); }
 
+    // A step on a device whose locale writes a decimal comma.
+    static Action InFrench(Action step)
+    {
+        return () =>
+        {
+            CultureInfo was = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+            try { step(); } finally { CultureInfo.CurrentCulture = was; }
+        };
+    }
+
     [Fact]
     public void OpensWithTheSavedNameAndANameTheFilterFlagsSavesPlayer()
     {
@@ -37,8 +49,11 @@ public class MultiplayerTests
     [Fact]
     public void WifiFindsNoGameHostingShowsTheLobbyAndItsSettingsChange()
     {
+        // In a game open to clients older than 1.5 the car sent is rolled back to the first; the player's choice stays.
         string[] o = Mp("tap MultiplayerState.TappedWifi", "wait 3", "show", "tap MultiplayerState.TappedHost", "wait 1", "show",
-            "tap MultiplayerState.TrackArrowRight", "tap MultiplayerState.ToggleLaps");
+            "tap MultiplayerState.TrackArrowRight", "tap MultiplayerState.ToggleLaps", (Action)(() => GameManager.minClientVersion = "1.4"),
+            InFrench(() => Program.Line("tap MultiplayerState.ToggleCar")), "tap MultiplayerState.ToggleCar");
+        GameManager.minClientVersion = GameManager.gameVersion;
         Assert.Contains("Searching/Text: No game found, searching", o[1]);
         Assert.Contains("NetService.StartSession LocalNetwork as Server", o[1]);
         Assert.Contains("MatchSettings/Track: Island (Day)", o[2]);
@@ -47,6 +62,9 @@ public class MultiplayerTests
         Assert.DoesNotContain("Player1/", o[2]);
         Assert.Contains("MatchSettings/Track: Island (Night)", o[3]);
         Assert.Contains("MatchSettings/Laps: x1", o[3]);
+        Assert.Contains("MatchSettings/Player0/Car: Pickup", o[3]);
+        Assert.Contains("ROLLING BACK CAR VERSION", o[2]);
+        Assert.DoesNotContain("Exception", o[2]);
     }
 
     [Fact]
@@ -91,7 +109,9 @@ public class MultiplayerTests
         Action left = Peer<GlobalEventController>(g => g.OnNetServerPlayerDisconnected("10.0.0.2"));
         string[] o = Mp(Host.Concat(new object[] { Peer<MultiplayerGUI>(g => g.RecievePlayerInfoNetworkMessage("10.0.0.2;Guest;1;2;True;g")),
             "tap MultiplayerState.TapReady", "tap MultiplayerState.StartGame", "wait 5", Peer<GlobalEventController>(g => g.RecieveLevelWasLoadedForPlayer("10.0.0.2")),
-            "wait 5", "show", left, left }).ToArray());
+            "wait 5", InFrench(Peer<GlobalEventController>(g => g.RecieveEndOfRaceTime("1;83.25;20.5"))), "show", left, left }).ToArray());
+        Assert.Equal(83.25f, GlobalEventController.raceStore[1]);
+        Assert.Equal(20.5f, GlobalEventController.lapStore[1]);
         Assert.Contains("---- Adding network controller", o[0]);
         Assert.Contains("/MPNameText1: Guest", o[1]);
         Assert.Single(Regex.Matches(o[1], "car disconnected"));

@@ -54,7 +54,10 @@ public class PropsSceneTests : IDisposable
     public void LanguageTableGivesTheChosenLanguagesText()
     {
         Application.systemLanguage = SystemLanguage.Unknown;
-        LanguageHandler.InitLanguage();
+        string was = Directory.GetCurrentDirectory();
+        Directory.SetCurrentDirectory(data);
+        try { LanguageHandler.InitLanguage(); }
+        finally { Directory.SetCurrentDirectory(was); }
         Assert.Equal("English", LanguageHandler.GetText(0));
         LanguageHandler.SetLanguage(SystemLanguage.French);
         Assert.Equal("Français", LanguageHandler.GetText(0));
@@ -172,8 +175,10 @@ public class PropsSceneTests : IDisposable
         var revealed = new GameObject("Revealed");
         revealed.SetActive(false);
         GUITexture fade = Place<FadeOut>("Fade", Vector3.zero, f => { f.gameObject.AddComponent<GUITexture>(); f.speed = 0.05f; f.enableOnDeath = revealed; }).GetComponent<GUITexture>();
+        GenericTransitionHandler slide = Place<GenericTransitionHandler>("Slide", Vector3.zero, g => g.startPos = 5);
 
         Run(0.1f);
+        slide.StartCoroutine(slide.exit());
         GameManager.slowHardware = false;
         Assert.Equal(1f, ice.dynamicFriction);
         Run(1.9f);
@@ -208,6 +213,11 @@ public class PropsSceneTests : IDisposable
         Run(6.5f);
         Assert.Null(spawner.transform.Find("Car_01_Hatchback(Clone)"));
         Assert.False(toy);
+        Assert.Equal(5f, slide.transform.position.x);
+        spawner.gameObject.SetActive(true);
+        spawner.enabled = false;
+        Run(1);
+        Assert.Null(spawner.transform.Find("Car_01_Hatchback(Clone)"));
     }
 
     class Respawned : MonoBehaviour { public int count; public void resetCar() { count++; } }
@@ -247,6 +257,18 @@ public class PropsSceneTests : IDisposable
         Trigger<AINitroPointTransmitter>("ReverseBoost", 35, 10, 1, n => { n.nitroModifier = 1; n.reverseRaceOnly = true; });
         Renderer glass = Place<Renderer>("Glass", Vector3.zero);
         Trigger<ColorInterp>("Tunnel", 70, 0, 40, c => c.targetObject = glass.gameObject);
+        Renderer arch = Place<Renderer>("ArchGlass", Vector3.zero);
+        Trigger<ColorInterp>("Arch", 15, 0, 14, c => c.targetObject = arch.gameObject);
+        GameManager.lapMarkerTransform = new Transform[13];
+        Transform start = Place<LapCounter>("Marker0", Vector3.zero).transform;
+        Place<LapCounter>("MarkerSign", Vector3.zero);
+        Place<AudioSource>("Main Camera", Vector3.zero, c => { c.tag = "MainCamera"; c.gameObject.AddComponent<Camera>(); });
+        options_audiohandler crash = Place<options_audiohandler>("Car2", Vector3.zero, o =>
+        {
+            o.gameObject.AddComponent<AudioSource>();
+            o.isCar = true;
+            o.crashSound = new[] { new AudioClip { length = 1 } };
+        });
         Run(1);
         Assert.False(tree.activeSelf);
         string log = Run(6.5f);
@@ -259,6 +281,41 @@ public class PropsSceneTests : IDisposable
         Assert.Equal(1, respawned.count);
         Assert.Equal(1.5f, ai.nitroCharge);
         Assert.Equal(0.3f, glass.material.color.a, 3);
+        Assert.Same(start, GameManager.lapMarkerTransform[0]);
+        crash.wakeUpPlayer();
+        crash.SendMessage("OnCollisionEnter", new Collision { relativeVelocity = new Vector3(5, 0, 0) });
+        Assert.Equal(0.8f, crash.gameObject.GetComponents<AudioSource>()[1].volume);
+        // In and out of the arch while triggers are held: the fade in and then the fade back both happen.
+        Run(2);
+        Assert.Equal(1f, arch.material.color.a, 3);
+    }
+
+    [Fact]
+    public void ReplayCamerasSwitchAtTheirZonesAndTheCareerCarWearsItsSavedSkin()
+    {
+        Camera[] cams = { Place<Camera>("Replay0", Vector3.zero), Place<Camera>("Replay1", Vector3.zero) };
+        Collider[] zones = { Place<BoxCollider>("Zone0", Vector3.zero), Place<BoxCollider>("Zone1", Vector3.zero) };
+        ReplayHandler replay = Place<ReplayHandler>("Replay", Vector3.zero, r =>
+        {
+            r.replayCamera = cams;
+            r.replayCameraTrigger = zones;
+            r.mainCamera = Place<Camera>("Main", Vector3.zero);
+        });
+        replay.activate();
+        replay.trackerHitTrigger(zones[1]);
+        Assert.False(cams[0].enabled);
+        Assert.True(cams[1].enabled);
+        replay.deactivate();
+
+        PlayerPrefs.SetInt("careerCar", 1);
+        PlayerPrefs.SetInt("careerSkin", 2);
+        UnityEngine.Random.seed = 2;
+        var body = new GameObject("CarBody").AddComponent<MeshFilter>();
+        Place<SkinSelector>("Car", Vector3.zero, s => { s.car = 1; s.chooseSkinOnBoot = true; body.transform.parent = s.transform; });
+        Run(0.1f);
+        // Car 1's strip starts a quarter to the left; skin 2 is two quarters on.
+        Assert.Equal(0.25f, body.mesh.uv[0].x, 3);
+        Assert.Equal(2, PlayerPrefs.GetInt("careerSkin"));
     }
 
     [Fact]

@@ -31,6 +31,9 @@ namespace UnityEngine
             set { data = value; Directory.CreateDirectory(data); }
         }
 
+        /// <summary>The player's folder of files shipped as they are: beside the program.</summary>
+        public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
+
         internal static void SetLevel(string name)
         {
             loadedLevelName = name;
