@@ -1,5 +1,4 @@
 using System;
-using Stores;
  
 /// <summary>
 /// Explicit values keep saved language choices stable if entries are reordered or renamed.
