@@ -1,14 +1,15 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using UnityEngine;
 
 [Serializable]
-public class GameUIHandler : UnityEngine.MonoBehaviour
+public class GameUIHandler : MonoBehaviour
 {
-	public UnityEngine.GameObject pauseMenuPrefab;
-	public UnityEngine.GameObject raceResultsMenuPrefab;
+	public GameObject pauseMenuPrefab;
+	public GameObject raceResultsMenuPrefab;
 
-	public UnityEngine.Camera hudCamera;
+	public Camera hudCamera;
 
 	private int inputSteeringTouchIndex = -1;
 	private float inputSteeringTouchStartX = -1f;
@@ -16,21 +17,21 @@ public class GameUIHandler : UnityEngine.MonoBehaviour
 
 	private float controlWheelAngle;
 
-	private UnityEngine.Transform UI_Root;
-	private UnityEngine.GameObject UI_display_RacePosition;
-	private UnityEngine.GameObject UI_display_RacePositionTH;
-	private UnityEngine.GameObject UI_display_LapCounter_CurrentLaps;
-	private UnityEngine.GameObject UI_display_LapCounter_TotalLaps;
-	private UnityEngine.GameObject UI_display_LapCounter_CurrentLaps_Tens;
-	private UnityEngine.GameObject UI_display_LapCounter_TotalLaps_Tens;
-	private UnityEngine.GameObject UI_display_Flags;
-	private UnityEngine.GameObject UI_display_RaceComplete_Position;
-	public UnityEngine.GameObject UI_object_Inputs;
-	public UnityEngine.GameObject UI_object_Timer_LapTimer;
-	public UnityEngine.GameObject UI_object_Timer_RaceTimer;
-	public UnityEngine.GameObject UI_object_Timer_BestLap;
-	public UnityEngine.GameObject UI_object_RaceCountdown;
-	public UnityEngine.GameObject UI_object_MiniMap;
+	private Transform UI_Root;
+	private GameObject UI_display_RacePosition;
+	private GameObject UI_display_RacePositionTH;
+	private GameObject UI_display_LapCounter_CurrentLaps;
+	private GameObject UI_display_LapCounter_TotalLaps;
+	private GameObject UI_display_LapCounter_CurrentLaps_Tens;
+	private GameObject UI_display_LapCounter_TotalLaps_Tens;
+	private GameObject UI_display_Flags;
+	private GameObject UI_display_RaceComplete_Position;
+	public GameObject UI_object_Inputs;
+	public GameObject UI_object_Timer_LapTimer;
+	public GameObject UI_object_Timer_RaceTimer;
+	public GameObject UI_object_Timer_BestLap;
+	public GameObject UI_object_RaceCountdown;
+	public GameObject UI_object_MiniMap;
 
 	private UIRaceCountdownHandler Script__UIRaceCountdownHandler;
 	private UITimerHandler Script__UILapTimerHandler;
@@ -39,38 +40,38 @@ public class GameUIHandler : UnityEngine.MonoBehaviour
 	private UIUserInputs Script__UIInputHandler;
 	private UIMiniMapHandler Script__UIMiniMapHandler;
 
-	public UnityEngine.GameObject UI_object_RacePos;
-	public UnityEngine.GameObject UI_object_RacePosTH;
-	private UnityEngine.Mesh Mesh__RacePos;
-	private UnityEngine.Mesh Mesh__RacePosTH;
-	public UnityEngine.GameObject UI_object_CurrentLap;
-	public UnityEngine.GameObject UI_object_TotalLaps;
-	private UnityEngine.GameObject UI_object_CurrentLap_Tens;
-	private UnityEngine.GameObject UI_object_TotalLaps_Tens;
-	private UnityEngine.Mesh Mesh__CurrentLap;
-	private UnityEngine.Mesh Mesh__TotalLaps;
-	private UnityEngine.Mesh Mesh__CurrentLap_Tens;
-	private UnityEngine.Mesh Mesh__TotalLaps_Tens;
+	public GameObject UI_object_RacePos;
+	public GameObject UI_object_RacePosTH;
+	private Mesh Mesh__RacePos;
+	private Mesh Mesh__RacePosTH;
+	public GameObject UI_object_CurrentLap;
+	public GameObject UI_object_TotalLaps;
+	private GameObject UI_object_CurrentLap_Tens;
+	private GameObject UI_object_TotalLaps_Tens;
+	private Mesh Mesh__CurrentLap;
+	private Mesh Mesh__TotalLaps;
+	private Mesh Mesh__CurrentLap_Tens;
+	private Mesh Mesh__TotalLaps_Tens;
 
-	private UnityEngine.Vector2[] uvs;
-	private UnityEngine.Vector2[] uvs_default_RacePos;
-	private UnityEngine.Vector2[] uvs_default_RacePosTH;
+	private Vector2[] uvs;
+	private Vector2[] uvs_default_RacePos;
+	private Vector2[] uvs_default_RacePosTH;
 	private float uvs_RacePos_Vsize;
-	private UnityEngine.Vector2[] uvs_default_CurrentLap;
-	private UnityEngine.Vector2[] uvs_default_TotalLaps;
-	private UnityEngine.Vector2[] uvs_default_CurrentLap_Tens;
-	private UnityEngine.Vector2[] uvs_default_TotalLaps_Tens;
+	private Vector2[] uvs_default_CurrentLap;
+	private Vector2[] uvs_default_TotalLaps;
+	private Vector2[] uvs_default_CurrentLap_Tens;
+	private Vector2[] uvs_default_TotalLaps_Tens;
 	private float uvs_LapNum_Usize;
 
-	public UnityEngine.GameObject UI_object_PositionPanel;
+	public GameObject UI_object_PositionPanel;
 
-	private UnityEngine.ParticleEmitter UI_hud_Particles_NewBestLap;
+	private ParticleEmitter UI_hud_Particles_NewBestLap;
 
 	private bool changeTrackForNextRace = false;
 
 	private float zoomFactor = 1f;
 
-	private UnityEngine.GameObject hidePanel;
+	private GameObject hidePanel;
 
 	private Base_GameLogic_NEW GameLogic;
 
@@ -121,31 +122,31 @@ public class GameUIHandler : UnityEngine.MonoBehaviour
 		// A static handle lets other scripts reach the HUD. It is cleared in OnDestroy.
 		selfReference = this;
 
-		scriptCheck = UnityEngine.GameObject.Find("Spawner").GetComponent(typeof(Spawner)) as Spawner;
-		GameLogic = (Base_GameLogic_NEW)UnityEngine.GameObject.Find("GameLogic").GetComponent(typeof(Base_GameLogic_NEW));
-		UI_hud_Particles_NewBestLap = UnityEngine.GameObject.Find("ParticleEmitter_NewBestLap").GetComponent<UnityEngine.ParticleEmitter>();
+		scriptCheck = GameObject.Find("Spawner").GetComponent(typeof(Spawner)) as Spawner;
+		GameLogic = (Base_GameLogic_NEW)GameObject.Find("GameLogic").GetComponent(typeof(Base_GameLogic_NEW));
+		UI_hud_Particles_NewBestLap = GameObject.Find("ParticleEmitter_NewBestLap").GetComponent<ParticleEmitter>();
 
 		zoomFactor = 1f;
 		UI_Root = transform.Find("UI_InGame_08");
 
 		// X and y are set from zoomFactor one at a time, so z keeps its scene value.
-		UnityEngine.Vector3 rootScale = UI_Root.localScale;
+		Vector3 rootScale = UI_Root.localScale;
 		rootScale.x = zoomFactor;
 		UI_Root.localScale = rootScale;
 		rootScale = UI_Root.localScale;
 		rootScale.y = zoomFactor;
 		UI_Root.localScale = rootScale;
 
-		UnityEngine.Transform spawnpoint = UnityEngine.GameObject.Find(!GameManager.race_Reverse ? "RaceSpawn1" : "RaceSpawn_Reverse1").transform;
-		UnityEngine.Transform camera = UnityEngine.GameObject.Find("Main Camera").transform;
+		Transform spawnpoint = GameObject.Find(!GameManager.race_Reverse ? "RaceSpawn1" : "RaceSpawn_Reverse1").transform;
+		Transform camera = GameObject.Find("Main Camera").transform;
 
-		UnityEngine.GameObject headingObject = new UnityEngine.GameObject("WheelReferenceObject(TEMP)");
-		UnityEngine.Transform heading = headingObject.transform;
+		GameObject headingObject = new GameObject("WheelReferenceObject(TEMP)");
+		Transform heading = headingObject.transform;
 
 		// A temporary object is placed one unit to the spawn point's left, aimed at it and turned
 		// -90 degrees. This gives the spawn's facing without reading the spawn's own rotation.
 		heading.position = spawnpoint.position - spawnpoint.right.normalized;
-		heading.LookAt(spawnpoint, UnityEngine.Vector3.up);
+		heading.LookAt(spawnpoint, Vector3.up);
 		heading.Rotate(0f, -90f, 0f);
 
 		// calculate absolute rotation of wheel
@@ -162,21 +163,21 @@ public class GameUIHandler : UnityEngine.MonoBehaviour
 			controlWheelAngle -= 360;
 		while (controlWheelAngle < -180f)
 			controlWheelAngle += 360;
-		screenAspect = 1.0f * UnityEngine.Screen.width / UnityEngine.Screen.height;
-		if (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.OSXPlayer || UnityEngine.Application.platform == UnityEngine.RuntimePlatform.WindowsPlayer)
+		screenAspect = 1.0f * Screen.width / Screen.height;
+		if (Application.platform == RuntimePlatform.OSXPlayer || Application.platform == RuntimePlatform.WindowsPlayer)
 		{
 			// On desktop players the touch controls and pause button are hidden, but they stay in
 			// the scene.
-			UnityEngine.GameObject.Find("UI_button_Accelerator").GetComponent<UnityEngine.Renderer>().enabled = false;
-			UnityEngine.GameObject.Find("UI_button_TurnRight").GetComponent<UnityEngine.Renderer>().enabled = false;
-			UnityEngine.GameObject.Find("UI_button_TurnLeft").GetComponent<UnityEngine.Renderer>().enabled = false;
-			UnityEngine.GameObject.Find("UI_button_AnalogueSlider").GetComponent<UnityEngine.Renderer>().enabled = false;
-			UnityEngine.GameObject.Find("UI_button_DirectionalWheel").GetComponent<UnityEngine.Renderer>().enabled = false;
-			UnityEngine.GameObject.Find("UI_hud_SliderBar").GetComponent<UnityEngine.Renderer>().enabled = false;
-			UnityEngine.GameObject.Find("UI_button_Pause").GetComponent<UnityEngine.Renderer>().enabled = false;
+			GameObject.Find("UI_button_Accelerator").GetComponent<Renderer>().enabled = false;
+			GameObject.Find("UI_button_TurnRight").GetComponent<Renderer>().enabled = false;
+			GameObject.Find("UI_button_TurnLeft").GetComponent<Renderer>().enabled = false;
+			GameObject.Find("UI_button_AnalogueSlider").GetComponent<Renderer>().enabled = false;
+			GameObject.Find("UI_button_DirectionalWheel").GetComponent<Renderer>().enabled = false;
+			GameObject.Find("UI_hud_SliderBar").GetComponent<Renderer>().enabled = false;
+			GameObject.Find("UI_button_Pause").GetComponent<Renderer>().enabled = false;
 		}
 
-		UnityEngine.MonoBehaviour.print("GameUI Awake() completed");
+		print("GameUI Awake() completed");
 	}
 
 
@@ -189,7 +190,7 @@ public class GameUIHandler : UnityEngine.MonoBehaviour
 		if (GameManager.user_settings_ControlScheme == 1)
 			updateControlsUI(controlWheelAngle / -180f, false, false);
 
-		UnityEngine.MonoBehaviour.print("GameUI Start() completed");
+		print("GameUI Start() completed");
 	}
 
 
@@ -349,13 +350,13 @@ public class GameUIHandler : UnityEngine.MonoBehaviour
 
 	public virtual void initialiseUI()
 	{
-		UnityEngine.MonoBehaviour.print("++ initialise UI ++");
+		print("++ initialise UI ++");
 
-		uvs = new UnityEngine.Vector2[4];
-		uvs_default_RacePos = new UnityEngine.Vector2[4];
-		uvs_default_RacePosTH = new UnityEngine.Vector2[4];
-		UI_display_Flags = UnityEngine.GameObject.Find("UI_hud_Flags");
-		UI_display_RaceComplete_Position = UnityEngine.GameObject.Find("UI_hud_RaceComplete_Position");
+		uvs = new Vector2[4];
+		uvs_default_RacePos = new Vector2[4];
+		uvs_default_RacePosTH = new Vector2[4];
+		UI_display_Flags = GameObject.Find("UI_hud_Flags");
+		UI_display_RaceComplete_Position = GameObject.Find("UI_hud_RaceComplete_Position");
 		UI_display_Flags.active = false;
 		UI_display_RaceComplete_Position.active = false;
 
@@ -366,8 +367,8 @@ public class GameUIHandler : UnityEngine.MonoBehaviour
 		Script__UIInputHandler = (UIUserInputs)UI_object_Inputs.GetComponent(typeof(UIUserInputs));
 		Script__UIMiniMapHandler = (UIMiniMapHandler)UI_object_MiniMap.GetComponent(typeof(UIMiniMapHandler));
 
-		Mesh__RacePos = (UI_object_RacePos.GetComponent(typeof(UnityEngine.MeshFilter)) as UnityEngine.MeshFilter).mesh;
-		Mesh__RacePosTH = (UI_object_RacePosTH.GetComponent(typeof(UnityEngine.MeshFilter)) as UnityEngine.MeshFilter).mesh;
+		Mesh__RacePos = (UI_object_RacePos.GetComponent(typeof(MeshFilter)) as MeshFilter).mesh;
+		Mesh__RacePosTH = (UI_object_RacePosTH.GetComponent(typeof(MeshFilter)) as MeshFilter).mesh;
 		uvs_default_RacePos = Mesh__RacePos.uv;
 		uvs_default_RacePosTH = Mesh__RacePosTH.uv;
 		// This is the height of one digit cell in the atlas, taken from corners 0 and 3.
@@ -377,13 +378,13 @@ public class GameUIHandler : UnityEngine.MonoBehaviour
 
 		// LapCounter
 
-		uvs_default_CurrentLap = new UnityEngine.Vector2[4];
-		uvs_default_TotalLaps = new UnityEngine.Vector2[4];
-		uvs_default_CurrentLap_Tens = new UnityEngine.Vector2[4];
-		uvs_default_TotalLaps_Tens = new UnityEngine.Vector2[4];
+		uvs_default_CurrentLap = new Vector2[4];
+		uvs_default_TotalLaps = new Vector2[4];
+		uvs_default_CurrentLap_Tens = new Vector2[4];
+		uvs_default_TotalLaps_Tens = new Vector2[4];
 
-		Mesh__CurrentLap = (UI_object_CurrentLap.GetComponent(typeof(UnityEngine.MeshFilter)) as UnityEngine.MeshFilter).mesh;
-		Mesh__TotalLaps = (UI_object_TotalLaps.GetComponent(typeof(UnityEngine.MeshFilter)) as UnityEngine.MeshFilter).mesh;
+		Mesh__CurrentLap = (UI_object_CurrentLap.GetComponent(typeof(MeshFilter)) as MeshFilter).mesh;
+		Mesh__TotalLaps = (UI_object_TotalLaps.GetComponent(typeof(MeshFilter)) as MeshFilter).mesh;
 		uvs_default_CurrentLap = Mesh__CurrentLap.uv;
 		uvs_default_TotalLaps = Mesh__TotalLaps.uv;
 		// This is the width of one digit cell, from corners 3 and 0. A digit d is shown by
@@ -399,13 +400,13 @@ public class GameUIHandler : UnityEngine.MonoBehaviour
 		mmX = UI_object_MiniMap.transform.position.x;
 		mmY = UI_object_MiniMap.transform.position.y;
 		inpY = UI_object_Inputs.transform.position.y;
-		pauseY = UnityEngine.GameObject.Find("UI_button_Pause").transform.position.y;
+		pauseY = GameObject.Find("UI_button_Pause").transform.position.y;
 
 		rescaleUI(false);
 
 		Script__UIInputHandler.initialise();
 
-		UnityEngine.MonoBehaviour.print("GameUI initialiseUI() completed");
+		print("GameUI initialiseUI() completed");
 	}
 
 
@@ -417,9 +418,9 @@ public class GameUIHandler : UnityEngine.MonoBehaviour
 
 	public virtual void rescaleUI(bool alsoInput)
 	{
-		screenAspect = 1.0f * UnityEngine.Screen.width / UnityEngine.Screen.height;
-		UnityEngine.Transform UI_hud_PauseOption = UnityEngine.GameObject.Find("UI_button_Pause").transform;
-		UnityEngine.Vector3 position;
+		screenAspect = 1.0f * Screen.width / Screen.height;
+		Transform UI_hud_PauseOption = GameObject.Find("UI_button_Pause").transform;
+		Vector3 position;
 
 		// Restore the cached layout first. The offsets below are relative and would add up on
 		// every call otherwise.
@@ -446,7 +447,7 @@ public class GameUIHandler : UnityEngine.MonoBehaviour
 		{
 			// On PC the panel shrinks to 70% and moves 0.56 left and 1.2 up, on top of any offsets
 			// below.
-			UI_object_PositionPanel.transform.localScale = new UnityEngine.Vector3(0.70f, 0.70f, 0.70f);
+			UI_object_PositionPanel.transform.localScale = new Vector3(0.70f, 0.70f, 0.70f);
 			position = UI_object_PositionPanel.transform.position;
 			position.x = UI_object_PositionPanel.transform.position.x - 0.56f;
 			UI_object_PositionPanel.transform.position = position;
@@ -509,7 +510,7 @@ public class GameUIHandler : UnityEngine.MonoBehaviour
 
 	public virtual void pauseUI()
 	{
-		UnityEngine.MonoBehaviour.print("++ pause UI ++");
+		print("++ pause UI ++");
 
 		hudCamera.enabled = false;
 		GlobalEventController.PauseGame(true);
@@ -518,13 +519,13 @@ public class GameUIHandler : UnityEngine.MonoBehaviour
 
 	public virtual void pauseUIForTutorial()
 	{
-		UnityEngine.MonoBehaviour.print("++ pause UI ++");
+		print("++ pause UI ++");
 		hudCamera.enabled = false;
 	}
 
 	public virtual void unpauseUI()
 	{
-		UnityEngine.MonoBehaviour.print("++ unpause UI ++");
+		print("++ unpause UI ++");
 		hudCamera.enabled = true;
 	}
 
@@ -577,10 +578,10 @@ public class GameUIHandler : UnityEngine.MonoBehaviour
 	{
 		// Row n of the atlas is reached by moving the default UVs up by n cell heights.
 		float zeroOffset = racePos * uvs_RacePos_Vsize;
-		uvs[0] = new UnityEngine.Vector2(uvs_default_RacePos[0].x, uvs_default_RacePos[0].y + zeroOffset);
-		uvs[1] = new UnityEngine.Vector2(uvs_default_RacePos[1].x, uvs_default_RacePos[1].y + zeroOffset);
-		uvs[2] = new UnityEngine.Vector2(uvs_default_RacePos[2].x, uvs_default_RacePos[2].y + zeroOffset);
-		uvs[3] = new UnityEngine.Vector2(uvs_default_RacePos[3].x, uvs_default_RacePos[3].y + zeroOffset);
+		uvs[0] = new Vector2(uvs_default_RacePos[0].x, uvs_default_RacePos[0].y + zeroOffset);
+		uvs[1] = new Vector2(uvs_default_RacePos[1].x, uvs_default_RacePos[1].y + zeroOffset);
+		uvs[2] = new Vector2(uvs_default_RacePos[2].x, uvs_default_RacePos[2].y + zeroOffset);
+		uvs[3] = new Vector2(uvs_default_RacePos[3].x, uvs_default_RacePos[3].y + zeroOffset);
 		Mesh__RacePos.uv = uvs;
 
 		// Every position from 3 up shares the suffix cell of position 3, so only 4 suffix cells
@@ -588,39 +589,39 @@ public class GameUIHandler : UnityEngine.MonoBehaviour
 		if (racePos > 3)
 			racePos = 3;
 		zeroOffset = racePos * uvs_RacePos_Vsize;
-		uvs[0] = new UnityEngine.Vector2(uvs_default_RacePosTH[0].x, uvs_default_RacePosTH[0].y + zeroOffset);
-		uvs[1] = new UnityEngine.Vector2(uvs_default_RacePosTH[1].x, uvs_default_RacePosTH[1].y + zeroOffset);
-		uvs[2] = new UnityEngine.Vector2(uvs_default_RacePosTH[2].x, uvs_default_RacePosTH[2].y + zeroOffset);
-		uvs[3] = new UnityEngine.Vector2(uvs_default_RacePosTH[3].x, uvs_default_RacePosTH[3].y + zeroOffset);
+		uvs[0] = new Vector2(uvs_default_RacePosTH[0].x, uvs_default_RacePosTH[0].y + zeroOffset);
+		uvs[1] = new Vector2(uvs_default_RacePosTH[1].x, uvs_default_RacePosTH[1].y + zeroOffset);
+		uvs[2] = new Vector2(uvs_default_RacePosTH[2].x, uvs_default_RacePosTH[2].y + zeroOffset);
+		uvs[3] = new Vector2(uvs_default_RacePosTH[3].x, uvs_default_RacePosTH[3].y + zeroOffset);
 		Mesh__RacePosTH.uv = uvs;
 	}
 
 
 	public virtual void initialiseLapCounter(int totalLaps)
 	{
-		UnityEngine.MonoBehaviour.print("initialise LapCounter: " + totalLaps);
+		print("initialise LapCounter: " + totalLaps);
 
 		// With two-digit lap totals, the tens digits are cloned from the units digits and placed
 		// 0.97 to their left. The slash and current lap shift by one digit, and the "Lap" label
 		// shifts by two (1.94).
 		if (totalLaps > 9)
 		{
-			UnityEngine.Vector3 position;
+			Vector3 position;
 
-			UI_object_TotalLaps_Tens = UnityEngine.Object.Instantiate<UnityEngine.GameObject>(UI_object_TotalLaps, UI_object_TotalLaps.transform.position, UI_object_TotalLaps.transform.rotation);
+			UI_object_TotalLaps_Tens = UnityEngine.Object.Instantiate<GameObject>(UI_object_TotalLaps, UI_object_TotalLaps.transform.position, UI_object_TotalLaps.transform.rotation);
 			UI_object_TotalLaps_Tens.name = "UI_hud_LapCounter_TotalLaps_Tens";
 			UI_object_TotalLaps_Tens.transform.parent = UI_object_TotalLaps.transform.parent;
 			position = UI_object_TotalLaps_Tens.transform.position;
 			position.x = UI_object_TotalLaps_Tens.transform.position.x - 0.97f;
 			UI_object_TotalLaps_Tens.transform.position = position;
-			position = UnityEngine.GameObject.Find("UI_hud_LapCounter_Slash").transform.position;
-			position.x = UnityEngine.GameObject.Find("UI_hud_LapCounter_Slash").transform.position.x - 0.97f;
-			UnityEngine.GameObject.Find("UI_hud_LapCounter_Slash").transform.position = position;
+			position = GameObject.Find("UI_hud_LapCounter_Slash").transform.position;
+			position.x = GameObject.Find("UI_hud_LapCounter_Slash").transform.position.x - 0.97f;
+			GameObject.Find("UI_hud_LapCounter_Slash").transform.position = position;
 			position = UI_object_CurrentLap.transform.position;
 			position.x = UI_object_CurrentLap.transform.position.x - 0.97f;
 			UI_object_CurrentLap.transform.position = position;
 
-			UI_object_CurrentLap_Tens = UnityEngine.Object.Instantiate<UnityEngine.GameObject>(UI_object_CurrentLap, UI_object_CurrentLap.transform.position, UI_object_CurrentLap.transform.rotation);
+			UI_object_CurrentLap_Tens = UnityEngine.Object.Instantiate<GameObject>(UI_object_CurrentLap, UI_object_CurrentLap.transform.position, UI_object_CurrentLap.transform.rotation);
 			UI_object_CurrentLap_Tens.name = "UI_hud_LapCounter_CurrentLap_Tens";
 			UI_object_CurrentLap_Tens.transform.parent = UI_object_CurrentLap.transform.parent;
 			position = UI_object_CurrentLap_Tens.transform.position;
@@ -629,12 +630,12 @@ public class GameUIHandler : UnityEngine.MonoBehaviour
 			// The current-lap tens digit stays hidden until lap 10 is reached in lapComplete.
 			UI_object_CurrentLap_Tens.active = false;
 
-			position = UnityEngine.GameObject.Find("UI_hud_LapCounter_Lap").transform.position;
-			position.x = UnityEngine.GameObject.Find("UI_hud_LapCounter_Lap").transform.position.x - 1.94f;
-			UnityEngine.GameObject.Find("UI_hud_LapCounter_Lap").transform.position = position;
+			position = GameObject.Find("UI_hud_LapCounter_Lap").transform.position;
+			position.x = GameObject.Find("UI_hud_LapCounter_Lap").transform.position.x - 1.94f;
+			GameObject.Find("UI_hud_LapCounter_Lap").transform.position = position;
 
-			Mesh__CurrentLap_Tens = (UI_object_CurrentLap_Tens.GetComponent(typeof(UnityEngine.MeshFilter)) as UnityEngine.MeshFilter).mesh;
-			Mesh__TotalLaps_Tens = (UI_object_TotalLaps_Tens.GetComponent(typeof(UnityEngine.MeshFilter)) as UnityEngine.MeshFilter).mesh;
+			Mesh__CurrentLap_Tens = (UI_object_CurrentLap_Tens.GetComponent(typeof(MeshFilter)) as MeshFilter).mesh;
+			Mesh__TotalLaps_Tens = (UI_object_TotalLaps_Tens.GetComponent(typeof(MeshFilter)) as MeshFilter).mesh;
 
 			uvs_default_CurrentLap_Tens = Mesh__CurrentLap_Tens.uv;
 			uvs_default_TotalLaps_Tens = Mesh__TotalLaps_Tens.uv;
@@ -643,30 +644,30 @@ public class GameUIHandler : UnityEngine.MonoBehaviour
 		// The current lap starts at 1.
 		float offsetX = 1 * uvs_LapNum_Usize;
 
-		uvs[0] = new UnityEngine.Vector2(uvs_default_CurrentLap[0].x + offsetX, uvs_default_CurrentLap[0].y);
-		uvs[1] = new UnityEngine.Vector2(uvs_default_CurrentLap[1].x + offsetX, uvs_default_CurrentLap[1].y);
-		uvs[2] = new UnityEngine.Vector2(uvs_default_CurrentLap[2].x + offsetX, uvs_default_CurrentLap[2].y);
-		uvs[3] = new UnityEngine.Vector2(uvs_default_CurrentLap[3].x + offsetX, uvs_default_CurrentLap[3].y);
+		uvs[0] = new Vector2(uvs_default_CurrentLap[0].x + offsetX, uvs_default_CurrentLap[0].y);
+		uvs[1] = new Vector2(uvs_default_CurrentLap[1].x + offsetX, uvs_default_CurrentLap[1].y);
+		uvs[2] = new Vector2(uvs_default_CurrentLap[2].x + offsetX, uvs_default_CurrentLap[2].y);
+		uvs[3] = new Vector2(uvs_default_CurrentLap[3].x + offsetX, uvs_default_CurrentLap[3].y);
 		Mesh__CurrentLap.uv = uvs;
 
 		// For 12 laps, the units cell is 2 and the tens cell below is 12 / 10 = 1, using integer
 		// division.
 		offsetX = (totalLaps % 10) * uvs_LapNum_Usize;
 
-		uvs[0] = new UnityEngine.Vector2(uvs_default_TotalLaps[0].x + offsetX, uvs_default_TotalLaps[0].y);
-		uvs[1] = new UnityEngine.Vector2(uvs_default_TotalLaps[1].x + offsetX, uvs_default_TotalLaps[1].y);
-		uvs[2] = new UnityEngine.Vector2(uvs_default_TotalLaps[2].x + offsetX, uvs_default_TotalLaps[2].y);
-		uvs[3] = new UnityEngine.Vector2(uvs_default_TotalLaps[3].x + offsetX, uvs_default_TotalLaps[3].y);
+		uvs[0] = new Vector2(uvs_default_TotalLaps[0].x + offsetX, uvs_default_TotalLaps[0].y);
+		uvs[1] = new Vector2(uvs_default_TotalLaps[1].x + offsetX, uvs_default_TotalLaps[1].y);
+		uvs[2] = new Vector2(uvs_default_TotalLaps[2].x + offsetX, uvs_default_TotalLaps[2].y);
+		uvs[3] = new Vector2(uvs_default_TotalLaps[3].x + offsetX, uvs_default_TotalLaps[3].y);
 		Mesh__TotalLaps.uv = uvs;
 
 		if (totalLaps > 9)
 		{
 			offsetX = (totalLaps / 10) * uvs_LapNum_Usize;
 
-			uvs[0] = new UnityEngine.Vector2(uvs_default_TotalLaps_Tens[0].x + offsetX, uvs_default_TotalLaps_Tens[0].y);
-			uvs[1] = new UnityEngine.Vector2(uvs_default_TotalLaps_Tens[1].x + offsetX, uvs_default_TotalLaps_Tens[1].y);
-			uvs[2] = new UnityEngine.Vector2(uvs_default_TotalLaps_Tens[2].x + offsetX, uvs_default_TotalLaps_Tens[2].y);
-			uvs[3] = new UnityEngine.Vector2(uvs_default_TotalLaps_Tens[3].x + offsetX, uvs_default_TotalLaps_Tens[3].y);
+			uvs[0] = new Vector2(uvs_default_TotalLaps_Tens[0].x + offsetX, uvs_default_TotalLaps_Tens[0].y);
+			uvs[1] = new Vector2(uvs_default_TotalLaps_Tens[1].x + offsetX, uvs_default_TotalLaps_Tens[1].y);
+			uvs[2] = new Vector2(uvs_default_TotalLaps_Tens[2].x + offsetX, uvs_default_TotalLaps_Tens[2].y);
+			uvs[3] = new Vector2(uvs_default_TotalLaps_Tens[3].x + offsetX, uvs_default_TotalLaps_Tens[3].y);
 			Mesh__TotalLaps_Tens.uv = uvs;
 		}
 	}
@@ -678,10 +679,10 @@ public class GameUIHandler : UnityEngine.MonoBehaviour
 
 		float offsetX = (updateLap % 10) * uvs_LapNum_Usize;
 
-		uvs[0] = new UnityEngine.Vector2(uvs_default_CurrentLap[0].x + offsetX, uvs_default_CurrentLap[0].y);
-		uvs[1] = new UnityEngine.Vector2(uvs_default_CurrentLap[1].x + offsetX, uvs_default_CurrentLap[1].y);
-		uvs[2] = new UnityEngine.Vector2(uvs_default_CurrentLap[2].x + offsetX, uvs_default_CurrentLap[2].y);
-		uvs[3] = new UnityEngine.Vector2(uvs_default_CurrentLap[3].x + offsetX, uvs_default_CurrentLap[3].y);
+		uvs[0] = new Vector2(uvs_default_CurrentLap[0].x + offsetX, uvs_default_CurrentLap[0].y);
+		uvs[1] = new Vector2(uvs_default_CurrentLap[1].x + offsetX, uvs_default_CurrentLap[1].y);
+		uvs[2] = new Vector2(uvs_default_CurrentLap[2].x + offsetX, uvs_default_CurrentLap[2].y);
+		uvs[3] = new Vector2(uvs_default_CurrentLap[3].x + offsetX, uvs_default_CurrentLap[3].y);
 		Mesh__CurrentLap.uv = uvs;
 
 		// The tens mesh exists only when initialiseLapCounter was given more than 9 laps, so this
@@ -690,10 +691,10 @@ public class GameUIHandler : UnityEngine.MonoBehaviour
 		{
 			offsetX = (updateLap / 10) * uvs_LapNum_Usize;
 
-			uvs[0] = new UnityEngine.Vector2(uvs_default_CurrentLap_Tens[0].x + offsetX, uvs_default_CurrentLap_Tens[0].y);
-			uvs[1] = new UnityEngine.Vector2(uvs_default_CurrentLap_Tens[1].x + offsetX, uvs_default_CurrentLap_Tens[1].y);
-			uvs[2] = new UnityEngine.Vector2(uvs_default_CurrentLap_Tens[2].x + offsetX, uvs_default_CurrentLap_Tens[2].y);
-			uvs[3] = new UnityEngine.Vector2(uvs_default_CurrentLap_Tens[3].x + offsetX, uvs_default_CurrentLap_Tens[3].y);
+			uvs[0] = new Vector2(uvs_default_CurrentLap_Tens[0].x + offsetX, uvs_default_CurrentLap_Tens[0].y);
+			uvs[1] = new Vector2(uvs_default_CurrentLap_Tens[1].x + offsetX, uvs_default_CurrentLap_Tens[1].y);
+			uvs[2] = new Vector2(uvs_default_CurrentLap_Tens[2].x + offsetX, uvs_default_CurrentLap_Tens[2].y);
+			uvs[3] = new Vector2(uvs_default_CurrentLap_Tens[3].x + offsetX, uvs_default_CurrentLap_Tens[3].y);
 			Mesh__CurrentLap_Tens.uv = uvs;
 			UI_object_CurrentLap_Tens.active = true;
 		}
@@ -729,7 +730,7 @@ public class GameUIHandler : UnityEngine.MonoBehaviour
 
 	public virtual void raceFinished(int playerRank)
 	{
-		UnityEngine.MonoBehaviour.print("-- RACE Complete --");
+		print("-- RACE Complete --");
 
 		// The final lap does not pass through lapComplete, so it is checked against the best lap
 		// here.
@@ -757,15 +758,15 @@ public class GameUIHandler : UnityEngine.MonoBehaviour
 			GameManager.TEST_AverageLapTime = Script__UIRaceTimerHandler.getTime() / GameManager.TEST_LapsCompleted;
 
 			// print report
-			UnityEngine.MonoBehaviour.print("******************* TEST COMPLETE *******************");
-			UnityEngine.MonoBehaviour.print("* Test Track: " + GameManager.levelDisplayName[GameManager.race_Track]);
-			UnityEngine.MonoBehaviour.print("* Test Vehicle: " + GameManager.carTypeString(GameManager.MPplayer[0].carType));
-			UnityEngine.MonoBehaviour.print("* Laps completed: " + GameManager.TEST_LapsCompleted);
+			print("******************* TEST COMPLETE *******************");
+			print("* Test Track: " + GameManager.levelDisplayName[GameManager.race_Track]);
+			print("* Test Vehicle: " + GameManager.carTypeString(GameManager.MPplayer[0].carType));
+			print("* Laps completed: " + GameManager.TEST_LapsCompleted);
 
 			// This gives hundredths of a second. At 83.47 s the parts are 47 hundredths, 23 s and
 			// 1 min, printed as " 1:23.47".
-			int millisecondsPassed = UnityEngine.Mathf.FloorToInt(GameManager.TEST_AverageLapTime * 100) % 100;	// convert Timer in Fractions of a second
-			int secondsPassed = UnityEngine.Mathf.FloorToInt(GameManager.TEST_AverageLapTime) % 60;	// convert Timer in Seconds
+			int millisecondsPassed = Mathf.FloorToInt(GameManager.TEST_AverageLapTime * 100) % 100;	// convert Timer in Fractions of a second
+			int secondsPassed = Mathf.FloorToInt(GameManager.TEST_AverageLapTime) % 60;	// convert Timer in Seconds
 			// 0.016666668 is 1/60.
 			int minutesPassed = (int)(GameManager.TEST_AverageLapTime * 0.016666668f);	// convert Timer in Minutes
 
@@ -785,10 +786,10 @@ public class GameUIHandler : UnityEngine.MonoBehaviour
 			else
 				minutesPassedText = "" + minutesPassed;
 
-			UnityEngine.MonoBehaviour.print("* Total Race Time: " + Script__UIRaceTimerHandler.GetTimeAsFormattedString());
-			UnityEngine.MonoBehaviour.print("* Best Lap Time: " + Script__UIBestLapHandler.GetTimeAsFormattedString());
-			UnityEngine.MonoBehaviour.print("* Average Lap Time: " + minutesPassedText + ":" + secondsPassedText + "." + millisecondsPassedText);
-			UnityEngine.MonoBehaviour.print("*****************************************************");
+			print("* Total Race Time: " + Script__UIRaceTimerHandler.GetTimeAsFormattedString());
+			print("* Best Lap Time: " + Script__UIBestLapHandler.GetTimeAsFormattedString());
+			print("* Average Lap Time: " + minutesPassedText + ":" + secondsPassedText + "." + millisecondsPassedText);
+			print("*****************************************************");
 
 			GameManager.TEST_LapsCompleted = 0;
 		}
@@ -806,7 +807,7 @@ public class GameUIHandler : UnityEngine.MonoBehaviour
 		// The position digit is reparented under the flags display and centred at (0, 2) in local
 		// space.
 		UI_object_RacePos.transform.parent = UI_display_Flags.transform;
-		UnityEngine.Vector3 racePosLocal = UI_object_RacePos.transform.localPosition;
+		Vector3 racePosLocal = UI_object_RacePos.transform.localPosition;
 		racePosLocal.x = 0;
 		UI_object_RacePos.transform.localPosition = racePosLocal;
 		racePosLocal = UI_object_RacePos.transform.localPosition;
@@ -829,32 +830,32 @@ public class GameUIHandler : UnityEngine.MonoBehaviour
 		{
 			// The achievement is tried when its PlayerPrefs flag is missing or 0. A missing key
 			// reads as 0 through GetInt anyway.
-			if (GameManager.game_Mode == gameMode.career && (!UnityEngine.PlayerPrefs.HasKey("achievmentUnlocked_First") || UnityEngine.PlayerPrefs.GetInt("achievmentUnlocked_First") == 0))
+			if (GameManager.game_Mode == gameMode.career && (!PlayerPrefs.HasKey("achievmentUnlocked_First") || PlayerPrefs.GetInt("achievmentUnlocked_First") == 0))
 			{
-				UnityEngine.MonoBehaviour.print("Attempting to unlock GameCenter achievement 'First'...");
+				print("Attempting to unlock GameCenter achievement 'First'...");
 				SocialKit.UnlockAchievement("First");
 			}
 			if (GameManager.game_Mode == gameMode.multiplayer)
 			{
-				UnityEngine.MonoBehaviour.print("Attempting to unlock GameCenter achievement 'Pwned'...");
-				if (UnityEngine.PlayerPrefs.GetInt("achievmentUnlocked_Powned") != 1) SocialKit.UnlockAchievement("Powned");
+				print("Attempting to unlock GameCenter achievement 'Pwned'...");
+				if (PlayerPrefs.GetInt("achievmentUnlocked_Powned") != 1) SocialKit.UnlockAchievement("Powned");
 			}
 		}
 		if (GameManager.game_Mode == gameMode.multiplayer)
 		{
-			if (UnityEngine.PlayerPrefs.GetInt("achievmentUnlocked_Tourer") != 1)
+			if (PlayerPrefs.GetInt("achievmentUnlocked_Tourer") != 1)
 			{
-				UnityEngine.Debug.Log("Attempting to unlock GameCenter achievement 'Tourer'...");
+				Debug.Log("Attempting to unlock GameCenter achievement 'Tourer'...");
 				SocialKit.UnlockAchievement("Tourer");
 			}
-			if (UnityEngine.PlayerPrefs.GetInt("achievmentUnlocked_ProTourer") != 1)
+			if (PlayerPrefs.GetInt("achievmentUnlocked_ProTourer") != 1)
 			{
 				// The finished-race count only advances while ProTourer is not flagged. It unlocks
 				// from the 25th race on.
-				int raceCount = UnityEngine.PlayerPrefs.GetInt("multiplayerRacesFinished");
+				int raceCount = PlayerPrefs.GetInt("multiplayerRacesFinished");
 				raceCount++;
-				UnityEngine.PlayerPrefs.SetInt("multiplayerRacesFinished", raceCount);
-				UnityEngine.Debug.Log("Attempting to unlock GameCenter achievement 'ProTourer'...");
+				PlayerPrefs.SetInt("multiplayerRacesFinished", raceCount);
+				Debug.Log("Attempting to unlock GameCenter achievement 'ProTourer'...");
 				if (raceCount >= 25)
 					SocialKit.UnlockAchievement("ProTourer");
 			}
@@ -866,7 +867,7 @@ public class GameUIHandler : UnityEngine.MonoBehaviour
 	{
 		Script__UIRaceCountdownHandler.startCountdown();
 		// Steering is reset after 3 seconds, when the countdown's duration has elapsed.
-		yield return new UnityEngine.WaitForSeconds(3);
+		yield return new WaitForSeconds(3);
 		updateControlsUI(controlWheelAngle / -180f, false, false);
 	}
 
@@ -876,7 +877,7 @@ public class GameUIHandler : UnityEngine.MonoBehaviour
 		Script__UIMiniMapHandler.initialise(map);
 	}
 
-	public virtual void linkCarToMiniMap(int car, UnityEngine.Transform tf, bool local)
+	public virtual void linkCarToMiniMap(int car, Transform tf, bool local)
 	{
 		Script__UIMiniMapHandler.linkCarToMiniMap(car, tf, local);
 	}
@@ -910,16 +911,16 @@ public class GameUIHandler : UnityEngine.MonoBehaviour
 
 	public virtual IEnumerator QuitToMainAndDisconnect()
 	{
-		UnityEngine.GameObject objMultiplayerManu = UnityEngine.GameObject.Find("MultiplayerMenu");
+		GameObject objMultiplayerManu = GameObject.Find("MultiplayerMenu");
 		if (objMultiplayerManu)
 			UnityEngine.Object.Destroy(objMultiplayerManu);
 
 		GameManager.showLoadingScreen(0); // The "Returning" loading screens
 		// The argument is the disconnect timeout in milliseconds. The level load waits one more
 		// second after it.
-		UnityEngine.Network.Disconnect(200);
-		yield return new UnityEngine.WaitForSeconds(1f);
-		UnityEngine.Application.LoadLevel("MainMenu_EZGui");
+		Network.Disconnect(200);
+		yield return new WaitForSeconds(1f);
+		Application.LoadLevel("MainMenu_EZGui");
 	}
 
 	public virtual void endRaceResultsList()
@@ -931,20 +932,20 @@ public class GameUIHandler : UnityEngine.MonoBehaviour
 
 	public virtual void killHUD()
 	{
-		UnityEngine.Debug.Log("################################ About To kill the hud!! ##########################################");
+		Debug.Log("################################ About To kill the hud!! ##########################################");
 
 		// Assets are unloaded first so their managed wrappers can be collected in the same pass.
-		UnityEngine.Resources.UnloadUnusedAssets();
+		Resources.UnloadUnusedAssets();
 		System.GC.Collect();
 
-		UnityEngine.Debug.Log("################################ Finished killing the hud!! ##########################################");
+		Debug.Log("################################ Finished killing the hud!! ##########################################");
 	}
 
 	public virtual void OnDestroy()
 	{
 		// Clear the static handle so no stale HUD is reached after the scene unloads.
 		selfReference = null;
-		UnityEngine.Debug.Log("In-game UI destroyed");
+		Debug.Log("In-game UI destroyed");
 	}
 
 	public virtual void Main()
