@@ -80,7 +80,7 @@ public class GameUIHandler : MonoBehaviour
 	private bool bestLapTimeThisRace = false;
 	private float screenAspect = 1.5f;
 
-	private Spawner scriptCheck;
+	private Spawner spawner;
 
 	// public properties
 
@@ -111,7 +111,7 @@ public class GameUIHandler : MonoBehaviour
 		{
 			// On Android resume, wait a frame on each side of re-atlasing the textures.
 			yield return null;
-			scriptCheck.AtlasGameObjectTextures();
+			spawner.AtlasGameObjectTextures();
 			yield return null;
 		}
 	}
@@ -122,7 +122,7 @@ public class GameUIHandler : MonoBehaviour
 		// A static handle lets other scripts reach the HUD. It is cleared in OnDestroy.
 		selfReference = this;
 
-		scriptCheck = GameObject.Find("Spawner").GetComponent(typeof(Spawner)) as Spawner;
+		spawner = GameObject.Find("Spawner").GetComponent(typeof(Spawner)) as Spawner;
 		GameLogic = (Base_GameLogic_NEW)GameObject.Find("GameLogic").GetComponent(typeof(Base_GameLogic_NEW));
 		UI_hud_Particles_NewBestLap = GameObject.Find("ParticleEmitter_NewBestLap").GetComponent<ParticleEmitter>();
 
@@ -911,9 +911,9 @@ public class GameUIHandler : MonoBehaviour
 
 	public virtual IEnumerator QuitToMainAndDisconnect()
 	{
-		GameObject objMultiplayerManu = GameObject.Find("MultiplayerMenu");
-		if (objMultiplayerManu)
-			UnityEngine.Object.Destroy(objMultiplayerManu);
+		GameObject multiplayerMenu = GameObject.Find("MultiplayerMenu");
+		if (multiplayerMenu)
+			UnityEngine.Object.Destroy(multiplayerMenu);
 
 		GameManager.showLoadingScreen(0); // The "Returning" loading screens
 		// The argument is the disconnect timeout in milliseconds. The level load waits one more
