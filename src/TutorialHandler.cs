@@ -31,13 +31,13 @@ public class TutorialHandler : MonoBehaviour
     {
         if (GameObject.Find("/MenuLogic"))
         {
-            menu = ((MenuLogic)(GameObject.Find("/MenuLogic").GetComponent(typeof(MenuLogic))) as MenuLogic);
+            menu = (MenuLogic)GameObject.Find("/MenuLogic").GetComponent(typeof(MenuLogic));
         }
         else
         {
             if (GameObject.Find("/GameLogic"))
             {
-                GameLogic = ((Base_GameLogic_NEW)(GameObject.Find("/GameLogic").GetComponent(typeof(Base_GameLogic_NEW))) as Base_GameLogic_NEW);
+                GameLogic = (Base_GameLogic_NEW)GameObject.Find("/GameLogic").GetComponent(typeof(Base_GameLogic_NEW));
             }
         }
         // The sound only plays if the main camera has an AudioSource.
@@ -45,22 +45,22 @@ public class TutorialHandler : MonoBehaviour
         {
             Camera.main.GetComponent<AudioSource>().PlayOneShot(soundToPlay, GameManager.user_settings_SoundVolume);
         }
-        if ((((Object)(gameObject)).name == "Page"))
+        if ((gameObject.name == "Page"))
         {
             int width = default(int);
             width = 0;
             // Setting the pixel inset width and height to 0 makes the size come only from
             // localScale.
             Rect pixelInsets = new Rect();
-            pixelInsets = ((Component)this).GetComponent<GUITexture>().pixelInset;
+            pixelInsets = GetComponent<GUITexture>().pixelInset;
             pixelInsets.width = (float)width;
-            ((Component)this).GetComponent<GUITexture>().pixelInset = pixelInsets;
+            GetComponent<GUITexture>().pixelInset = pixelInsets;
             int height = default(int);
             height = 0;
             Rect pixelInsets2 = new Rect();
-            pixelInsets2 = ((Component)this).GetComponent<GUITexture>().pixelInset;
+            pixelInsets2 = GetComponent<GUITexture>().pixelInset;
             pixelInsets2.height = (float)height;
-            ((Component)this).GetComponent<GUITexture>().pixelInset = pixelInsets2;
+            GetComponent<GUITexture>().pixelInset = pixelInsets2;
             Vector2 screenSize = new Vector2(Screen.width, Screen.height);
             // Both branches set the same scale. For example, on a 1280x800 screen this gives
             // 901/1280 ≈ 0.70 by 603.88/800 ≈ 0.75.
@@ -119,7 +119,7 @@ public class TutorialHandler : MonoBehaviour
             {
                 if ((screenSize.x <= 855))
                 {
-                    transform.localScale = (Vector3)((Vector3)transform.localScale * (float)0.7f);
+                    transform.localScale = (transform.localScale * (float)0.7f);
                 }
             }
             // Very wide screens double the result.
@@ -140,7 +140,7 @@ public class TutorialHandler : MonoBehaviour
             }
             Offset();
         }
-        if ((((Object)(gameObject)).name == "Button"))
+        if ((gameObject.name == "Button"))
         {
             Resize();
             if ((Screen.width > 1920))
@@ -162,11 +162,11 @@ public class TutorialHandler : MonoBehaviour
             isButton = true;
         }
         // These names only count as buttons. They skip Resize and Offset.
-        if ((((((Object)(gameObject)).name == "Skip") || (((Object)(gameObject)).name == "Buy")) || (((Object)(gameObject)).name == "Store")))
+        if ((((gameObject.name == "Skip") || (gameObject.name == "Buy")) || (gameObject.name == "Store")))
         {
             isButton = true;
         }
-        if ((((Object)(gameObject)).name == "CreditButton"))
+        if ((gameObject.name == "CreditButton"))
         {
             isButton = true;
         }
@@ -182,17 +182,17 @@ public class TutorialHandler : MonoBehaviour
         Vector2 screenSize = default(Vector2);
         screenSize = new Vector2(Screen.width, Screen.height);
         Vector2 screenTex = default(Vector2);
-        screenTex = new Vector2((float)((Component)this).GetComponent<GUITexture>().texture.width, (float)((Component)this).GetComponent<GUITexture>().texture.height);
+        screenTex = new Vector2((float)GetComponent<GUITexture>().texture.width, (float)GetComponent<GUITexture>().texture.height);
         //Set the default scale - this is the amount that the texture has to be scaled to take the full screen width
         float scaleCorrection;
         Rect pixelInsets = new Rect();
-        pixelInsets = ((Component)this).GetComponent<GUITexture>().pixelInset;
+        pixelInsets = GetComponent<GUITexture>().pixelInset;
         pixelInsets.width = (float)0;
-        ((Component)this).GetComponent<GUITexture>().pixelInset = pixelInsets;
+        GetComponent<GUITexture>().pixelInset = pixelInsets;
         Rect pixelInsets2 = new Rect();
-        pixelInsets2 = ((Component)this).GetComponent<GUITexture>().pixelInset;
+        pixelInsets2 = GetComponent<GUITexture>().pixelInset;
         pixelInsets2.height = (float)0;
-        ((Component)this).GetComponent<GUITexture>().pixelInset = pixelInsets2;
+        GetComponent<GUITexture>().pixelInset = pixelInsets2;
         scaleCorrection = ((float)1);
         //Limit the scaling for screens that have a width higher than 960.0
         if ((screenSize.x < 960))
@@ -240,11 +240,9 @@ public class TutorialHandler : MonoBehaviour
         position2.y = (float)new_position_y;
         transform.position = position2;
         // Career pages ignore the y offset and are fixed at local y 0.25.
-        if ((isCareerPopUp && (((Object)(gameObject)).name == "Page")))
+        if ((isCareerPopUp && (gameObject.name == "Page")))
         {
-            float val = default(float);
-            val = 0.25f;
-            float new_localPos_y = val;
+            float new_localPos_y = 0.25f;
             Vector3 localPosition = new Vector3();
             localPosition = transform.localPosition;
             localPosition.y = (float)new_localPos_y;
@@ -259,9 +257,9 @@ public class TutorialHandler : MonoBehaviour
         {
             // Career pop-ups close when the mouse button is released, and only after
             // readyToProceed.
-            if (((readyToProceed && (((Object)(gameObject)).name != "Page")) && isButton))
+            if (((readyToProceed && (gameObject.name != "Page")) && isButton))
             {
-                if ((Input.GetMouseButtonUp(0) && ((Component)this).GetComponent<GUITexture>().HitTest(Input.mousePosition)))
+                if ((Input.GetMouseButtonUp(0) && GetComponent<GUITexture>().HitTest(Input.mousePosition)))
                 {
                     HandleTutorialClose();
                 }
@@ -271,10 +269,10 @@ public class TutorialHandler : MonoBehaviour
         {
             if (isButton)
             {
-                if ((((Object)(gameObject)).name != "Page"))
+                if ((gameObject.name != "Page"))
                 {
                     // Tutorial buttons close when the button is pressed, with no delay.
-                    if ((Input.GetMouseButtonDown(0) && ((Component)this).GetComponent<GUITexture>().HitTest(Input.mousePosition)))
+                    if ((Input.GetMouseButtonDown(0) && GetComponent<GUITexture>().HitTest(Input.mousePosition)))
                     {
                         HandleTutorialClose();
                     }
