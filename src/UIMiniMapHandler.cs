@@ -66,14 +66,14 @@ public class UIMiniMapHandler : MonoBehaviour
 				y = (cars[c].position.z - sceneCorner_TL.position.z) / (sceneCorner_BR.position.z - sceneCorner_TL.position.z);
 			
 				// set marker's X coordinate
-				float val = (mapWidth * 0.5f) - (invertXY ? y : x) * mapWidth;
+				float markerX = (mapWidth * 0.5f) - (invertXY ? y : x) * mapWidth;
 				Vector3 temp = markerTrans[c].localPosition;
-				markerTrans[c].localPosition = temp = new Vector3(temp.x = val, temp.y, temp.z);
+				markerTrans[c].localPosition = temp = new Vector3(temp.x = markerX, temp.y, temp.z);
 			
 				// set marker's Y coordinate
-				float val2 = (-mapHeight * 0.5f) + (invertXY ? x : y) * mapHeight;
+				float markerY = (-mapHeight * 0.5f) + (invertXY ? x : y) * mapHeight;
 				Vector3 temp2 = markerTrans[c].localPosition;
-				markerTrans[c].localPosition = temp2 = new Vector3(temp2.x, temp2.y = val2, temp2.z);
+				markerTrans[c].localPosition = temp2 = new Vector3(temp2.x, temp2.y = markerY, temp2.z);
 			}
 
 		// The heading arrow is drawn only for the player marker, so nothing below runs until the
@@ -115,9 +115,9 @@ public class UIMiniMapHandler : MonoBehaviour
 
 		// The heading is applied as the marker's local Z rotation, which is the in-plane spin of a
 		// flat UI quad.
-		float val3 = 0 - x + y;
+		float markerAngle = 0 - x + y;
 		Vector3 temp3 = markerTrans[0].localEulerAngles;
-		markerTrans[0].localEulerAngles = temp3 = new Vector3(temp3.x, temp3.y, temp3.z = val3);
+		markerTrans[0].localEulerAngles = temp3 = new Vector3(temp3.x, temp3.y, temp3.z = markerAngle);
 	}
 
 	//----------
