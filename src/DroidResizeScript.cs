@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 /// <summary>
@@ -58,14 +57,14 @@ public class DroidResizeScript : global::UnityEngine.MonoBehaviour
         float smoothScale = 1.17234f;
         if (GameManager.debugVerbose)
         {
-            MonoBehaviour.print(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Android Scaler script from ", (object) this.gameObject.name), " executed ScaleProportions"));
+            MonoBehaviour.print("Android Scaler script from " + this.gameObject.name + " executed ScaleProportions");
         }
 
         Vector2 size = new Vector2((float) Screen.width, (float) Screen.height);
         float aspect = size.x / size.y;
         if (GameManager.debugVerbose)
         {
-            MonoBehaviour.print(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Detected aspect = ", (object) aspect), " from size of "), (object) size));
+            MonoBehaviour.print("Detected aspect = " + aspect + " from size of " + size);
         }
 
         if (global::UnityEngine.Mathf.Approximately(baseline, aspect))
@@ -103,13 +102,11 @@ public class DroidResizeScript : global::UnityEngine.MonoBehaviour
     /// </summary>
     public virtual void SetScale(float x, float y)
     {
-        float newScaleX = x;
         global::UnityEngine.Vector3 temp = this.transform.localScale;
-        temp.x = newScaleX;
+        temp.x = x;
         this.transform.localScale = temp;
-        float newScaleY = y;
         temp = this.transform.localScale;
-        temp.y = newScaleY;
+        temp.y = y;
         this.transform.localScale = temp;
     }
 
