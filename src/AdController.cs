@@ -148,13 +148,13 @@ public class AdController : global::UnityEngine.MonoBehaviour
         if (this.clearToggle)
         {
             this.clearToggle = false;
-            if (((UnityEngine.Object) this.GetComponent<Renderer>().material.mainTexture == (UnityEngine.Object) this.tf2Texture))
+            if ((this.GetComponent<Renderer>().material.mainTexture == this.tf2Texture))
             {
                 this.GetComponent<Renderer>().material.mainTexture = this.portalTexture;
             }
             else
             {
-                if (((UnityEngine.Object) this.GetComponent<Renderer>().material.mainTexture == (UnityEngine.Object) this.portalTexture))
+                if ((this.GetComponent<Renderer>().material.mainTexture == this.portalTexture))
                 {
                     this.GetComponent<Renderer>().material.mainTexture = this.tf2Texture;
                 }

@@ -16,7 +16,7 @@ public class CreditHandler : global::UnityEngine.MonoBehaviour
     public virtual void Start()
     {
         this.screenToFade = GameObject.Find("LoadingScreen").GetComponent<GUITexture>();
-        if (((bool) this.screenToFade))
+        if ((this.screenToFade))
         {
             this.screenToFade.gameObject.active = false;
         }
