@@ -54,9 +54,8 @@ public class AspectRescale : MonoBehaviour
 
     private void Start()
     {
-        AspectRescale aspectRescale = this;
         // Runs the first check at once, so the scale is right before the first frame is drawn.
-        aspectRescale.Update();
+        this.Update();
     }
 
     private void Update()

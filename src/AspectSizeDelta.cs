@@ -55,9 +55,8 @@ public class AspectSizeDelta : MonoBehaviour
 
     private void Start()
     {
-        AspectSizeDelta aspectSizeDelta = this;
         // Runs the check once at start so the width is set before the first frame.
-        aspectSizeDelta.Update();
+        this.Update();
     }
 
     private void Update()
