@@ -157,7 +157,7 @@ public class CarBaseLogic : MonoBehaviour
         flameEmitterTransform = flameEmitter.transform;
         nitroBurstEmitter = GameObject.Find("NitroBurstEmitter").GetComponent<ParticleEmitter>();
         nitroBurstEmitterTransform = nitroBurstEmitter.transform;
-        GameObject gameObject2;
+        GameObject emitterObject;
         if (transform.Find("SkidmarkEmitter_BL"))
         {
             skidEmitter_BL = (SkidmarkSystem) transform.Find("SkidmarkEmitter_BL").GetComponent(typeof(SkidmarkSystem));
@@ -165,24 +165,24 @@ public class CarBaseLogic : MonoBehaviour
         }
         else
         {
-            gameObject2 = new GameObject("SkidmarkEmitter_BL");
-            gameObject2.transform.position = carTyres[2].position;
+            emitterObject = new GameObject("SkidmarkEmitter_BL");
+            emitterObject.transform.position = carTyres[2].position;
             // Created skidmark emitters sit 0.3 below the rear wheels, the same offset as the
             // flame trail.
-            float y = gameObject2.transform.position.y - 0.3f;
-            Vector3 vector = gameObject2.transform.position;
-            vector.y = y;
-            gameObject2.transform.position = vector;
-            gameObject2.transform.parent = transform;
-            skidEmitter_BL = (SkidmarkSystem) gameObject2.AddComponent(typeof(SkidmarkSystem));
-            gameObject2 = new GameObject("SkidmarkEmitter_BR");
-            gameObject2.transform.position = carTyres[3].position;
-            float num = gameObject2.transform.position.y - 0.3f;
-            Vector3 vector2 = gameObject2.transform.position;
-            vector2.y = num;
-            gameObject2.transform.position = vector2;
-            gameObject2.transform.parent = transform;
-            skidEmitter_BR = (SkidmarkSystem) gameObject2.AddComponent(typeof(SkidmarkSystem));
+            float leftY = emitterObject.transform.position.y - 0.3f;
+            Vector3 leftPosition = emitterObject.transform.position;
+            leftPosition.y = leftY;
+            emitterObject.transform.position = leftPosition;
+            emitterObject.transform.parent = transform;
+            skidEmitter_BL = (SkidmarkSystem) emitterObject.AddComponent(typeof(SkidmarkSystem));
+            emitterObject = new GameObject("SkidmarkEmitter_BR");
+            emitterObject.transform.position = carTyres[3].position;
+            float rightY = emitterObject.transform.position.y - 0.3f;
+            Vector3 rightPosition = emitterObject.transform.position;
+            rightPosition.y = rightY;
+            emitterObject.transform.position = rightPosition;
+            emitterObject.transform.parent = transform;
+            skidEmitter_BR = (SkidmarkSystem) emitterObject.AddComponent(typeof(SkidmarkSystem));
         }
         frontTyresResetAngle = new float[2];
         // The rest Z angles of the front wheels are stored before any steering is applied.
@@ -219,27 +219,27 @@ public class CarBaseLogic : MonoBehaviour
         Debug.Log("CarBaseLogic.initialiseCarData()");
         if (GameManager.game_Mode == gameMode.multiplayer)
         {
-            for (int num = 0; num < 4; num++)
+            for (int playerIndex = 0; playerIndex < 4; playerIndex++)
             {
-                if (GameManager.MPplayer[num].carObject == gameObject && GameManager.MPplayer[num].id > -1)
+                if (GameManager.MPplayer[playerIndex].carObject == gameObject && GameManager.MPplayer[playerIndex].id > -1)
                 {
-                    if (GameManager.MPplayer[num]._netID == NetService.netID)
+                    if (GameManager.MPplayer[playerIndex]._netID == NetService.netID)
                     {
-                        Debug.Log((object) ("**initialiseCarData. Activate isLocalPlayer for id = " + NetService.netID));
+                        Debug.Log("**initialiseCarData. Activate isLocalPlayer for id = " + NetService.netID);
                         isLocalPlayer = true;
                     }
-                    setCarID(GameManager.MPplayer[num].id);
-                    setSkin(GameManager.MPplayer[num].carSkin);
-                    setUpgrades(GameManager.MPplayer[num].upgradeLevel_Tyres, GameManager.MPplayer[num].upgradeLevel_Accel, GameManager.MPplayer[num].upgradeLevel_Speed, GameManager.MPplayer[num].upgradeLevel_Nitro);
-                    GameManager.MPplayer[num].carObject = gameObject;
+                    setCarID(GameManager.MPplayer[playerIndex].id);
+                    setSkin(GameManager.MPplayer[playerIndex].carSkin);
+                    setUpgrades(GameManager.MPplayer[playerIndex].upgradeLevel_Tyres, GameManager.MPplayer[playerIndex].upgradeLevel_Accel, GameManager.MPplayer[playerIndex].upgradeLevel_Speed, GameManager.MPplayer[playerIndex].upgradeLevel_Nitro);
+                    GameManager.MPplayer[playerIndex].carObject = gameObject;
                     // The name label is found by car number, so setCarID must run first.
                     MP_NameObjectTransform = GameObject.Find(("MPNameText" + carNum))?.transform;
                     if ((bool) MP_NameObjectTransform)
                     {
                         MP_NameObjectTransform.GetComponent<GUIText>().font = GameManager.device_LabelFontStyle.font;
-                        MP_NameObjectTransform.GetComponent<GUIText>().text = GameManager.MPplayer[num].username;
+                        MP_NameObjectTransform.GetComponent<GUIText>().text = GameManager.MPplayer[playerIndex].username;
                     }
-                    race_Position = GameManager.race_PlayerStartPosition[num];
+                    race_Position = GameManager.race_PlayerStartPosition[playerIndex];
                 }
             }
         }
@@ -295,13 +295,13 @@ public class CarBaseLogic : MonoBehaviour
                 // The client version decides which network rigidbody component is enabled.
                 if (!(double.Parse(GameManager.minClientVersion, System.Globalization.CultureInfo.InvariantCulture) <= 1.5f))
                 {
-                    NetworkRigidbody16 networkRigidbody = (NetworkRigidbody16) carObj.GetComponent(typeof(NetworkRigidbody16)) as NetworkRigidbody16;
+                    NetworkRigidbody16 networkRigidbody = (NetworkRigidbody16) carObj.GetComponent(typeof(NetworkRigidbody16));
                     networkRigidbody.SetTransformMPPlayerName(MP_NameObjectTransform);
                     networkRigidbody.enabled = true;
                 }
                 else
                 {
-                    NetworkRigidbody15 networkRigidbody2 = (NetworkRigidbody15) carObj.GetComponent(typeof(NetworkRigidbody15)) as NetworkRigidbody15;
+                    NetworkRigidbody15 networkRigidbody2 = (NetworkRigidbody15) carObj.GetComponent(typeof(NetworkRigidbody15));
                     Debug.Log(((networkRigidbody2 == null)+ " THAT THE THING IS NULL"));
                     networkRigidbody2.SetTransformMPPlayerName(MP_NameObjectTransform);
                     networkRigidbody2.enabled = true;
@@ -321,13 +321,13 @@ public class CarBaseLogic : MonoBehaviour
     {
         // 65536 is 1 << 16, so only layer 16 is hit by this ray.
         int layerMask = 65536;
-        float num = 2.5f;
+        float maxDistance = 2.5f;
         RaycastHit raycastHit = new RaycastHit();
         Vector3 origin = carTrans.position + new Vector3(0, 0.25f, 0);
         float time = Time.time;
         // The ground ray goes along -forward, so this car's local forward axis points away from
         // the road. Local right is the drive direction and the Z euler angle is the yaw.
-        carGrounded = Physics.Raycast(origin, -carTrans.forward, out raycastHit, num, layerMask);
+        carGrounded = Physics.Raycast(origin, -carTrans.forward, out raycastHit, maxDistance, layerMask);
         if (carGrounded)
         {
             carTrans.position = raycastHit.point + new Vector3(0, 0.1f, 0);
@@ -346,11 +346,11 @@ public class CarBaseLogic : MonoBehaviour
     public virtual void SetCarRaceProgress(string data)
     {
         // The expected format is "position;lap". Any other field count is ignored.
-        string[] array = data.Split(";"[0]);
-        if ((array != null ? array.Length : 0) == 2)
+        string[] fields = data.Split(";"[0]);
+        if ((fields != null ? fields.Length : 0) == 2)
         {
-            int position = int.Parse(array[0]);
-            int lap = int.Parse(array[1]);
+            int position = int.Parse(fields[0]);
+            int lap = int.Parse(fields[1]);
             Script__GameLogic.SetCarRaceProgress(position, lap);
         }
     }
@@ -458,17 +458,17 @@ public class CarBaseLogic : MonoBehaviour
     public virtual bool getLocalPlayer() => isLocalPlayer;
     public virtual void attachControllerOfType(Type controller)
     {
-        bool flag = false;
+        bool replacedController = false;
         if ((bool) Script__ControllerLogic)
         {
             UnityEngine.Object.Destroy(Script__ControllerLogic);
-            flag = true;
+            replacedController = true;
         }
         Script__ControllerLogic = gameObject.AddComponent(controller) as CarControllerLogic;
         // A newly attached controller starts disabled unless it replaced an existing one; setReady
         // enables it.
-        Script__ControllerLogic.enabled = flag;
-        if (controller == typeof(CarController_AI) && !flag)
+        Script__ControllerLogic.enabled = replacedController;
+        if (controller == typeof(CarController_AI) && !replacedController)
         {
             float aiStartDelayTime = ((AIManager) GameObject.Find("GameLogic").GetComponent(typeof(AIManager))).aiStartDelayTime;
         }
@@ -503,7 +503,7 @@ public class CarBaseLogic : MonoBehaviour
     }
     public virtual bool hasCrashed()
     {
-        int flag;
+        int crashStarted;
         // Counts as a crash only when airborne, ready, not already crashed or resetting, and past
         // noCrashTime, with pitch below 220 or above 320 degrees. This call also starts the crash
         // coroutine, so every caller can trigger a respawn.
@@ -511,15 +511,14 @@ public class CarBaseLogic : MonoBehaviour
         {
             crashed = true;
             StartCoroutine(crash());
-            flag = 1;
+            crashStarted = 1;
         }
-        else flag = 0;
-        return flag != 0;
+        else crashStarted = 0;
+        return crashStarted != 0;
     }
 
     public virtual void updateControls()
     {
-        bool flag3 = true;
         if (!isResetting && carGrounded)
         {
             // Drag against local forward grows with speed, top speed and steering amount. For
@@ -530,14 +529,14 @@ public class CarBaseLogic : MonoBehaviour
         }
         // Starting a skid needs more than 15 of drift, but stopping needs less than 8. The gap
         // keeps skid state from flickering.
-        bool flag = carGrounded && !isResetting && Mathf.Abs(Script__BodyRoll.drift) > 15f && carCurrentSpeed > 1f;
-        bool flag2 = !carGrounded || isResetting || Mathf.Abs(Script__BodyRoll.drift) < 8f || !(currentTerrain == 0);
+        bool startSkid = carGrounded && !isResetting && Mathf.Abs(Script__BodyRoll.drift) > 15f && carCurrentSpeed > 1f;
+        bool stopSkid = !carGrounded || isResetting || Mathf.Abs(Script__BodyRoll.drift) < 8f || !(currentTerrain == 0);
         Vector3 normalized;
         Vector3 up;
-        if (flag) isSkidding = true;
+        if (startSkid) isSkidding = true;
         else if (isSkidding)
         {
-            if (flag2)
+            if (stopSkid)
             {
                 // The final zero-intensity point closes the skidmark strip before EndSkid.
                 if (skidEmitter_BL != null && isSkidding)
@@ -553,7 +552,7 @@ public class CarBaseLogic : MonoBehaviour
                 isSkidding = false;
             }
         }
-        float num = Mathf.Clamp01(Mathf.Abs(Script__BodyRoll.drift) * 0.02f);
+        float driftAmount = Mathf.Clamp01(Mathf.Abs(Script__BodyRoll.drift) * 0.02f);
         if (carAudio_Skidding.isPlaying) 
             if (!isSkidding)
             {
@@ -567,10 +566,10 @@ public class CarBaseLogic : MonoBehaviour
             {
                 // Volume scales with drift and speed. For example, drift 50 (clamped to 1) at
                 // speed 10 gives 0.1 + 0.5 * 0.75 = 0.475 before the user volume is applied.
-                carAudio_Skidding.volume = (0.1f + (num * 0.5f * (carCurrentSpeed * 0.075f))) * GameManager.user_settings_SoundVolume;
-                carAudio_Skidding.pitch = 1f + (num * 0.15f);
+                carAudio_Skidding.volume = (0.1f + (driftAmount * 0.5f * (carCurrentSpeed * 0.075f))) * GameManager.user_settings_SoundVolume;
+                carAudio_Skidding.pitch = 1f + (driftAmount * 0.15f);
             }
-        else if (isSkidding == flag3) carAudio_Skidding.Play();
+        else if (isSkidding) carAudio_Skidding.Play();
         // Nitro can be offered only when grounded, not resetting, not already boosting, re-armed,
         // and with charges left.
         if (carGrounded && !isResetting && !nitroActivated && nitrousLive && !(carNitrosRemaining <= 0)) nitroPossible = true;
@@ -585,7 +584,7 @@ public class CarBaseLogic : MonoBehaviour
             }
         }
         control_Steering = Script__ControllerLogic.output_Steering;
-        float num2 = Script__ControllerLogic.output_Accelerator;
+        float accelerator = Script__ControllerLogic.output_Accelerator;
         // A fire request is consumed here once and always costs one charge. The count is floored
         // at 0.
         if (control_FireNitro)
@@ -603,12 +602,12 @@ public class CarBaseLogic : MonoBehaviour
         }
         // Acceleration tapers near top speed. With max 12.5, speed 10 gives 1.48, which is clamped
         // to 1, and speed 12.5 gives 1.2 * 5 / 12.5 = 0.48.
-        float num3 = ((carMaxSpeed + 1.2f) - carCurrentSpeed) * 5f / carMaxSpeed;
-        if (!(num3 <= 1f)) num3 = 1f;
+        float accelFactor = ((carMaxSpeed + 1.2f) - carCurrentSpeed) * 5f / carMaxSpeed;
+        if (!(accelFactor <= 1f)) accelFactor = 1f;
         if (nitroActivated && !isResetting)
         {
             // While boosting, full throttle is forced regardless of input.
-            num2 = 1f;
+            accelerator = 1f;
             rigidBody.AddRelativeForce(Vector3.right * carAcceleration * nitrousPower * carMassMultiplier);
             // The boost force lasts for nozLeft + 1 fixed steps, then nitro stays unavailable
             // until delayNitrous re-arms it.
@@ -622,30 +621,30 @@ public class CarBaseLogic : MonoBehaviour
         }
         // No force is added for accelerator values at or below -0.5, at top speed, airborne, or
         // while resetting.
-        if (!(num2 <= -0.5f) && !(carCurrentSpeed >= carMaxSpeed) && carGrounded && !isResetting) rigidBody.AddRelativeForce((Vector3.right * carAcceleration * num3) * carMassMultiplier * num2);
+        if (!(accelerator <= -0.5f) && !(carCurrentSpeed >= carMaxSpeed) && carGrounded && !isResetting) rigidBody.AddRelativeForce((Vector3.right * carAcceleration * accelFactor) * carMassMultiplier * accelerator);
         turnWheels(control_Steering);
         // The wheel spin angle wraps at 360 degrees, growing by 100 degrees per unit of speed per
         // second.
         wheelRotation = ((wheelRotation + (Time.deltaTime * carCurrentSpeed * 100)) % 360f);
         spinWheels();
-        float num4;
-        Vector3 vector;
+        float airZ;
+        Vector3 airAngles;
         if (carGrounded)
         {
             // Yaw turns by carSteerSpeed per 1/60 s at full lock, so the rate is the same at any
             // frame rate.
             float z = carTrans.localEulerAngles.z + (control_Steering * carSteerSpeed * (Time.deltaTime * 60f));
-            Vector3 vector2 = carTrans.localEulerAngles;
-            vector2.z = z;
-            carTrans.localEulerAngles = vector2;
+            Vector3 groundAngles = carTrans.localEulerAngles;
+            groundAngles.z = z;
+            carTrans.localEulerAngles = groundAngles;
         }
         else
         {
             // Airborne steering keeps only 10% of the ground turn rate.
-            num4 = carTrans.localEulerAngles.z + (control_Steering * carSteerSpeed * 0.1f * (Time.deltaTime * 60f));
-            vector = carTrans.localEulerAngles;
-            vector.z = num4;
-            carTrans.localEulerAngles = vector;
+            airZ = carTrans.localEulerAngles.z + (control_Steering * carSteerSpeed * 0.1f * (Time.deltaTime * 60f));
+            airAngles = carTrans.localEulerAngles;
+            airAngles.z = airZ;
+            carTrans.localEulerAngles = airAngles;
         }
     }
 
@@ -687,28 +686,28 @@ public class CarBaseLogic : MonoBehaviour
             RaycastHit hitInfo = new RaycastHit();
             Vector3 origin = new Vector3(0, 0.25f, 0);
             float magnitude = origin.magnitude;
-            float num = 4f;
-            float num2 = 1f;
+            float farDistance = 4f;
+            float nearDistance = 1f;
             float num3 = 1f;
-            float num4 = 16f;
-            float num5 = 0.1f;
+            float rayLength = 16f;
+            float heightOffset = 0.1f;
             float num6 = 0.225f;
-            Vector3 origin2 = carTrans.position + origin;
+            Vector3 rayOrigin = carTrans.position + origin;
             int layerMask = 65536;
             Vector3 normal = Vector3.up;
-            float num7 = 1f;
-            if (Physics.Raycast(origin2, -Vector3.up, out hitInfo, num4, layerMask))
+            float shadowScale = 1f;
+            if (Physics.Raycast(rayOrigin, -Vector3.up, out hitInfo, rayLength, layerMask))
             {
                 Vector3 point = hitInfo.point;
-                point.y += num5;
+                point.y += heightOffset;
                 normal = hitInfo.normal;
                 // Shadow scale shrinks with ground distance. Distance 1 gives 1, 4 gives 0.833 and
                 // 16 gives 0.167; a longer distance gets no hit and the scale becomes zero.
-                num7 = 1f - (((hitInfo.distance - num2) / (num - num2)) / 6f);
-                if (!(num7 >= 0)) num7 = 0;
+                shadowScale = 1f - (((hitInfo.distance - nearDistance) / (farDistance - nearDistance)) / 6f);
+                if (!(shadowScale >= 0)) shadowScale = 0;
                 carShadow.position = point;
                 carShadow.rotation = Quaternion.LookRotation(normal, -carTrans.up);
-                carShadow.localScale = new Vector3(num7 * 1.2f, num7 * 1.22f, 1f);
+                carShadow.localScale = new Vector3(shadowScale * 1.2f, shadowScale * 1.22f, 1f);
             }
             else carShadow.localScale = Vector3.zero;
         }
@@ -779,34 +778,30 @@ public class CarBaseLogic : MonoBehaviour
 
     public virtual void turnWheels(float dir)
     {
-        float num = dir * frontTyresMaxSteer;
-        Vector3 vector = carSteeringPivot[0].localEulerAngles;
-        vector.z = num;
-        carSteeringPivot[0].localEulerAngles = vector;
-        float num2 = dir * frontTyresMaxSteer;
-        Vector3 vector2 = carSteeringPivot[1].localEulerAngles;
-        vector2.z = num2;
-        carSteeringPivot[1].localEulerAngles = vector2;
+        float leftAngle = dir * frontTyresMaxSteer;
+        Vector3 leftPivotAngles = carSteeringPivot[0].localEulerAngles;
+        leftPivotAngles.z = leftAngle;
+        carSteeringPivot[0].localEulerAngles = leftPivotAngles;
+        float rightAngle = dir * frontTyresMaxSteer;
+        Vector3 rightPivotAngles = carSteeringPivot[1].localEulerAngles;
+        rightPivotAngles.z = rightAngle;
+        carSteeringPivot[1].localEulerAngles = rightPivotAngles;
     }
 
     public virtual void spinWheels()
     {
-        float num = wheelRotation;
-        Vector3 vector = carTyres[0].localEulerAngles;
-        vector.y = num;
-        carTyres[0].localEulerAngles = vector;
-        float num2 = wheelRotation;
-        Vector3 vector2 = carTyres[1].localEulerAngles;
-        vector2.y = num2;
-        carTyres[1].localEulerAngles = vector2;
-        float num3 = wheelRotation;
-        Vector3 vector3 = carTyres[2].localEulerAngles;
-        vector3.y = num3;
-        carTyres[2].localEulerAngles = vector3;
-        float num4 = wheelRotation;
-        Vector3 vector4 = carTyres[3].localEulerAngles;
-        vector4.y = num4;
-        carTyres[3].localEulerAngles = vector4;
+        Vector3 frontLeftAngles = carTyres[0].localEulerAngles;
+        frontLeftAngles.y = wheelRotation;
+        carTyres[0].localEulerAngles = frontLeftAngles;
+        Vector3 frontRightAngles = carTyres[1].localEulerAngles;
+        frontRightAngles.y = wheelRotation;
+        carTyres[1].localEulerAngles = frontRightAngles;
+        Vector3 backLeftAngles = carTyres[2].localEulerAngles;
+        backLeftAngles.y = wheelRotation;
+        carTyres[2].localEulerAngles = backLeftAngles;
+        Vector3 backRightAngles = carTyres[3].localEulerAngles;
+        backRightAngles.y = wheelRotation;
+        carTyres[3].localEulerAngles = backRightAngles;
     }
 
     public virtual IEnumerator crash()
@@ -1055,11 +1050,11 @@ public class CarBaseLogic : MonoBehaviour
 
     public virtual void ApplyAnisotropicFriction()
     {
-        Vector3 vector = carTrans.InverseTransformDirection(rigidBody.velocity);
+        Vector3 localVelocity = carTrans.InverseTransformDirection(rigidBody.velocity);
         // Pushes against the sign of the local Y velocity, scaled by grip and handling. Its size
         // does not depend on how fast the car slides.
-        rigidBody.AddRelativeForce(new Vector3(0, -vector.normalized.y * baseDynamicFriction * 3.3333333f * carHandling, 0));
-        rigidBody.velocity = carTrans.TransformDirection(vector);
+        rigidBody.AddRelativeForce(new Vector3(0, -localVelocity.normalized.y * baseDynamicFriction * 3.3333333f * carHandling, 0));
+        rigidBody.velocity = carTrans.TransformDirection(localVelocity);
     }
 
     public virtual void SetStaticFriction2(float amount)
@@ -1122,28 +1117,28 @@ public class CarBaseLogic : MonoBehaviour
         if (skidEmitter_BL != null)
         {
             // Skidmark intensity reaches full strength at 40 of drift.
-            float num = Mathf.Clamp01(Mathf.Abs(Script__BodyRoll.drift) / 40f);
+            float intensity = Mathf.Clamp01(Mathf.Abs(Script__BodyRoll.drift) / 40f);
             Vector3 normalized = rigidBody.velocity.normalized;
             normalized.y = 0;
             Vector3 up = Vector3.up;
-            skidEmitter_BL.AddPoint(normalized, up, num);
-            skidEmitter_BR.AddPoint(normalized, up, num);
+            skidEmitter_BL.AddPoint(normalized, up, intensity);
+            skidEmitter_BR.AddPoint(normalized, up, intensity);
         }
     }
 
     public virtual void makeFlametrail()
     {
         flameEmitterTransform.position = carTyres[2].position;
-        float num = flameEmitterTransform.position.y - 0.3f;
-        Vector3 vector = flameEmitterTransform.position;
-        vector.y = num;
-        flameEmitterTransform.position = vector;
+        float leftY = flameEmitterTransform.position.y - 0.3f;
+        Vector3 leftPosition = flameEmitterTransform.position;
+        leftPosition.y = leftY;
+        flameEmitterTransform.position = leftPosition;
         flameEmitter.Emit(1);
         flameEmitterTransform.position = carTyres[3].position;
-        float num2 = flameEmitterTransform.position.y - 0.3f;
-        Vector3 vector2 = flameEmitterTransform.position;
-        vector2.y = num2;
-        flameEmitterTransform.position = vector2;
+        float rightY = flameEmitterTransform.position.y - 0.3f;
+        Vector3 rightPosition = flameEmitterTransform.position;
+        rightPosition.y = rightY;
+        flameEmitterTransform.position = rightPosition;
         flameEmitter.Emit(1);
     }
 
