@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -89,18 +88,18 @@ public class CarController_UserInput : CarControllerLogic
 		// Awake looks up the in-game UI, spawn point and camera by their scene names, so these
 		// objects must already exist when this runs or Find returns null and the access throws.
 		Script__GameUIHandler = (GameUIHandler)GameObject.Find("UI_InGame(Clone)").GetComponent(typeof(GameUIHandler));
-		Transform transform = GameObject.Find((!GameManager.race_Reverse) ? "RaceSpawn1" : "RaceSpawn_Reverse1").transform;
+		Transform spawnPoint = GameObject.Find((!GameManager.race_Reverse) ? "RaceSpawn1" : "RaceSpawn_Reverse1").transform;
 		cam = GameObject.Find("Main Camera").transform;
-		GameObject gameObject = new GameObject("WheelReferenceObject(TEMP)");
-		Transform transform2 = gameObject.transform;
+		GameObject wheelReference = new GameObject("WheelReferenceObject(TEMP)");
+		Transform wheelReferenceTrans = wheelReference.transform;
 		// The temporary object sits one unit to the left of the spawn point, then looks at it and
 		// turns by -90 degrees, so its yaw matches the spawn point's heading. The wheel's starting
 		// angle comes from that yaw relative to the camera.
-		transform2.position = transform.position - transform.right.normalized;
-		transform2.LookAt(transform, Vector3.up);
-		transform2.Rotate(0f, -90f, 0f);
-		controlWheelAngle = 0f - (transform2.eulerAngles.y - cam.eulerAngles.y + 90f);
-		UnityEngine.Object.Destroy(gameObject);
+		wheelReferenceTrans.position = spawnPoint.position - spawnPoint.right.normalized;
+		wheelReferenceTrans.LookAt(spawnPoint, Vector3.up);
+		wheelReferenceTrans.Rotate(0f, -90f, 0f);
+		controlWheelAngle = 0f - (wheelReferenceTrans.eulerAngles.y - cam.eulerAngles.y + 90f);
+		UnityEngine.Object.Destroy(wheelReference);
 		// Screen.width and Screen.height are cast to float so the aspect is not cut by integer
 		// division. For example, 1920x1080 gives a screenAspect of about 1.778 and an
 		// inverseAspect of 0.5625.
@@ -656,8 +655,7 @@ public class CarController_UserInput : CarControllerLogic
 
 	public virtual void controlBoost()
 	{
-		bool flag = true;
-		if (boostOn == flag)
+		if (boostOn)
 		{
 			fireNitro = true;
 			Script__GameUIHandler.fireNitro();
@@ -668,8 +666,7 @@ public class CarController_UserInput : CarControllerLogic
 
 	public virtual void controlBoostXbox()
 	{
-		bool flag = true;
-		if (boostOn == flag)
+		if (boostOn)
 		{
 			fireNitro = true;
 			Script__GameUIHandler.fireNitro();
