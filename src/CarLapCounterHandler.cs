@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -35,7 +34,7 @@ public class CarLapCounterHandler : MonoBehaviour
 
 	public virtual void Initialise()
 	{
-		Script__CarLogic = (CarBaseLogic)((Component)base.transform.parent).GetComponent(typeof(CarBaseLogic));
+		Script__CarLogic = (CarBaseLogic)base.transform.parent.GetComponent(typeof(CarBaseLogic));
 	}
 
 	public virtual void hitTrigger(int markerHit)
@@ -47,7 +46,7 @@ public class CarLapCounterHandler : MonoBehaviour
 		{
 			Script__CarLogic.setRespawnPoint(GameManager.lapMarkerTransform[lastMarkerPassed]);
 			string message = null;
-			message = RuntimeServices.op_Addition(RuntimeServices.op_Addition(Script__CarLogic.getCarID(), ";"), totalMarks);
+			message = Script__CarLogic.getCarID() + ";" + totalMarks;
 			if (NetService.isConnected && Script__CarLogic.isLocalPlayer)
 			{
 				NetService.BroadcastMessageToEveryone(Script__CarLogic, "SetCarRaceProgress", message, true);
