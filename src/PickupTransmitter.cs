@@ -11,10 +11,10 @@ public class PickupTransmitter : MonoBehaviour
     {
         // Pickups are detected through the parent of the entering collider, where the car logic
         // lives.
-        Transform transform = other.transform.parent;
-        if (transform != null && transform.tag == "Car")
+        Transform carTransform = other.transform.parent;
+        if (carTransform != null && carTransform.tag == "Car")
         {
-            ((CarBaseLogic)transform.GetComponent(typeof(CarBaseLogic))).getPickup(pickupType);
+            ((CarBaseLogic)carTransform.GetComponent(typeof(CarBaseLogic))).getPickup(pickupType);
             // The pickup is disabled with its children after one car takes it.
             gameObject.SetActiveRecursively(false);
         }
