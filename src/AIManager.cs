@@ -20,10 +20,10 @@ public class AIManager : MonoBehaviour
     {
         string name;
         GameObject point;
-        string[] arr = waypointNames[waypointType];
-        for(int i = 0, count = arr.Length; i < count; i++)
+        string[] prefixes = waypointNames[waypointType];
+        for(int i = 0, count = prefixes.Length; i < count; i++)
         {
-            name = arr[i];
+            name = prefixes[i];
             //add a 0 appended to name (String name = "01, 02, 03 ... " etc)
             if(index < 10)
                 name += "0";

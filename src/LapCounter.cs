@@ -35,8 +35,8 @@ public class LapCounter : MonoBehaviour
 
     public virtual void OnTriggerEnter(Collider @object)
     {
-        var go = (CarLapCounterHandler)@object.GetComponent(typeof(CarLapCounterHandler));
-        go.hitTrigger(num);
+        var lapCounterHandler = (CarLapCounterHandler)@object.GetComponent(typeof(CarLapCounterHandler));
+        lapCounterHandler.hitTrigger(num);
     }
 
     public virtual void Main()
