@@ -17,7 +17,7 @@ public class ReplayHandler : MonoBehaviour
         // Cameras are indexed by the trigger array, so replayCamera needs at least as many entries
         // as replayCameraTrigger.
         for (int i = 0; i < replayCameraTrigger.Length; i++)
-            ((Behaviour)replayCamera[i]).enabled = false;
+            replayCamera[i].enabled = false;
     }
 
     public virtual void Start()
@@ -42,8 +42,8 @@ public class ReplayHandler : MonoBehaviour
     public virtual void activate()
     {
         thisIsActive = true;
-        ((Behaviour)mainCamera).enabled = false;
-        ((Behaviour)replayCamera[0]).enabled = true;
+        mainCamera.enabled = false;
+        replayCamera[0].enabled = true;
     }
 
     public virtual void deactivate()
@@ -63,9 +63,9 @@ public class ReplayHandler : MonoBehaviour
         for (int i = 0; i < replayCameraTrigger.Length; i++)
             if (hit == replayCameraTrigger[i])
             {
-                ((Behaviour)replayCamera[activeCamera]).enabled = false;
+                replayCamera[activeCamera].enabled = false;
                 activeCamera = i;
-                ((Behaviour)replayCamera[i]).enabled = true;
+                replayCamera[i].enabled = true;
                 mainCamera.transform.position = replayCamera[i].transform.position;
                 mainCamera.transform.rotation = replayCamera[i].transform.rotation;
                 mainCamera.fieldOfView = replayCamera[i].fieldOfView;
