@@ -748,11 +748,11 @@ public class Base_GameLogic_NEW : MonoBehaviour
         // sounds fire once per lap.
         if (newLapsCompleted > numLapsCompleted)
         {
-            float currentLapTime = Time.time - carLapStartTime[carNo];
+            float lapTime = Time.time - carLapStartTime[carNo];
             // Written as "not >=" so the best time is set if the stored value compares false, not
             // only when the new time is smaller.
-            if (!(currentLapTime >= GameManager.race_PlayerBestLapTime[carNo]))
-                GameManager.race_PlayerBestLapTime[carNo] = currentLapTime;
+            if (!(lapTime >= GameManager.race_PlayerBestLapTime[carNo]))
+                GameManager.race_PlayerBestLapTime[carNo] = lapTime;
 
             // The next lap is timed from the moment this lap completed.
             carLapStartTime[carNo] = Time.time;
