@@ -163,17 +163,17 @@ public class MultiplayerState : State
 		MMRGameCenterFacilitator.OnInvitesUpdated += new System.Action(SetupInvites);
 		// The flag is constant false, so the Google assets are always shown and the iOS assets
 		// always hidden.
-		bool flag = false;
+		bool useIosAssets = false;
 		int i = 0;
-		while (i < ( googleAssets as System.Array).Length)
+		while (i < googleAssets.Length)
 		{
-			( googleAssets[i] as GameObject ).SetActive(!flag);
+			googleAssets[i].SetActive(!useIosAssets);
 			i++;
 		}
 		int j = 0;
-		while (j < (iosAssets as System.Array).Length)
+		while (j < iosAssets.Length)
 		{
-			( iosAssets[j] as GameObject ).SetActive(flag);
+			iosAssets[j].SetActive(useIosAssets);
 			j++;
 		}
 	}
@@ -189,17 +189,17 @@ public class MultiplayerState : State
 		if (!skipStartPanel)
 		{
 			SetPanel(MpPanel.ChooseConnection);
-			( chooseConnectionLerp as LerpHide ).Show(false, true);
-			( chooseConnectionLerp as LerpHide ).Show(true);
+			chooseConnectionLerp.Show(false, true);
+			chooseConnectionLerp.Show(true);
 		}
 		else
 		{
 			skipStartPanel = false;
 		}
-		( backButtonLerp as LerpHide ).Show(false, true);
-		( hostBtnLerp as LerpHide ).Show(false, true);
-		( startBtnLerp as LerpHide ).Show(false, true);
-		( backButtonLerp as LerpHide ).Show(true);
+		backButtonLerp.Show(false, true);
+		hostBtnLerp.Show(false, true);
+		startBtnLerp.Show(false, true);
+		backButtonLerp.Show(true);
 		_isSetupPhase = false;
 	}
 	
@@ -242,14 +242,14 @@ public class MultiplayerState : State
 				// Dots cycle from 0 to 6, so with the default text the label grows from "Searching
 				// for games" to the same text with six dots, then resets.
 				loadingDots = (loadingDots + 1) % 7;
-				string text = (!string.IsNullOrEmpty(MMRGameCenterFacilitator.CustomLoadingString)) ? MMRGameCenterFacilitator.CustomLoadingString : "Searching for games";
-				int num = 0;
-				while (num < loadingDots)
+				string searchingText = (!string.IsNullOrEmpty(MMRGameCenterFacilitator.CustomLoadingString)) ? MMRGameCenterFacilitator.CustomLoadingString : "Searching for games";
+				int dotsAdded = 0;
+				while (dotsAdded < loadingDots)
 				{
-					text = text + ".";
-					num++;
+					searchingText = searchingText + ".";
+					dotsAdded++;
 				}
-				loadingTxt.text = text;
+				loadingTxt.text = searchingText;
 			}
 		}
 		// This check runs every frame, not once per poll tick. Once a WAN id appears, it moves on
@@ -271,15 +271,15 @@ public class MultiplayerState : State
 	
 	public virtual void PollConnectivity()
 	{
-		bool available = NetConnectionUnityNetwork.IsLocalWifiAvailable();
-		bool available2 = NetConnectionGameKit.IsBluetoothAvailable();
-		bool flag = GameCenterBinding.isPlayerAuthenticated();
+		bool wifiAvailable = NetConnectionUnityNetwork.IsLocalWifiAvailable();
+		bool bluetoothAvailable = NetConnectionGameKit.IsBluetoothAvailable();
+		bool isAuthenticated = GameCenterBinding.isPlayerAuthenticated();
 		// Online is always enabled. Only wifi and bluetooth follow what is available.
-		bool active = true;
+		bool onlineAvailable = true;
 		string currentLiveVersionAndroid = GameManager.currentLiveVersionAndroid;
-		SetConnectionButton(onlineCG, active);
-		SetConnectionButton(wifiCG, available);
-		SetConnectionButton(bluetoothCG, available2);
+		SetConnectionButton(onlineCG, onlineAvailable);
+		SetConnectionButton(wifiCG, wifiAvailable);
+		SetConnectionButton(bluetoothCG, bluetoothAvailable);
 	}
 	
 	public virtual void SetConnectionButton(CanvasGroup cg, bool active)
@@ -293,10 +293,10 @@ public class MultiplayerState : State
 	{
 		// The parameter is ignored and the text is always read from the input field.
 		enteredName = nameInput.text;
-		bool flag = BadWordManager.Contains(enteredName, new string[0]);
+		bool isBadWord = BadWordManager.Contains(enteredName, new string[0]);
 		// Empty names and names caught by the bad word filter become "Player". The field is
 		// updated too, so the shown name matches the saved one.
-		if (enteredName.Length == 0 || flag)
+		if (enteredName.Length == 0 || isBadWord)
 		{
 			enteredName = "Player";
 			nameInput.text = enteredName;
@@ -306,13 +306,13 @@ public class MultiplayerState : State
 	
 	public virtual void UpdateFeedbackTexts(string[] feedback)
 	{
-		int num = 0;
+		int i = 0;
 		// Indexes connectingFeedbackTxts by the feedback length, so feedback must not hold more
 		// entries than there are text slots.
-		while (num < (feedback as System.Array).Length)
+		while (i < feedback.Length)
 		{
-			( connectingFeedbackTxts[num] as TextMeshProUGUI ).text = ( feedback[num] as string );
-			num++;
+			connectingFeedbackTxts[i].text = feedback[i];
+			i++;
 		}
 	}
 	
@@ -325,7 +325,7 @@ public class MultiplayerState : State
 		// The closable flag has no effect here. Every message replaces the current panel with the
 		// error panel.
 		SetPanel(MpPanel.Error);
-		( errorTxt as TextMeshProUGUI ).text = message;
+		errorTxt.text = message;
 	}
 	
 	public virtual void CloseMessage()
@@ -339,41 +339,41 @@ public class MultiplayerState : State
 	public virtual void SetReadyState(bool hostReady, bool clientsReady)
 	{
 		// Start can only be pressed when both the host and the clients are ready.
-		bool flag = (!hostReady) ? false : clientsReady;
-		( startBtnCanvas as CanvasGroup ).interactable = flag;
-		( startBtnWaitingTxt as GameObject ).SetActive(!flag);
-		( startBtnReadyTxt as GameObject ).SetActive(flag);
+		bool canStart = (!hostReady) ? false : clientsReady;
+		startBtnCanvas.interactable = canStart;
+		startBtnWaitingTxt.SetActive(!canStart);
+		startBtnReadyTxt.SetActive(canStart);
 	}
 	
 	public virtual void SetRacePanel(int track, int laps, int difficulty)
 	{
 		SetRaceTrack(track);
-		( lapTxtEdit as TextMeshProUGUI ).text = "x" + laps;
-		( lapTxtView as TextMeshProUGUI ).text = "x" + laps;
+		lapTxtEdit.text = "x" + laps;
+		lapTxtView.text = "x" + laps;
 		// 0 means Low and 1 means Med. Any other value, including negatives, shows High.
 		if (difficulty == 0)
 		{
-			( upgradeTxt as TextMeshProUGUI ).text = "Low";
-			upgradeIcon.sprite = ( upgradeLow as Sprite );
+			upgradeTxt.text = "Low";
+			upgradeIcon.sprite = upgradeLow;
 		}
 		else
 		{
 			if (difficulty == 1)
 			{
-				( upgradeTxt as TextMeshProUGUI ).text = "Med";
-				upgradeIcon.sprite = ( upgradeMed as Sprite );
+				upgradeTxt.text = "Med";
+				upgradeIcon.sprite = upgradeMed;
 			}
 			else
 			{
-				( upgradeTxt as TextMeshProUGUI ).text = "High";
-				upgradeIcon.sprite = ( upgradeHigh as Sprite );
+				upgradeTxt.text = "High";
+				upgradeIcon.sprite = upgradeHigh;
 			}
 		}
 	}
 	
 	public virtual void SetRaceTrack(int track)
 	{
-		( trackName as TextMeshProUGUI ).text = GameManager.levelDisplayName[track];
+		trackName.text = GameManager.levelDisplayName[track];
 	}
 	
 	public virtual void TrackArrowLeft()
@@ -435,13 +435,13 @@ public class MultiplayerState : State
 	public virtual void SetPlayerReady(bool ready, bool isHost)
 	{
 		// The edit controls and the upgrade button are enabled only for the host while not ready.
-		bool flag = (!ready) ? isHost : false;
-		( topView as GameObject ).SetActive(!flag);
-		( midView as GameObject ).SetActive(ready);
-		( topEdit as GameObject ).SetActive(flag);
-		( midEdit as GameObject ).SetActive(!ready);
-		upgradeBtn.interactable = flag;
-		( upgradeBG as GameObject ).SetActive(flag);
+		bool canEdit = (!ready) ? isHost : false;
+		topView.SetActive(!canEdit);
+		midView.SetActive(ready);
+		topEdit.SetActive(canEdit);
+		midEdit.SetActive(!ready);
+		upgradeBtn.interactable = canEdit;
+		upgradeBG.SetActive(canEdit);
 	}
 	
 	public virtual void HidePlayerEntries()
@@ -462,16 +462,16 @@ public class MultiplayerState : State
 	
 	public virtual void UpdatePlayerEntry(int player, string name, string car, string paint, string status, bool ghosted)
 	{
-		( nameEntries[player] as Text ).text = name;
-		( carEntries[player] as Text ).text = car;
-		( skinEntries[player] as Text ).text = paint;
-		( statusEntries[player] as Text ).text = status;
+		nameEntries[player].text = name;
+		carEntries[player].text = car;
+		skinEntries[player].text = paint;
+		statusEntries[player].text = status;
 		SetPlayerEntryDisplay(player, true);
 	}
 	
 	public virtual void SetPlayerEntryDisplay(int i, bool show)
 	{
-		( entries[i] as GameObject ).SetActive(show);
+		entries[i].SetActive(show);
 	}
 	
 	public virtual void TappedOnline()
@@ -614,27 +614,27 @@ public class MultiplayerState : State
 			Debug.Log("setting panel to : " + state);
 		}
 		currentPanel = state;
-		( chooseConnectionPanel as GameObject ).SetActive(state == MpPanel.ChooseConnection);
-		( matchMethodPanel as GameObject ).SetActive(state == MpPanel.ChooseMatchMethod);
-		( searchingPanel as GameObject ).SetActive(state == MpPanel.Searching);
-		( connectingPanel as GameObject ).SetActive(state == MpPanel.Connecting);
-		( matchSettingsPanel as GameObject ).SetActive(state == MpPanel.MatchSettings);
-		( chooseInvitePanel as GameObject ).SetActive(state == MpPanel.ChooseInvite);
-		( invitesPanel as GameObject ).SetActive(state == MpPanel.Invites);
-		( errorPanel as GameObject ).SetActive(state == MpPanel.Error);
-		( configuringPanel as GameObject ).SetActive(state == MpPanel.ConfigureOnline);
+		chooseConnectionPanel.SetActive(state == MpPanel.ChooseConnection);
+		matchMethodPanel.SetActive(state == MpPanel.ChooseMatchMethod);
+		searchingPanel.SetActive(state == MpPanel.Searching);
+		connectingPanel.SetActive(state == MpPanel.Connecting);
+		matchSettingsPanel.SetActive(state == MpPanel.MatchSettings);
+		chooseInvitePanel.SetActive(state == MpPanel.ChooseInvite);
+		invitesPanel.SetActive(state == MpPanel.Invites);
+		errorPanel.SetActive(state == MpPanel.Error);
+		configuringPanel.SetActive(state == MpPanel.ConfigureOnline);
 		// Entering match settings shows the start button and resets it to not ready. Other panels
 		// hide it, except during OnEnter.
 		if (state == MpPanel.MatchSettings)
 		{
-			( startBtnLerp as LerpHide ).Show(true, false);
+			startBtnLerp.Show(true, false);
 			SetReadyState(false, false);
 		}
 		else
 		{
 			if (!_isSetupPhase)
 			{
-				( startBtnLerp as LerpHide ).Show(false, false);
+				startBtnLerp.Show(false, false);
 			}
 		}
 		if (state == MpPanel.ChooseConnection)
@@ -653,7 +653,7 @@ public class MultiplayerState : State
 		}
 		if (state == MpPanel.Searching)
 		{
-			( loadingTxt as TextMeshProUGUI ).text = "Searching for games";
+			loadingTxt.text = "Searching for games";
 			// The host button is only offered when the search came from the wifi button. The flag
 			// is consumed so a later search does not show it.
 			if (_searchingForWifiGame)
@@ -689,24 +689,24 @@ public class MultiplayerState : State
 		int i = 0;
 		// Walks the invite data length, so invEntries and the text arrays need at least that many
 		// slots. An entry with an empty id hides its row.
-		while (i < (raceInvitations as System.Array).Length)
+		while (i < raceInvitations.Length)
 		{
 			RaceInv raceInv = raceInvitations[i];
 			if (string.IsNullOrEmpty(raceInv.id))
 			{
-				( invEntries[i] as GameObject ).SetActive(false);
+				invEntries[i].SetActive(false);
 			}
 			else
 			{
-				( invEntries[i] as GameObject ).SetActive(true);
-				( senderEntries[i] as Text ).text = raceInv.name;
-				( platformEntries[i] as Text ).text = raceInv.platform;
-				( timeEntries[i] as Text ).text = raceInv.time;
+				invEntries[i].SetActive(true);
+				senderEntries[i].text = raceInv.name;
+				platformEntries[i].text = raceInv.platform;
+				timeEntries[i].text = raceInv.time;
 			}
 			i++;
 		}
-		( FacebookInvLoginTxt as GameObject ).SetActive(!FacebookHandler.IsLoggedIn);
-		( gameServicesInvLoginTxt as GameObject ).SetActive(!GameCenterBinding.isPlayerAuthenticated());
+		FacebookInvLoginTxt.SetActive(!FacebookHandler.IsLoggedIn);
+		gameServicesInvLoginTxt.SetActive(!GameCenterBinding.isPlayerAuthenticated());
 		FacebookInvAltTxt.SetActive(FacebookHandler.IsLoggedIn);
 		gameServicesInvAltTxt.SetActive(GameCenterBinding.isPlayerAuthenticated());
 	}
