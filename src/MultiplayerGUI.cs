@@ -154,10 +154,10 @@ public class MultiplayerGUI : MonoBehaviour
             throw new MissingReferenceException("AddPlayerToConnectedList is missing a paramater");
 
 		Debug.Log("AddPlayerToConnectedList( " + playerName + " with playerNetID= " + playerNetID + " ) with " + _connectedPlayers.length + " players connected, guid: " + guid);
-        foreach (NetworkPlayerDesc o in _connectedPlayers)
+        foreach (NetworkPlayerDesc player in _connectedPlayers)
         {
-            Debug.Log("AddPlayerToConnectedList() comparing " + o._netID + " to " + playerNetID + " " + guid);
-            if (o._netID == playerNetID)
+            Debug.Log("AddPlayerToConnectedList() comparing " + player._netID + " to " + playerNetID + " " + guid);
+            if (player._netID == playerNetID)
                 return null;
         }
 
@@ -177,12 +177,12 @@ public class MultiplayerGUI : MonoBehaviour
     new public void RemovePlayerFromConnectedList(string playerNetID)
     {
         int index = 0;
-        foreach (NetworkPlayerDesc o in _connectedPlayers)
+        foreach (NetworkPlayerDesc player in _connectedPlayers)
         {
-            Debug.Log("Comparing " + o._netID + " to " + playerNetID);
-            if (o._netID == playerNetID)
+            Debug.Log("Comparing " + player._netID + " to " + playerNetID);
+            if (player._netID == playerNetID)
             {
-                Debug.Log("PeerID: " + o._netID + " was successfully removed from the list");
+                Debug.Log("PeerID: " + player._netID + " was successfully removed from the list");
 
                 ((System.Collections.CollectionBase)_connectedPlayers).RemoveAt(index);
                 _connectedPlayers.Sort();
@@ -203,13 +203,13 @@ public class MultiplayerGUI : MonoBehaviour
         NetworkPlayerDesc newPlayer = new NetworkPlayerDesc(string.Empty, string.Empty, string.Empty);
         newPlayer.UnpackItself(data);
 
-        foreach (NetworkPlayerDesc o in _connectedPlayers)
+        foreach (NetworkPlayerDesc player in _connectedPlayers)
         {
-            Debug.Log("RecievePlayerInfoNetworkMessage, comparing existing player: " + o._netID + " against new player: " + newPlayer._netID + " to see if it already exists");
-            if (o._netID == newPlayer._netID)
+            Debug.Log("RecievePlayerInfoNetworkMessage, comparing existing player: " + player._netID + " against new player: " + newPlayer._netID + " to see if it already exists");
+            if (player._netID == newPlayer._netID)
             {
-                Debug.Log(o._netID + " already exists, with " + o.PackItself() + " so update it to " + newPlayer.PackItself());
-				o.CopyFrom(newPlayer);
+                Debug.Log(player._netID + " already exists, with " + player.PackItself() + " so update it to " + newPlayer.PackItself());
+				player.CopyFrom(newPlayer);
                 return;
             }
         }
@@ -258,27 +258,27 @@ public class MultiplayerGUI : MonoBehaviour
         // This header and roster string is only logged; the message actually sent holds only the
         // local player's packed entry.
         string data = _connectedPlayers.length + " " + NetService.netID;
-        foreach (NetworkPlayerDesc o in _connectedPlayers)
-            data += "|" + o.PackItself() + " ";  
+        foreach (NetworkPlayerDesc player in _connectedPlayers)
+            data += "|" + player.PackItself() + " ";  
 
         Debug.Log("SendPlayerInfoNetworkMessage working with:" + data);
 
-        foreach (NetworkPlayerDesc o in _connectedPlayers)
+        foreach (NetworkPlayerDesc player in _connectedPlayers)
         {
-            Debug.Log("SendPlayerInfoNetworkMessage comaring " + o._netID + " to " + playerNetID + " to find local NetworkPlayerDesc");
-            if (o._netID == playerNetID)
+            Debug.Log("SendPlayerInfoNetworkMessage comaring " + player._netID + " to " + playerNetID + " to find local NetworkPlayerDesc");
+            if (player._netID == playerNetID)
             {
 				// Clients sending to a game whose minimum client version is below 1.5 fall back to
 				// car type 0 in the packed copy that is sent; the stored entry keeps the chosen car.
-				int carType = o._carType;
+				int carType = player._carType;
 				if(double.Parse(GameManager.minClientVersion, CultureInfo.InvariantCulture) < 1.5f)
 				{
 					Debug.Log("!!!!!!!!!ROLLING BACK CAR VERSION");
-					o._carType = 0;
+					player._carType = 0;
 				}
 				
-                string dataPlayerStruct = o.PackItself();
-				o._carType = carType;
+                string dataPlayerStruct = player.PackItself();
+				player._carType = carType;
                 NetService.SendMessageToOthers(this, "RecievePlayerInfoNetworkMessage", dataPlayerStruct, true);
                 Debug.Log("local _netID " + playerNetID + " found among array of NetworkPlayerDesc, sending: " + dataPlayerStruct);
                 break;
