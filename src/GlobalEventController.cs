@@ -157,11 +157,11 @@ public virtual IEnumerator RestartMPRaceEventHandler(string emptyVar  ){
 		
 		string netID = NetService.netID;
 				
-		MMRGameCenterFacilitator config = (MMRGameCenterFacilitator) (GameObject.Find("/NetworkManager/MMRGameCenterFacilitator").GetComponent(typeof(MMRGameCenterFacilitator))) as MMRGameCenterFacilitator;
-		if (config.ConnectionPhase == MMRGameCenterFacilitator.connectionPhases.Lan)
+		MMRGameCenterFacilitator facilitator = (MMRGameCenterFacilitator) (GameObject.Find("/NetworkManager/MMRGameCenterFacilitator").GetComponent(typeof(MMRGameCenterFacilitator)));
+		if (facilitator.ConnectionPhase == MMRGameCenterFacilitator.connectionPhases.Lan)
 			netID = Network.player.ipAddress;
 		else
-			netID = config.WanNetID;	
+			netID = facilitator.WanNetID;	
 		
 		
         if( flag )		
