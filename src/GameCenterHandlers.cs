@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 /// <summary>
@@ -40,25 +39,25 @@ public class GameCenterHandlers : global::UnityEngine.MonoBehaviour
         bool isGameCenterAvailable = GameCenterBinding.isGameCenterAvailable();
         bool isGameCenterPlayerAuthenticated = GameCenterBinding.isPlayerAuthenticated();
         bool isSocialCheckPassed = SocialKit.isGameCenterActive;
-        Debug.Log(RuntimeServices.op_Addition("isGameCenterAvailable = ", (object) isGameCenterAvailable));
-        Debug.Log(RuntimeServices.op_Addition("isGameCenterPlayerAuthenticated = ", (object) isGameCenterPlayerAuthenticated));
-        Debug.Log(RuntimeServices.op_Addition("isSocialCheckPassed = ", (object) isSocialCheckPassed));
+        Debug.Log("isGameCenterAvailable = " + isGameCenterAvailable);
+        Debug.Log("isGameCenterPlayerAuthenticated = " + isGameCenterPlayerAuthenticated);
+        Debug.Log("isSocialCheckPassed = " + isSocialCheckPassed);
         // Shows nothing unless SocialKit.isGameCenterActive is set; the values logged above do not
         // affect this.
         if (SocialKit.isGameCenterActive)
         {
             Debug.Log("showLeaderboardWithTimeScope");
-            string _leaderboardName;
+            string leaderboardName;
             // The leaderboard ID is the current scene name, with "_pad" added on HD. For example,
             // "Track01" becomes "Track01_pad".
-            _leaderboardName = RuntimeServices.op_Addition(string.Empty, Application.loadedLevelName);
+            leaderboardName = string.Empty + Application.loadedLevelName;
             if (GameManager.isHD)
             {
-                _leaderboardName = RuntimeServices.op_Addition(_leaderboardName, "_pad");
+                leaderboardName = leaderboardName + "_pad";
             }
 
-            Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Attempt to display a leaderboard <", _leaderboardName), ">"));
-            GameCenterBinding.showLeaderboard(_leaderboardName);
+            Debug.Log("Attempt to display a leaderboard <" + leaderboardName + ">");
+            GameCenterBinding.showLeaderboard(leaderboardName);
         }
     }
 
