@@ -95,14 +95,14 @@ public virtual string PackItself(){
 //	Take a compacted NetworkPlayerDesc that was sent to us, and assign our values with it as a basis.
 
 public virtual void UnpackItself( string data  ){
-	string[] t = data.Split(";"[0]);
-	if(t.Length==6){
-		this._netID = t[0];
-		this._userName = t[1];
-		this._carType = int.Parse(t[2]);
-		this._carSkin = int.Parse(t[3]);
-		this._isReady = bool.Parse(t[4]);
-        this._guid = t[5];
+	string[] fields = data.Split(";"[0]);
+	if(fields.Length==6){
+		this._netID = fields[0];
+		this._userName = fields[1];
+		this._carType = int.Parse(fields[2]);
+		this._carSkin = int.Parse(fields[3]);
+		this._isReady = bool.Parse(fields[4]);
+        this._guid = fields[5];
 	}
 	else{
 		Debug.Log("ERROR: Network player serialised info has wrong format");
