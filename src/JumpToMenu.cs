@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -8,7 +7,7 @@ public class JumpToMenu : global::UnityEngine.MonoBehaviour
     public virtual void Awake()
     {
         // Requires an object named DEBUG_VersionDisplay that has a GUIText.
-        GameObject.Find("DEBUG_VersionDisplay").GetComponent<GUIText>().text = RuntimeServices.op_Addition("v", GameManager.gameVersion);
+        GameObject.Find("DEBUG_VersionDisplay").GetComponent<GUIText>().text = "v" + GameManager.gameVersion;
     }
 
     public virtual void Start()

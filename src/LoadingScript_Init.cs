@@ -1,7 +1,5 @@
 using System;
 using System.Collections;
-using Boo.Lang.Runtime;
-using Boo.Lang.Runtime.DynamicDispatching;
 using UnityEngine;
 
 /// <summary>
@@ -78,9 +76,9 @@ public class LoadingScript_Init : global::UnityEngine.MonoBehaviour
         // the display name plus "_unlocked", and cars already unlocked are skipped.
         for (int i = 0; i < 4; i++)
         {
-            if (!LANTAVAN.DataStore.Public.GameStateAssistant.IsCarUnlocked(RuntimeServices.op_Addition(GameManager.carDisplayName[i], "_unlocked")))
+            if (!LANTAVAN.DataStore.Public.GameStateAssistant.IsCarUnlocked(GameManager.carDisplayName[i] + "_unlocked"))
             {
-                LANTAVAN.DataStore.Public.GameStateAssistant.UnlockCar(RuntimeServices.op_Addition(GameManager.carDisplayName[i], "_unlocked"), false);
+                LANTAVAN.DataStore.Public.GameStateAssistant.UnlockCar(GameManager.carDisplayName[i] + "_unlocked", false);
             }
         }
 
@@ -99,10 +97,10 @@ public class LoadingScript_Init : global::UnityEngine.MonoBehaviour
         if (xml.Contains("CountryName"))
         {
             string[] splitCountry = this.SplitOnString(xml, "<CountryName>");
-            if (((Array) splitCountry).Length >= 2)
+            if (splitCountry.Length >= 2)
             {
                 string[] countryCode = this.SplitOnString(splitCountry[1], "</CountryName>");
-                if (((Array) countryCode).Length > 0)
+                if (countryCode.Length > 0)
                 {
                     return countryCode[0];
                 }
