@@ -46,7 +46,7 @@ public class Loader : MonoBehaviour
 		{
 			SpawnLoader();
 		}
-		Instance._SetDisplay( show , fade , (Sprite)null , (Action)null );
+		Instance._SetDisplay( show , fade , null , null );
 	}
 
 	public static void SetDisplayFade( bool show ,  Action callback )
@@ -55,7 +55,7 @@ public class Loader : MonoBehaviour
 		{
 			SpawnLoader();
 		}
-		Instance._SetDisplay( show , true , (Sprite)null , callback );
+		Instance._SetDisplay( show , true , null , callback );
 	}
 
 	public static void SetDisplay( bool show ,  bool fade ,  Sprite img ,  Action callback )
