@@ -59,10 +59,8 @@ public class LoadingScreenController : MonoBehaviour
             // zero.
             if (alpha > 0)
             {
-                float num = alpha;
                 Color color = loadingCanvas.GetComponent<GUITexture>().color;
-                float num2 = num;
-                color.a = num2;
+                color.a = alpha;
                 loadingCanvas.GetComponent<GUITexture>().color = color;
             }
             yield return null;
