@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Linq;
 using System.Collections.Generic;
-using BadWordFilterNamespace;
 using LANTAVAN.DataStore.Core;
 using LANTAVAN.DataStore.Public;
 using UnityEngine;
@@ -155,9 +154,9 @@ public class MenuLogic : MonoBehaviour
 		// MpInviteRecieved.
 		MMRGameCenterFacilitator.OnInvitesUpdated += MpInviteRecieved;
 
-		((Behaviour)((Component)Camera.main).GetComponent<AudioSource>()).enabled = true;
+		Camera.main.GetComponent<AudioSource>().enabled = true;
 
-		((Component)Camera.main).GetComponent<AudioSource>().playOnAwake = true;
+		Camera.main.GetComponent<AudioSource>().playOnAwake = true;
 
 		for (int i = 0; i < carResourceName.Length; i++)
 		{
@@ -207,10 +206,10 @@ public class MenuLogic : MonoBehaviour
 
 		if (PlayerPrefs.GetInt("user_settings_AudioOnNew", 1) == 0)
 		{
-			((Behaviour)((Component)Camera.main).GetComponent<AudioSource>()).enabled = false;
-			((Component)Camera.main).GetComponent<AudioSource>().playOnAwake = false;
+			Camera.main.GetComponent<AudioSource>().enabled = false;
+			Camera.main.GetComponent<AudioSource>().playOnAwake = false;
 		}
-		else ((Behaviour)((Component)Camera.main).GetComponent<AudioSource>()).enabled = true;
+		else Camera.main.GetComponent<AudioSource>().enabled = true;
 
 		print(Application.systemLanguage);
 			
@@ -748,7 +747,7 @@ public class MenuLogic : MonoBehaviour
 		for (int i = 0; i < carResourceName.Length; i++)
 		{
 			var path = PackedManager.bundleGroups.CAREER;
-			carMaterials[i].mainTexture = PackedManager.LoadTexture(path, carResourceName[i] + "_Skin_1") as UnityEngine.Texture2D;
+			carMaterials[i].mainTexture = PackedManager.LoadTexture(path, carResourceName[i] + "_Skin_1");
 			carMaterials[i].SetTexture("_MaskTex", Resources.Load("InGameTextures/" + GameManager.carSkinTextureName[i] + "_skin01", typeof(Texture2D)) as Texture2D);
 		}
 	}
@@ -766,7 +765,7 @@ public class MenuLogic : MonoBehaviour
 
 			// Texture names join the car resource name and the skin number, e.g. "X_Skin_2"; the
 			// mask uses "_skin0" plus the number.
-			carMaterials[i].mainTexture = PackedManager.LoadTexture(path, carResourceName[i] + "_Skin_" + PlayerPrefs.GetInt(string.Format("car_{0}_presentSkin", i))) as UnityEngine.Texture2D;
+			carMaterials[i].mainTexture = PackedManager.LoadTexture(path, carResourceName[i] + "_Skin_" + PlayerPrefs.GetInt(string.Format("car_{0}_presentSkin", i)));
 
 			carMaterials[i].SetTexture("_MaskTex", Resources.Load("InGameTextures/" + GameManager.carSkinTextureName[i] + "_skin0" + PlayerPrefs.GetInt(string.Format("car_{0}_presentSkin", i)), typeof(Texture2D)) as Texture2D);
 		}
@@ -805,7 +804,7 @@ public class MenuLogic : MonoBehaviour
 
 		var path = PackedManager.bundleGroups.CAREER;
 
-		carMaterials[currentCar].mainTexture = (UnityEngine.Texture2D)PackedManager.LoadTexture(path, carResourceName[carNum] + "_Skin_" + currentSkin);
+		carMaterials[currentCar].mainTexture = PackedManager.LoadTexture(path, carResourceName[carNum] + "_Skin_" + currentSkin);
 		carMaterials[currentCar].SetTexture("_MaskTex", Resources.Load("InGameTextures/" + GameManager.carSkinTextureName[carNum] + "_skin0" + currentSkin, typeof(Texture2D)) as Texture2D);
 
 		PlayerPrefs.SetInt(string.Format("car_{0}_presentSkin", carNum), currentSkin);
@@ -817,7 +816,7 @@ public class MenuLogic : MonoBehaviour
 
 		var path = PackedManager.bundleGroups.CAREER;
 
-		carMaterials[currentQuickCar].mainTexture = (UnityEngine.Texture2D)PackedManager.LoadTexture(path, carResourceName[currentQuickCar] + "_Skin_" + quickCarSkin);
+		carMaterials[currentQuickCar].mainTexture = PackedManager.LoadTexture(path, carResourceName[currentQuickCar] + "_Skin_" + quickCarSkin);
 		carMaterials[currentQuickCar].SetTexture("_MaskTex", Resources.Load("InGameTextures/" + GameManager.carSkinTextureName[currentQuickCar] + "_skin0" + quickCarSkin, typeof(Texture2D)) as Texture2D);
 	}
 
@@ -851,7 +850,7 @@ public class MenuLogic : MonoBehaviour
 
 		var path = PackedManager.bundleGroups.CAREER;
 
-		carMaterials[currentQuickCar].mainTexture = (UnityEngine.Texture2D)PackedManager.LoadTexture(path, carResourceName[currentQuickCar] + "_Skin_" + currentSkin);
+		carMaterials[currentQuickCar].mainTexture = PackedManager.LoadTexture(path, carResourceName[currentQuickCar] + "_Skin_" + currentSkin);
 		carMaterials[currentQuickCar].SetTexture("_MaskTex", Resources.Load("InGameTextures/" + GameManager.carSkinTextureName[currentQuickCar] + "_skin0" + currentSkin, typeof(Texture2D)) as Texture2D);
 		// The multiplayer GUI takes a 0-based skin index, so one is subtracted.
 		multiplayerGUILogic.SetLocalCarSkin(currentSkin - 1);
@@ -1386,10 +1385,10 @@ public class MenuLogic : MonoBehaviour
 
 			// The price is the entry for the next level. With committed 2 and pending 1, index 3
 			// of upgradeValue for that stat is charged.
-			int val = GameManager.upgradeValue[attributeIndex][currentStatUpgradeLevel[attributeIndex] + tempStatUpgradeLevel[attributeIndex]];
+			int upgradePrice = GameManager.upgradeValue[attributeIndex][currentStatUpgradeLevel[attributeIndex] + tempStatUpgradeLevel[attributeIndex]];
 			// The total spent is kept so UndoUpgrades can refund it exactly.
-			cashSpentOnUpgradesThisSession += val;
-			GameStateAssistant.UpdateCareerCash(-val, false);
+			cashSpentOnUpgradesThisSession += upgradePrice;
+			GameStateAssistant.UpdateCareerCash(-upgradePrice, false);
 			tempStatUpgradeLevel[attributeIndex]++;
 
 			StartCoroutine(UpdateStatsDisplayForCar(currentCar, 0));
@@ -2569,7 +2568,7 @@ public class MenuLogic : MonoBehaviour
 
 	public virtual void openHostPanel()
 	{
-		GameObject mpMenu = GameObject.Find("MultiplayerMenu") as GameObject;
+		GameObject mpMenu = GameObject.Find("MultiplayerMenu");
 		if (mpMenu != null)
 			mpMenu.active = true;
 		else
