@@ -1846,7 +1846,7 @@ public class GameManager : MonoBehaviour {
 				{
 					for( int j = 0; j < carDisplayName.Length; j++ )
 					{ GameStateAssistant.UnlockCar(carDisplayName[j]+"_unlocked", false); }
-					UserAssistant.Save((System.Action<Result>)null);
+					UserAssistant.Save(null);
 				}
 				
 				global_UNLOCKALLCARS = FORCE_UNLOCKALLCARS;
