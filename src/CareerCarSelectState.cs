@@ -135,13 +135,13 @@ public class CareerCarSelectState : State
 	/// </summary>
 	public virtual void SpawnPips()
 	{
-		if ( !Boo.Lang.Runtime.RuntimeServices.EqualityOperator( pips , (object)( null ) ) && pips.Length > 0 )
+		if ( pips != null && pips.Length > 0 )
 		{
 			return;
 		}
-		var num = GameManager.carDisplayName.Length;
-		pips = new Image[ num ];
-		for ( var i = 0 ; i < num ; i++ )
+		var carCount = GameManager.carDisplayName.Length;
+		pips = new Image[ carCount ];
+		for ( var i = 0 ; i < carCount ; i++ )
 		{
 			Image pipImage = null;
 			if ( i == 0 )
@@ -150,7 +150,7 @@ public class CareerCarSelectState : State
 			}
 			else
 			{
-				pipImage = (Image)(UnityEngine.Object.Instantiate( pip ));
+				pipImage = UnityEngine.Object.Instantiate( pip );
 				pipImage.transform.SetParent( pip.transform.parent , false );
 			}
 			pips[ i ] = pipImage;
@@ -167,11 +167,11 @@ public class CareerCarSelectState : State
 		{
 			return;
 		}
-		var num = MenuLogic.Instance.GetCurrentCarIndex();
+		var currentCarIndex = MenuLogic.Instance.GetCurrentCarIndex();
 		for ( var i = 0 ; i < pips.Length ; i++ )
 		{
 			var isLocked = MenuLogic.Instance.GetIsCarLocked( i );
-			if ( i == num )
+			if ( i == currentCarIndex )
 			{
 				lockedIcon.SetVisible( isLocked );
 				if ( isLocked )
@@ -260,13 +260,13 @@ public class CareerCarSelectState : State
 	/// </summary>
 	public virtual void UpdateUpgrades()
 	{
-		var i = MenuLogic.Instance.GetCurrentCarIndex();
-		var num = Mathf.Min( upgradeButtons.Length , upgradeTexts.Length );
-		for ( var j = 0 ; j < num ; j++ )
+		var carIndex = MenuLogic.Instance.GetCurrentCarIndex();
+		var upgradeCount = Mathf.Min( upgradeButtons.Length , upgradeTexts.Length );
+		for ( var j = 0 ; j < upgradeCount ; j++ )
 		{
 			var numUpgrades = MenuLogic.Instance.GetCurrentStatUpgradeLevel( j ) + MenuLogic.Instance.GetTempStatUpgradeLevel( j );
 			var cost = GameManager.upgradeValue[ j ][ numUpgrades ];
-			if ( numUpgrades >= GameManager.carNumUpgrades[ i ][ j ] )
+			if ( numUpgrades >= GameManager.carNumUpgrades[ carIndex ][ j ] )
 			{
 				upgradeTexts[ j ].text = "MAXED";
 				upgradeTexts[ j ].color = Color.white;
