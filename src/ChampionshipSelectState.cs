@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Globalization;
 using System.Collections;
-using Boo.Lang;
 using TMPro;
 
 [System.Serializable]
