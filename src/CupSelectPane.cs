@@ -54,8 +54,7 @@ public class CupSelectPane : MonoBehaviour
 
     private void Reset()
     {
-        CupSelectPane cupSelectPane = this;
-        cupSelectPane.UpdateRefs();
+        this.UpdateRefs();
     }
 
     private void UpdateRefs()
@@ -64,23 +63,23 @@ public class CupSelectPane : MonoBehaviour
         {
             // Each Find assumes the named child exists, or the GetComponent call on the result
             // fails.
-            this.trackText = (TextMeshProUGUI)((Component)this.transform.Find("TrackName")).GetComponent(typeof(TextMeshProUGUI));
+            this.trackText = (TextMeshProUGUI)this.transform.Find("TrackName").GetComponent(typeof(TextMeshProUGUI));
         }
         if (this.lapText == null)
         {
-            this.lapText = (TextMeshProUGUI)((Component)this.transform.Find("LapCount")).GetComponent(typeof(TextMeshProUGUI));
+            this.lapText = (TextMeshProUGUI)this.transform.Find("LapCount").GetComponent(typeof(TextMeshProUGUI));
         }
         if (this.prizeText == null)
         {
-            this.prizeText = (TextMeshProUGUI)((Component)this.transform.Find("PrizeAmount")).GetComponent(typeof(TextMeshProUGUI));
+            this.prizeText = (TextMeshProUGUI)this.transform.Find("PrizeAmount").GetComponent(typeof(TextMeshProUGUI));
         }
         if (this.timeImage == null)
-            this.timeImage = (Image)((Component)this.transform.Find("TimeIcon")).GetComponent(typeof(Image));
+            this.timeImage = (Image)this.transform.Find("TimeIcon").GetComponent(typeof(Image));
         if (this.trackImage == null)
-            this.trackImage = (Image)((Component)this.transform.Find("TrackArt")).GetComponent(typeof(Image));
+            this.trackImage = (Image)this.transform.Find("TrackArt").GetComponent(typeof(Image));
         if (this.lockOverlay == null)
         {
-            this.lockOverlay = ((Component)this.transform.Find("LockOverlay")).gameObject;
+            this.lockOverlay = this.transform.Find("LockOverlay").gameObject;
         }
         if (this.button == null)
         {
@@ -225,7 +224,6 @@ public class CupSelectPane : MonoBehaviour
 
     public virtual void PlayTrophyParticles()
     {
-        CupSelectPane cupSelectPane = this;
         if (this.trophyEffectRoutine != null)
         {
             // A running hide timer is stopped first so that an older timer cannot hide a replay
@@ -236,7 +234,7 @@ public class CupSelectPane : MonoBehaviour
         // Clearing before Play restarts the burst from empty, even if it was mid-effect.
         this.trophyParticles.Stop(true, ParticleSystemStopBehavior.StopEmittingAndClear);
         this.trophyParticles.Play(true);
-        this.trophyEffectRoutine = this.StartCoroutine(cupSelectPane.ReturnTrophyParticles());
+        this.trophyEffectRoutine = this.StartCoroutine(this.ReturnTrophyParticles());
     }
 
     private IEnumerator ReturnTrophyParticles()
@@ -248,7 +246,6 @@ public class CupSelectPane : MonoBehaviour
 
     public virtual void PlayUnlockParticles()
     {
-        CupSelectPane cupSelectPane = this;
         if (this.unlockEffectRoutine != null)
         {
             this.StopCoroutine(this.unlockEffectRoutine);
@@ -256,7 +253,7 @@ public class CupSelectPane : MonoBehaviour
         this.unlockParticles.gameObject.SetActive(true);
         this.unlockParticles.Stop(true, ParticleSystemStopBehavior.StopEmittingAndClear);
         this.unlockParticles.Play(true);
-        this.unlockEffectRoutine = this.StartCoroutine(cupSelectPane.ReturnUnlockParticles());
+        this.unlockEffectRoutine = this.StartCoroutine(this.ReturnUnlockParticles());
     }
 
     private IEnumerator ReturnUnlockParticles()
