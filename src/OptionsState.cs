@@ -34,9 +34,9 @@ public class OptionsState : State
 	public virtual void LerpItems(bool show, bool instant)
 	{
 		int i = 0;
-		while (i < (paneLerps as System.Array).Length)
+		while (i < paneLerps.Length)
 		{
-			( paneLerps[i] as LerpHide ).Show(show, instant);
+			paneLerps[i].Show(show, instant);
 			i++;
 		}
 	}
