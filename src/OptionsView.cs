@@ -100,9 +100,9 @@ public class OptionsView : MonoBehaviour {
 		GameManager.user_settings_SoundVolume = volume;
 		PlayerPrefs.SetFloat("soundVolume", volume);
 
-		GameObject obj = GameObject.Find("Audio_Ambience");
-		if(obj != null)
-			obj.BroadcastMessage("changeVolume", SendMessageOptions.DontRequireReceiver);
+		GameObject ambience = GameObject.Find("Audio_Ambience");
+		if(ambience != null)
+			ambience.BroadcastMessage("changeVolume", SendMessageOptions.DontRequireReceiver);
 
 	}
 
