@@ -59,18 +59,18 @@ public class PauseState : State
 	public virtual void LerpItems(bool show, bool instant)
 	{
 		int i = 0;
-		while (i < (paneLerps as System.Array).Length)
+		while (i < paneLerps.Length)
 		{
-			( paneLerps[i] as LerpHide ).Show(show, instant);
+			paneLerps[i].Show(show, instant);
 			i++;
 		}
 		if (instant)
 		{
-			( bgLerp as LerpCanvasGroup ).SetVisibleInstant(show);
+			bgLerp.SetVisibleInstant(show);
 		}
 		else
 		{
-			( bgLerp as LerpCanvasGroup ).SetVisible(show);
+			bgLerp.SetVisible(show);
 		}
 	}
 	
@@ -82,9 +82,9 @@ public class PauseState : State
 	public virtual void LerpPause(bool show, bool instant)
 	{
 		int i = 0;
-		while (i < (pauseLerps as System.Array).Length)
+		while (i < pauseLerps.Length)
 		{
-			( pauseLerps[i] as LerpHide ).Show(show, instant);
+			pauseLerps[i].Show(show, instant);
 			i++;
 		}
 	}
@@ -97,9 +97,9 @@ public class PauseState : State
 	public virtual void LerpOptions(bool show, bool instant)
 	{
 		int i = 0;
-		while (i < (optionsLerps as System.Array).Length)
+		while (i < optionsLerps.Length)
 		{
-			( optionsLerps[i] as LerpHide ).Show(show, instant);
+			optionsLerps[i].Show(show, instant);
 			i++;
 		}
 	}
