@@ -54,10 +54,10 @@ public class QuickRaceCarState : State
 	
 	public virtual void SpawnPips()
 	{
-		int num = (GameManager.carDisplayName as System.Array).Length;
-		pips = new Image[num];
+		int carCount = GameManager.carDisplayName.Length;
+		pips = new Image[carCount];
 		int i = 0;
-		while (i < num)
+		while (i < carCount)
 		{
 			GameObject pipGo = null;
 			// The template pip from the scene is reused as the first pip. The others are cloned
@@ -68,7 +68,7 @@ public class QuickRaceCarState : State
 			}
 			else
 			{
-				pipGo = (GameObject)Object.Instantiate(pip);
+				pipGo = Object.Instantiate(pip);
 				pipGo.transform.SetParent(pip.transform.parent, false);
 			}
 			pips[i] = (Image)pipGo.GetComponent(typeof(Image));
@@ -80,7 +80,7 @@ public class QuickRaceCarState : State
 	{
 		int currentQRCarIndex = MenuLogic.Instance.GetCurrentQRCarIndex();
 		int i = 0;
-		while (i < (pips as System.Array).Length)
+		while (i < pips.Length)
 		{
 			bool qRCarLocked = MenuLogic.Instance.GetQRCarLocked(i);
 			if (i == currentQRCarIndex)
@@ -117,17 +117,16 @@ public class QuickRaceCarState : State
 	
 	public virtual string GetLockText(int id)
 	{
-		int num = id;
 		string result;
 		// Maps car ids to unlock messages. Cars 4, 11 and 12 use Original, 15 uses Bonus, 19 uses
 		// Extended and 21 uses Anniversary. Every other id gets the Career Mode text.
-		if (num != 4 && num != 11 && num != 12)
+		if (id != 4 && id != 11 && id != 12)
 		{
-			if (num != 15)
+			if (id != 15)
 			{
-				if (num != 19)
+				if (id != 19)
 				{
-					if (num != 21)
+					if (id != 21)
 					{
 						result = "Unlock in Career Mode";
 					}
@@ -161,9 +160,9 @@ public class QuickRaceCarState : State
 	public virtual void LerpItems(bool show, bool instant)
 	{
 		int i = 0;
-		while (i < (paneLerps as System.Array).Length)
+		while (i < paneLerps.Length)
 		{
-			( paneLerps[i] as LerpHide ).Show(show, instant);
+			paneLerps[i].Show(show, instant);
 			i++;
 		}
 	}
