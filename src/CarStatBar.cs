@@ -90,7 +90,7 @@ public class CarStatBar : MonoBehaviour
         {
             // Each pip is cloned from basePip after basePip has been recoloured, so the colour is
             // always set again below.
-            this.pips[i] = UnityEngine.Object.Instantiate<RectTransform>(this.basePip, (Transform)this.container, false);
+            this.pips[i] = UnityEngine.Object.Instantiate<RectTransform>(this.basePip, this.container, false);
             Vector2 anchorMin = this.pips[i].anchorMin;
             anchorMin.x = pipEdge;
             this.pips[i].anchorMin = anchorMin;
