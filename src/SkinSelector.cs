@@ -23,7 +23,7 @@ public class SkinSelector : MonoBehaviour
 
     public Vector2[] uvsReset;
 
-    private Mesh Mesh__CarBody = default(Mesh);
+    private Mesh carBodyMesh = default(Mesh);
 
     public virtual void Awake()
     {
@@ -36,7 +36,7 @@ public class SkinSelector : MonoBehaviour
 
             // Outside the menu the mesh comes from a child called "CarBody", so a car without that
             // child throws here.
-            Mesh__CarBody = (((Component)transform.Find("CarBody")).gameObject.GetComponent(typeof(MeshFilter)) as MeshFilter).mesh;
+            carBodyMesh = (transform.Find("CarBody").gameObject.GetComponent(typeof(MeshFilter)) as MeshFilter).mesh;
             
             if (((int)(car) == 1))
             {
@@ -50,25 +50,25 @@ public class SkinSelector : MonoBehaviour
                 skinCar(-(0.75f));
             }
 
-            int n = default(int);
+            int skinSteps = default(int);
             // Range with ints excludes the upper bound, so this gives 0 to 3 extra skin steps; the
             // saved career car takes none, as its saved skin is put on below.
-            n = UnityEngine.Random.Range(0, 4);
-            if (((int)(PlayerPrefs.GetInt("careerCar")) == (int)(car)) && chooseSkinOnBoot) n = 0;
-            int n_iter = 0;
-            while (n_iter++ < n)
+            skinSteps = UnityEngine.Random.Range(0, 4);
+            if (((int)(PlayerPrefs.GetInt("careerCar")) == (int)(car)) && chooseSkinOnBoot) skinSteps = 0;
+            int stepsDone = 0;
+            while (stepsDone++ < skinSteps)
             {
                 incrementSkin();
             }
         }
         else
         {
-            Mesh__CarBody = ((GetComponent(typeof(MeshFilter)) as MeshFilter).mesh as Mesh);
+            carBodyMesh = (GetComponent(typeof(MeshFilter)) as MeshFilter).mesh;
             
             // Only the menu keeps the original UVs. incrementSkinMenu and resetUVs depend on this
             // array, so they only work on the menu path.
-            uvsReset = new Vector2[(Mesh__CarBody as Mesh).vertices.Length];
-            uvsReset = (Mesh__CarBody as Mesh).uv;
+            uvsReset = new Vector2[carBodyMesh.vertices.Length];
+            uvsReset = carBodyMesh.uv;
 
         }
         if ((((int)(PlayerPrefs.GetInt("careerCar")) == (int)(car)) && chooseSkinOnBoot))
@@ -87,7 +87,7 @@ public class SkinSelector : MonoBehaviour
 
     public virtual void resetUVs()
     {
-        Mesh__CarBody.uv = uvsReset;
+        carBodyMesh.uv = uvsReset;
     }
 
     /// <summary>
@@ -97,18 +97,18 @@ public class SkinSelector : MonoBehaviour
     public virtual void skinCar(float skinOffset)
     {
         xOffset = (float)(skinOffset);
-        if (((Mesh__CarBody as Mesh) == null))
+        if ((carBodyMesh == null))
         {
 
-            Mesh__CarBody = ((GetComponent(typeof(MeshFilter)) as MeshFilter).mesh as Mesh);
+            carBodyMesh = (GetComponent(typeof(MeshFilter)) as MeshFilter).mesh;
         }
-        Vector2[] UVS = (Vector2[])(new Vector2[(Mesh__CarBody as Mesh).vertices.Length]);
-        UVS = (Vector2[])(Mesh__CarBody as Mesh).uv;
+        Vector2[] UVS = new Vector2[carBodyMesh.vertices.Length];
+        UVS = carBodyMesh.uv;
         for (int i_iter = 0; i_iter < UVS.Length; i_iter++)
         {
-            UVS[(int)(i_iter)] = (Vector2)(new Vector2((UVS[(int)(i_iter)].x + xOffset), (UVS[(int)(i_iter)].y + yOffset)));
+            UVS[(int)(i_iter)] = new Vector2((UVS[(int)(i_iter)].x + xOffset), (UVS[(int)(i_iter)].y + yOffset));
         }
-        Mesh__CarBody.uv = UVS;
+        carBodyMesh.uv = UVS;
         // Unless livesForever is set, the component removes itself after the first skin, so later
         // calls on it never happen.
         if (!(livesForever))
@@ -123,7 +123,7 @@ public class SkinSelector : MonoBehaviour
     /// </summary>
     public virtual void incrementSkinMenu()
     {
-        Vector2[] UVS = (Vector2[])(new Vector2[(Mesh__CarBody as Mesh).vertices.Length]);
+        Vector2[] UVS = new Vector2[carBodyMesh.vertices.Length];
 
         ++presentSkin;
         xOffset = 0;
@@ -175,9 +175,9 @@ public class SkinSelector : MonoBehaviour
         for (int i_iter = 0; i_iter < UVS.Length; i_iter++)
         {
             // The y offset is subtracted here, while skinCar adds it.
-            UVS[(int)(i_iter)] = (Vector2)(new Vector2((uvsReset[(int)(i_iter)].x + xOffset), (uvsReset[(int)(i_iter)].y - yOffset)));
+            UVS[(int)(i_iter)] = new Vector2((uvsReset[(int)(i_iter)].x + xOffset), (uvsReset[(int)(i_iter)].y - yOffset));
         }
-        Mesh__CarBody.uv = UVS;
+        carBodyMesh.uv = UVS;
         PlayerPrefs.SetInt("careerSkin", (int)(presentSkin));
     }
 
