@@ -23,7 +23,7 @@ public class SkinSelector : MonoBehaviour
 
     public Vector2[] uvsReset;
 
-    private Mesh carBodyMesh = default(Mesh);
+    private Mesh Mesh__CarBody = default(Mesh);
 
     public virtual void Awake()
     {
@@ -36,7 +36,7 @@ public class SkinSelector : MonoBehaviour
 
             // Outside the menu the mesh comes from a child called "CarBody", so a car without that
             // child throws here.
-            carBodyMesh = (transform.Find("CarBody").gameObject.GetComponent(typeof(MeshFilter)) as MeshFilter).mesh;
+            Mesh__CarBody = (transform.Find("CarBody").gameObject.GetComponent(typeof(MeshFilter)) as MeshFilter).mesh;
             
             if (((int)(car) == 1))
             {
@@ -63,12 +63,12 @@ public class SkinSelector : MonoBehaviour
         }
         else
         {
-            carBodyMesh = (GetComponent(typeof(MeshFilter)) as MeshFilter).mesh;
+            Mesh__CarBody = (GetComponent(typeof(MeshFilter)) as MeshFilter).mesh;
             
             // Only the menu keeps the original UVs. incrementSkinMenu and resetUVs depend on this
             // array, so they only work on the menu path.
-            uvsReset = new Vector2[carBodyMesh.vertices.Length];
-            uvsReset = carBodyMesh.uv;
+            uvsReset = new Vector2[Mesh__CarBody.vertices.Length];
+            uvsReset = Mesh__CarBody.uv;
 
         }
         if ((((int)(PlayerPrefs.GetInt("careerCar")) == (int)(car)) && chooseSkinOnBoot))
@@ -87,7 +87,7 @@ public class SkinSelector : MonoBehaviour
 
     public virtual void resetUVs()
     {
-        carBodyMesh.uv = uvsReset;
+        Mesh__CarBody.uv = uvsReset;
     }
 
     /// <summary>
@@ -97,18 +97,18 @@ public class SkinSelector : MonoBehaviour
     public virtual void skinCar(float skinOffset)
     {
         xOffset = (float)(skinOffset);
-        if ((carBodyMesh == null))
+        if ((Mesh__CarBody == null))
         {
 
-            carBodyMesh = (GetComponent(typeof(MeshFilter)) as MeshFilter).mesh;
+            Mesh__CarBody = (GetComponent(typeof(MeshFilter)) as MeshFilter).mesh;
         }
-        Vector2[] UVS = new Vector2[carBodyMesh.vertices.Length];
-        UVS = carBodyMesh.uv;
+        Vector2[] UVS = new Vector2[Mesh__CarBody.vertices.Length];
+        UVS = Mesh__CarBody.uv;
         for (int i_iter = 0; i_iter < UVS.Length; i_iter++)
         {
             UVS[(int)(i_iter)] = new Vector2((UVS[(int)(i_iter)].x + xOffset), (UVS[(int)(i_iter)].y + yOffset));
         }
-        carBodyMesh.uv = UVS;
+        Mesh__CarBody.uv = UVS;
         // Unless livesForever is set, the component removes itself after the first skin, so later
         // calls on it never happen.
         if (!(livesForever))
@@ -123,7 +123,7 @@ public class SkinSelector : MonoBehaviour
     /// </summary>
     public virtual void incrementSkinMenu()
     {
-        Vector2[] UVS = new Vector2[carBodyMesh.vertices.Length];
+        Vector2[] UVS = new Vector2[Mesh__CarBody.vertices.Length];
 
         ++presentSkin;
         xOffset = 0;
@@ -177,7 +177,7 @@ public class SkinSelector : MonoBehaviour
             // The y offset is subtracted here, while skinCar adds it.
             UVS[(int)(i_iter)] = new Vector2((uvsReset[(int)(i_iter)].x + xOffset), (uvsReset[(int)(i_iter)].y - yOffset));
         }
-        carBodyMesh.uv = UVS;
+        Mesh__CarBody.uv = UVS;
         PlayerPrefs.SetInt("careerSkin", (int)(presentSkin));
     }
 
