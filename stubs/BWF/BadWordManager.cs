@@ -17,7 +17,3 @@ namespace Crosstales.BWF.Manager
         }
     }
 }
-
-namespace BadWordFilterNamespace { internal class Placeholder { } }
-
-namespace Stores { internal class Placeholder { } }

@@ -27,9 +27,6 @@ namespace Boo.Lang.Runtime
     {
         public static string op_Addition(string a, string b) { return a + b; }
         public static string op_Addition(string a, object b) { return a + b; }
-        public static string op_Addition(object a, string b) { return a + b; }
         public static bool EqualityOperator(object a, object b) { return Equals(a, b); }
     }
 }
-
-namespace Boo.Lang.Runtime.DynamicDispatching { internal class Placeholder { } }
