@@ -7,13 +7,13 @@ using UnityEngine;
 /// along x otherwise.
 /// </summary>
 [Serializable]
-public class GenericTransitionHandler : global::UnityEngine.MonoBehaviour
+public class GenericTransitionHandler : MonoBehaviour
 {
     private float resetX;
 
     private float resetY;
 
-    private global::UnityEngine.Transform myTrans;
+    private Transform myTrans;
 
     public bool vertTrans;
 
@@ -46,7 +46,7 @@ public class GenericTransitionHandler : global::UnityEngine.MonoBehaviour
         // it.
         this.resetX = this.myTrans.position.x;
         this.resetY = this.myTrans.position.y;
-        if (((UnityEngine.Object) this.myTrans == (UnityEngine.Object) null))
+        if (this.myTrans == null)
         {
             this.myTrans = this.transform;
         }
@@ -55,14 +55,14 @@ public class GenericTransitionHandler : global::UnityEngine.MonoBehaviour
         if (this.vertTrans)
         {
             float newPos = this.startPos;
-            global::UnityEngine.Vector3 temp = this.myTrans.position;
+            Vector3 temp = this.myTrans.position;
             temp.y = newPos;
             this.myTrans.position = temp;
         }
         else
         {
             float newPos = this.startPos;
-            global::UnityEngine.Vector3 temp = this.myTrans.position;
+            Vector3 temp = this.myTrans.position;
             temp.x = newPos;
             this.myTrans.position = temp;
         }
@@ -74,7 +74,7 @@ public class GenericTransitionHandler : global::UnityEngine.MonoBehaviour
     /// </summary>
     public virtual IEnumerator enter()
     {
-        if (((UnityEngine.Object) this.myTrans == (UnityEngine.Object) null))
+        if (this.myTrans == null)
         {
             this.myTrans = this.transform;
         }
@@ -82,27 +82,27 @@ public class GenericTransitionHandler : global::UnityEngine.MonoBehaviour
         if (this.vertTrans)
         {
             float newPos = this.startPos;
-            global::UnityEngine.Vector3 temp = this.myTrans.position;
+            Vector3 temp = this.myTrans.position;
             temp.y = newPos;
             this.myTrans.position = temp;
         }
         else
         {
             float newPos = this.startPos;
-            global::UnityEngine.Vector3 temp = this.myTrans.position;
+            Vector3 temp = this.myTrans.position;
             temp.x = newPos;
             this.myTrans.position = temp;
         }
 
         yield return new WaitForSeconds(this.pauseTime);
-        global::UnityEngine.Vector3 tempVector;
+        Vector3 tempVector;
         if (this.vertTrans)
         {
             float newPos = this.startPos;
-            global::UnityEngine.Vector3 temp = this.myTrans.position;
+            Vector3 temp = this.myTrans.position;
             temp.y = newPos;
             this.myTrans.position = temp;
-            tempVector = default(global::UnityEngine.Vector3);
+            tempVector = default(Vector3);
         }
 
         this.isOnTheWayIn = true;
@@ -113,24 +113,24 @@ public class GenericTransitionHandler : global::UnityEngine.MonoBehaviour
                 // Each frame covers the fraction Time.deltaTime * moveSpeed of the way, so the
                 // motion slows as it closes in. For example, at 60 fps and moveSpeed 1, each frame
                 // covers about 1/60 of the gap.
-                tempVector = global::UnityEngine.Vector3.Lerp(this.myTrans.position, new global::UnityEngine.Vector3(this.resetX, this.resetY, 0f), Time.deltaTime * this.moveSpeed);
+                tempVector = Vector3.Lerp(this.myTrans.position, new Vector3(this.resetX, this.resetY, 0f), Time.deltaTime * this.moveSpeed);
                 float newPos = tempVector.y;
-                global::UnityEngine.Vector3 temp = this.myTrans.position;
+                Vector3 temp = this.myTrans.position;
                 temp.y = newPos;
                 this.myTrans.position = temp;
             }
             else
             {
-                tempVector = global::UnityEngine.Vector3.Lerp(this.myTrans.position, new global::UnityEngine.Vector3(this.resetX, this.resetY, 0f), Time.deltaTime * this.moveSpeed);
+                tempVector = Vector3.Lerp(this.myTrans.position, new Vector3(this.resetX, this.resetY, 0f), Time.deltaTime * this.moveSpeed);
                 float newPos = tempVector.x;
-                global::UnityEngine.Vector3 temp = this.myTrans.position;
+                Vector3 temp = this.myTrans.position;
                 temp.x = newPos;
                 this.myTrans.position = temp;
             }
 
             // The distance uses both x and y, but only one axis moves. The other axis must already
             // sit at its rest value, or the loop never ends.
-            if (!(global::UnityEngine.Vector3.Distance(new global::UnityEngine.Vector3(this.resetX, this.resetY, 0f), new global::UnityEngine.Vector3(this.myTrans.position.x, this.myTrans.position.y, 0f)) >= this.distanceTolerance))
+            if (!(Vector3.Distance(new Vector3(this.resetX, this.resetY, 0f), new Vector3(this.myTrans.position.x, this.myTrans.position.y, 0f)) >= this.distanceTolerance))
             {
                 break;
             }
@@ -152,20 +152,20 @@ public class GenericTransitionHandler : global::UnityEngine.MonoBehaviour
         if (this.vertTrans)
         {
             float newPos = this.resetY;
-            global::UnityEngine.Vector3 temp = this.myTrans.position;
+            Vector3 temp = this.myTrans.position;
             temp.y = newPos;
             this.myTrans.position = temp;
         }
         else
         {
             float newPos = this.resetX;
-            global::UnityEngine.Vector3 temp = this.myTrans.position;
+            Vector3 temp = this.myTrans.position;
             temp.x = newPos;
             this.myTrans.position = temp;
         }
 
-        global::UnityEngine.Vector3 tempVector;
-        tempVector = default(global::UnityEngine.Vector3);
+        Vector3 tempVector;
+        tempVector = default(Vector3);
         while (true)
         {
             if (this.isOnTheWayIn)
@@ -175,22 +175,22 @@ public class GenericTransitionHandler : global::UnityEngine.MonoBehaviour
 
             if (this.vertTrans)
             {
-                tempVector = global::UnityEngine.Vector3.Lerp(this.myTrans.position, new global::UnityEngine.Vector3(this.resetX, this.startPos, 0f), Time.deltaTime * this.moveSpeed);
+                tempVector = Vector3.Lerp(this.myTrans.position, new Vector3(this.resetX, this.startPos, 0f), Time.deltaTime * this.moveSpeed);
                 float newPos = tempVector.y;
-                global::UnityEngine.Vector3 temp = this.myTrans.position;
+                Vector3 temp = this.myTrans.position;
                 temp.y = newPos;
                 this.myTrans.position = temp;
             }
             else
             {
-                tempVector = global::UnityEngine.Vector3.Lerp(this.myTrans.position, new global::UnityEngine.Vector3(this.startPos, this.resetY, 0f), Time.deltaTime * this.moveSpeed);
+                tempVector = Vector3.Lerp(this.myTrans.position, new Vector3(this.startPos, this.resetY, 0f), Time.deltaTime * this.moveSpeed);
                 float newPos = tempVector.x;
-                global::UnityEngine.Vector3 temp = this.myTrans.position;
+                Vector3 temp = this.myTrans.position;
                 temp.x = newPos;
                 this.myTrans.position = temp;
             }
 
-            if (!(global::UnityEngine.Vector3.Distance(this.vertTrans ? new global::UnityEngine.Vector3(this.resetX, this.startPos, 0f) : new global::UnityEngine.Vector3(this.startPos, this.resetY, 0f), new global::UnityEngine.Vector3(this.myTrans.position.x, this.myTrans.position.y, 0f)) >= this.distanceTolerance))
+            if (!(Vector3.Distance(this.vertTrans ? new Vector3(this.resetX, this.startPos, 0f) : new Vector3(this.startPos, this.resetY, 0f), new Vector3(this.myTrans.position.x, this.myTrans.position.y, 0f)) >= this.distanceTolerance))
             {
                 break;
             }
@@ -203,22 +203,22 @@ public class GenericTransitionHandler : global::UnityEngine.MonoBehaviour
         if (this.vertTrans)
         {
             float newPos = this.startPos;
-            global::UnityEngine.Vector3 temp = this.myTrans.position;
+            Vector3 temp = this.myTrans.position;
             temp.y = newPos;
             this.myTrans.position = temp;
             float newX = this.resetX;
-            global::UnityEngine.Vector3 tempX = this.myTrans.position;
+            Vector3 tempX = this.myTrans.position;
             tempX.x = newX;
             this.myTrans.position = tempX;
         }
         else
         {
             float newPos = this.startPos;
-            global::UnityEngine.Vector3 temp = this.myTrans.position;
+            Vector3 temp = this.myTrans.position;
             temp.x = newPos;
             this.myTrans.position = temp;
             float newY = this.resetY;
-            global::UnityEngine.Vector3 tempY = this.myTrans.position;
+            Vector3 tempY = this.myTrans.position;
             tempY.y = newY;
             this.myTrans.position = tempY;
         }
