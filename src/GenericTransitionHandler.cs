@@ -54,16 +54,14 @@ public class GenericTransitionHandler : MonoBehaviour
         // Moves only the chosen axis to startPos; the other axis keeps its scene value.
         if (this.vertTrans)
         {
-            float newPos = this.startPos;
             Vector3 temp = this.myTrans.position;
-            temp.y = newPos;
+            temp.y = this.startPos;
             this.myTrans.position = temp;
         }
         else
         {
-            float newPos = this.startPos;
             Vector3 temp = this.myTrans.position;
-            temp.x = newPos;
+            temp.x = this.startPos;
             this.myTrans.position = temp;
         }
     }
@@ -81,16 +79,14 @@ public class GenericTransitionHandler : MonoBehaviour
 
         if (this.vertTrans)
         {
-            float newPos = this.startPos;
             Vector3 temp = this.myTrans.position;
-            temp.y = newPos;
+            temp.y = this.startPos;
             this.myTrans.position = temp;
         }
         else
         {
-            float newPos = this.startPos;
             Vector3 temp = this.myTrans.position;
-            temp.x = newPos;
+            temp.x = this.startPos;
             this.myTrans.position = temp;
         }
 
@@ -98,9 +94,8 @@ public class GenericTransitionHandler : MonoBehaviour
         Vector3 tempVector;
         if (this.vertTrans)
         {
-            float newPos = this.startPos;
             Vector3 temp = this.myTrans.position;
-            temp.y = newPos;
+            temp.y = this.startPos;
             this.myTrans.position = temp;
             tempVector = default(Vector3);
         }
@@ -114,17 +109,15 @@ public class GenericTransitionHandler : MonoBehaviour
                 // motion slows as it closes in. For example, at 60 fps and moveSpeed 1, each frame
                 // covers about 1/60 of the gap.
                 tempVector = Vector3.Lerp(this.myTrans.position, new Vector3(this.resetX, this.resetY, 0f), Time.deltaTime * this.moveSpeed);
-                float newPos = tempVector.y;
                 Vector3 temp = this.myTrans.position;
-                temp.y = newPos;
+                temp.y = tempVector.y;
                 this.myTrans.position = temp;
             }
             else
             {
                 tempVector = Vector3.Lerp(this.myTrans.position, new Vector3(this.resetX, this.resetY, 0f), Time.deltaTime * this.moveSpeed);
-                float newPos = tempVector.x;
                 Vector3 temp = this.myTrans.position;
-                temp.x = newPos;
+                temp.x = tempVector.x;
                 this.myTrans.position = temp;
             }
 
@@ -151,16 +144,14 @@ public class GenericTransitionHandler : MonoBehaviour
         yield return new WaitForSeconds(this.pauseTime);
         if (this.vertTrans)
         {
-            float newPos = this.resetY;
             Vector3 temp = this.myTrans.position;
-            temp.y = newPos;
+            temp.y = this.resetY;
             this.myTrans.position = temp;
         }
         else
         {
-            float newPos = this.resetX;
             Vector3 temp = this.myTrans.position;
-            temp.x = newPos;
+            temp.x = this.resetX;
             this.myTrans.position = temp;
         }
 
@@ -176,17 +167,15 @@ public class GenericTransitionHandler : MonoBehaviour
             if (this.vertTrans)
             {
                 tempVector = Vector3.Lerp(this.myTrans.position, new Vector3(this.resetX, this.startPos, 0f), Time.deltaTime * this.moveSpeed);
-                float newPos = tempVector.y;
                 Vector3 temp = this.myTrans.position;
-                temp.y = newPos;
+                temp.y = tempVector.y;
                 this.myTrans.position = temp;
             }
             else
             {
                 tempVector = Vector3.Lerp(this.myTrans.position, new Vector3(this.startPos, this.resetY, 0f), Time.deltaTime * this.moveSpeed);
-                float newPos = tempVector.x;
                 Vector3 temp = this.myTrans.position;
-                temp.x = newPos;
+                temp.x = tempVector.x;
                 this.myTrans.position = temp;
             }
 
@@ -202,24 +191,20 @@ public class GenericTransitionHandler : MonoBehaviour
         // ready for the next enter.
         if (this.vertTrans)
         {
-            float newPos = this.startPos;
             Vector3 temp = this.myTrans.position;
-            temp.y = newPos;
+            temp.y = this.startPos;
             this.myTrans.position = temp;
-            float newX = this.resetX;
             Vector3 tempX = this.myTrans.position;
-            tempX.x = newX;
+            tempX.x = this.resetX;
             this.myTrans.position = tempX;
         }
         else
         {
-            float newPos = this.startPos;
             Vector3 temp = this.myTrans.position;
-            temp.x = newPos;
+            temp.x = this.startPos;
             this.myTrans.position = temp;
-            float newY = this.resetY;
             Vector3 tempY = this.myTrans.position;
-            tempY.y = newY;
+            tempY.y = this.resetY;
             this.myTrans.position = tempY;
         }
     }
