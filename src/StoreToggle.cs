@@ -13,7 +13,7 @@ public class StoreToggle : MonoBehaviour
     {
         if (!(moveComplete))
         {
-            if (((((Object)(gameObject)).name != "Mid-Panel") && !(GameManager.hasStore)))
+            if (((gameObject.name != "Mid-Panel") && !(GameManager.hasStore)))
             {
                 gameObject.SetActiveRecursively(false);
             }
@@ -21,10 +21,10 @@ public class StoreToggle : MonoBehaviour
             {
                 if (!(GameManager.hasStore))
                 {
-                    ((Component)((Component)gameObject.transform.Find("PurchaseSponsor")).transform).transform.localPosition = ((Component)((Component)gameObject.transform.Find("PurchaseSponsor")).transform).transform.localPosition + new Vector3(0, -100, 0);
-                    ((Component)((Component)gameObject.transform.Find("Text_WinningLabel")).transform).transform.localPosition = ((Component)((Component)gameObject.transform.Find("Text_WinningLabel")).transform).transform.localPosition + new Vector3(-1.8f, 0, 0);
-                    ((Component)((Component)gameObject.transform.Find("Text_Winnings")).transform).transform.localPosition = ((Component)((Component)gameObject.transform.Find("Text_Winnings")).transform).transform.localPosition + new Vector3(-1.8f, 0, 0);
-                    ((Component)((Component)gameObject.transform.Find("MoneyFocus")).transform).transform.localPosition = (((Component)((Component)gameObject.transform.Find("MoneyFocus")).transform).transform.localPosition + new Vector3(4.4f, -0.5f, 0));
+                    gameObject.transform.Find("PurchaseSponsor").transform.transform.localPosition = gameObject.transform.Find("PurchaseSponsor").transform.transform.localPosition + new Vector3(0, -100, 0);
+                    gameObject.transform.Find("Text_WinningLabel").transform.transform.localPosition = gameObject.transform.Find("Text_WinningLabel").transform.transform.localPosition + new Vector3(-1.8f, 0, 0);
+                    gameObject.transform.Find("Text_Winnings").transform.transform.localPosition = gameObject.transform.Find("Text_Winnings").transform.transform.localPosition + new Vector3(-1.8f, 0, 0);
+                    gameObject.transform.Find("MoneyFocus").transform.transform.localPosition = (gameObject.transform.Find("MoneyFocus").transform.transform.localPosition + new Vector3(4.4f, -0.5f, 0));
                     // The flag stops the offsets from adding up again each time the object is
                     // re-enabled.
                     moveComplete = true;
