@@ -32,7 +32,7 @@ public class AutoSpawn : global::UnityEngine.MonoBehaviour
         // Only the most recent instance is tracked, so only that one is destroyed here; a spawn
         // still pending is called off.
         this.CancelInvoke();
-        if (((bool) ((UnityEngine.Object) this.spawned) && (bool) ((UnityEngine.Object) this.spawned.gameObject)))
+        if (((bool) this.spawned && (bool) this.spawned.gameObject))
         {
             UnityEngine.Object.Destroy(this.spawned.gameObject);
         }
