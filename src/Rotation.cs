@@ -43,14 +43,14 @@ public class Rotation : MonoBehaviour
 
     public virtual void Start()
     {
-        string name = null;
-        name = "RotateCar";
+        string prefabName = null;
+        prefabName = "RotateCar";
 
         thisObj = transform;
 
         // The RotateCar prefab is spawned once, and the shared static handle lets the toggles show
         // or hide it from anywhere.
-        Instantiate(Resources.Load(name), transform.position, Quaternion.identity);
+        Instantiate(Resources.Load(prefabName), transform.position, Quaternion.identity);
         holdingObject = GameObject.Find("RotateCar(Clone)");
         holdingObject.active = false;
     }
@@ -141,10 +141,8 @@ public class Rotation : MonoBehaviour
         {
             // Tilt is clamped between 20 and 60 degrees; a vertical move must exceed 1.5 to count.
             float newAngle = Mathf.Clamp(pivotTilt.localEulerAngles.x + touchDelta.y * -0.2f, pivotMaxDownAngle, pivotMaxUpAngle);
-            float num = newAngle;
             Vector3 localEulerAngles = pivotTilt.localEulerAngles;
-            float num2 = num;
-            localEulerAngles.x = num2;
+            localEulerAngles.x = newAngle;
             pivotTilt.localEulerAngles = localEulerAngles;
         }
     }
