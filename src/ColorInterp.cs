@@ -78,8 +78,8 @@ public class ColorInterp : MonoBehaviour{
 	/// </summary>
 	public void FadeOutObject(){
 		
-		for (int obj = 0; obj < targetObject.GetComponent<Renderer>().materials.Length; obj++) {
-			targetObject.GetComponent<Renderer>().materials[obj].shader = _shaderTriggered;
+		for (int materialIndex = 0; materialIndex < targetObject.GetComponent<Renderer>().materials.Length; materialIndex++) {
+			targetObject.GetComponent<Renderer>().materials[materialIndex].shader = _shaderTriggered;
 		}
 		
 		_timeLeft = interpolationTime;
@@ -116,8 +116,8 @@ public class ColorInterp : MonoBehaviour{
 	
 	public void FadeInObject(){
 		
-		for (int obj = 0; obj < targetObject.GetComponent<Renderer>().materials.Length; obj++) {
-			targetObject.GetComponent<Renderer>().materials[obj].shader = _shaderTriggered;
+		for (int materialIndex = 0; materialIndex < targetObject.GetComponent<Renderer>().materials.Length; materialIndex++) {
+			targetObject.GetComponent<Renderer>().materials[materialIndex].shader = _shaderTriggered;
 		}
 		
 		_timeLeft = interpolationTime;
@@ -143,10 +143,10 @@ public class ColorInterp : MonoBehaviour{
 			Color color = _startColor;
 			color.a = Mathf.Lerp(_startColor.a, targetAlpha, 1- (_timeLeft / interpolationTime));
 			
-			int obj;
-			for (obj = 0; obj < targetObject.GetComponent<Renderer>().materials.Length; obj++) {
+			int materialIndex;
+			for (materialIndex = 0; materialIndex < targetObject.GetComponent<Renderer>().materials.Length; materialIndex++) {
 				
-				targetObject.GetComponent<Renderer>().materials[obj].color = color;
+				targetObject.GetComponent<Renderer>().materials[materialIndex].color = color;
 				
 				
 			}
@@ -160,11 +160,11 @@ public class ColorInterp : MonoBehaviour{
 				_timeLeft = 0;
 				
 				
-				for (obj = 0; obj < targetObject.GetComponent<Renderer>().materials.Length; obj++) {
+				for (materialIndex = 0; materialIndex < targetObject.GetComponent<Renderer>().materials.Length; materialIndex++) {
 					
-					Color finalColor = targetObject.GetComponent<Renderer>().materials[obj].color;
+					Color finalColor = targetObject.GetComponent<Renderer>().materials[materialIndex].color;
 					finalColor.a = targetAlpha;
-					targetObject.GetComponent<Renderer>().materials[obj].color = finalColor;
+					targetObject.GetComponent<Renderer>().materials[materialIndex].color = finalColor;
 					
 					
 				}
@@ -172,9 +172,9 @@ public class ColorInterp : MonoBehaviour{
 				
 				if (targetAlpha == 1){
 					
-					for (obj = 0; obj < targetObject.GetComponent<Renderer>().materials.Length; obj++) {
+					for (materialIndex = 0; materialIndex < targetObject.GetComponent<Renderer>().materials.Length; materialIndex++) {
 						
-						targetObject.GetComponent<Renderer>().materials[obj].shader = _shaderDefault;
+						targetObject.GetComponent<Renderer>().materials[materialIndex].shader = _shaderDefault;
 						
 					}
 				}
