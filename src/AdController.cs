@@ -7,9 +7,9 @@ using UnityEngine;
 /// direction every 9 seconds.
 /// </summary>
 [Serializable]
-public class AdController : global::UnityEngine.MonoBehaviour
+public class AdController : MonoBehaviour
 {
-    private global::UnityEngine.Renderer myRenderer;
+    private Renderer myRenderer;
 
     public bool fadingIn;
 
@@ -19,9 +19,9 @@ public class AdController : global::UnityEngine.MonoBehaviour
 
     public bool backward;
 
-    public global::UnityEngine.Texture portalTexture;
+    public Texture portalTexture;
 
-    public global::UnityEngine.Texture tf2Texture;
+    public Texture tf2Texture;
 
     public bool clearToggle;
 
@@ -49,7 +49,7 @@ public class AdController : global::UnityEngine.MonoBehaviour
         // The first texture stays fully shown for 3 s before the first fade-out.
         yield return new WaitForSeconds(3f);
         this.fadingOut = true;
-        this.myRenderer = this.GetComponent<global::UnityEngine.Renderer>();
+        this.myRenderer = this.GetComponent<Renderer>();
     }
 
     public virtual void Update()
@@ -68,7 +68,7 @@ public class AdController : global::UnityEngine.MonoBehaviour
         {
             // Drift speed is 0.05 local units per second, so one 9 s leg covers 0.45 units.
             float newPos = this.gameObject.transform.localPosition.x + 0.05f * Time.deltaTime;
-            global::UnityEngine.Vector3 temp = this.gameObject.transform.localPosition;
+            Vector3 temp = this.gameObject.transform.localPosition;
             temp.x = newPos;
             this.gameObject.transform.localPosition = temp;
         }
@@ -76,7 +76,7 @@ public class AdController : global::UnityEngine.MonoBehaviour
         if (this.backward)
         {
             float newPos = this.gameObject.transform.localPosition.x - 0.05f * Time.deltaTime;
-            global::UnityEngine.Vector3 temp = this.gameObject.transform.localPosition;
+            Vector3 temp = this.gameObject.transform.localPosition;
             temp.x = newPos;
             this.gameObject.transform.localPosition = temp;
         }
@@ -103,7 +103,7 @@ public class AdController : global::UnityEngine.MonoBehaviour
         if (!(this.GetComponent<Renderer>().material.color.a <= 0))
         {
             float newAlpha = this.GetComponent<Renderer>().material.color.a - 2 * Time.deltaTime;
-            global::UnityEngine.Color temp = this.GetComponent<Renderer>().material.color;
+            Color temp = this.GetComponent<Renderer>().material.color;
             temp.a = newAlpha;
             this.GetComponent<Renderer>().material.color = temp;
         }
@@ -133,7 +133,7 @@ public class AdController : global::UnityEngine.MonoBehaviour
         if (!(this.GetComponent<Renderer>().material.color.a > 1))
         {
             float newAlpha = this.GetComponent<Renderer>().material.color.a + 2 * Time.deltaTime;
-            global::UnityEngine.Color temp = this.GetComponent<Renderer>().material.color;
+            Color temp = this.GetComponent<Renderer>().material.color;
             temp.a = newAlpha;
             this.GetComponent<Renderer>().material.color = temp;
         }

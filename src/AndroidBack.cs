@@ -3,9 +3,9 @@ using System.Collections;
 using UnityEngine;
 
 [Serializable]
-public class AndroidBack : global::UnityEngine.MonoBehaviour
+public class AndroidBack : MonoBehaviour
 {
-    public global::UnityEngine.GameObject menuLogicPrefab;
+    public GameObject menuLogicPrefab;
 
     public MenuLogic script;
 

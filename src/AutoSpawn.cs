@@ -5,11 +5,11 @@ using UnityEngine;
 /// While enabled, keeps one instance of a Resources prefab as a child of this object.
 /// </summary>
 [Serializable]
-public class AutoSpawn : global::UnityEngine.MonoBehaviour
+public class AutoSpawn : MonoBehaviour
 {
     public string spawnName;
 
-    private global::UnityEngine.Transform spawned;
+    private Transform spawned;
 
     public bool isCar;
 
@@ -40,7 +40,7 @@ public class AutoSpawn : global::UnityEngine.MonoBehaviour
 
     public virtual void Spawn()
     {
-        this.spawned = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load(this.spawnName, typeof(global::UnityEngine.Transform))) as global::UnityEngine.Transform;
+        this.spawned = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load(this.spawnName, typeof(Transform))) as Transform;
         this.spawned.position = this.transform.position;
         if (this.isCar)
         {

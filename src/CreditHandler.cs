@@ -7,9 +7,9 @@ using UnityEngine;
 /// overlay while fading out audio, and loads the first level.
 /// </summary>
 [Serializable]
-public class CreditHandler : global::UnityEngine.MonoBehaviour
+public class CreditHandler : MonoBehaviour
 {
-    private global::UnityEngine.GUITexture screenToFade;
+    private GUITexture screenToFade;
 
     private bool isBroken;
 
@@ -37,7 +37,7 @@ public class CreditHandler : global::UnityEngine.MonoBehaviour
         }
 
         float newAlpha = 0;
-        global::UnityEngine.Color temp = this.screenToFade.color;
+        Color temp = this.screenToFade.color;
         temp.a = newAlpha;
         this.screenToFade.color = temp;
         this.screenToFade.gameObject.active = true;

@@ -7,9 +7,9 @@ using UnityEngine;
 /// restartTime seconds after release.
 /// </summary>
 [Serializable]
-public class CreditsHandler : global::UnityEngine.MonoBehaviour
+public class CreditsHandler : MonoBehaviour
 {
-    public global::UnityEngine.Transform scrollCam;
+    public Transform scrollCam;
 
     private float camMaxY;
 
@@ -21,9 +21,9 @@ public class CreditsHandler : global::UnityEngine.MonoBehaviour
 
     private float hitBoxResetY;
 
-    public global::UnityEngine.Transform hitBox;
+    public Transform hitBox;
 
-    public global::UnityEngine.Camera rayCam;
+    public Camera rayCam;
 
     private float hitOffset;
 
@@ -74,7 +74,7 @@ public class CreditsHandler : global::UnityEngine.MonoBehaviour
     public virtual void reset()
     {
         float newY = this.camResetY;
-        global::UnityEngine.Vector3 temp = this.scrollCam.position;
+        Vector3 temp = this.scrollCam.position;
         temp.y = newY;
         this.scrollCam.position = temp;
         // Also re-anchors the drag base at the start height.
@@ -114,7 +114,7 @@ public class CreditsHandler : global::UnityEngine.MonoBehaviour
                     this.isScrolling = false;
                 }
 
-                if (global::UnityEngine.Physics.Raycast(camRay, out hit, 10f))
+                if (Physics.Raycast(camRay, out hit, 10f))
                 {
                     if (!this.offset)
                     {
@@ -122,7 +122,7 @@ public class CreditsHandler : global::UnityEngine.MonoBehaviour
                         // drag only moves the camera while the ray hits a collider within 10
                         // units.
                         int newScale = 24;
-                        global::UnityEngine.Vector3 scaleTemp = this.hitBox.localScale;
+                        Vector3 scaleTemp = this.hitBox.localScale;
                         scaleTemp.y = newScale;
                         this.hitBox.localScale = scaleTemp;
                         this.hitOffset = hit.point.y;
@@ -134,7 +134,7 @@ public class CreditsHandler : global::UnityEngine.MonoBehaviour
                     // the camera down touchSpeed times as far, clamped between camMaxY and the
                     // start height. For example, 1 unit up gives 2 units down.
                     float newY = Mathf.Clamp(this.camOffset + (hit.point.y - this.hitOffset) * -1 * this.touchSpeed, this.camMaxY, this.camResetY);
-                    global::UnityEngine.Vector3 temp = this.scrollCam.position;
+                    Vector3 temp = this.scrollCam.position;
                     temp.y = newY;
                     this.scrollCam.position = temp;
                 }
@@ -144,7 +144,7 @@ public class CreditsHandler : global::UnityEngine.MonoBehaviour
                 if (this.offset)
                 {
                     float newScale = this.hitBoxResetY;
-                    global::UnityEngine.Vector3 temp = this.hitBox.localScale;
+                    Vector3 temp = this.hitBox.localScale;
                     temp.y = newScale;
                     this.hitBox.localScale = temp;
                 }
@@ -164,6 +164,6 @@ public class CreditsHandler : global::UnityEngine.MonoBehaviour
 
     public virtual void scrollDown()
     {
-        this.scrollCam.Translate(global::UnityEngine.Vector3.down * Time.deltaTime * this.maxSpeed);
+        this.scrollCam.Translate(Vector3.down * Time.deltaTime * this.maxSpeed);
     }
 }

@@ -6,12 +6,12 @@ using UnityEngine;
 /// scale.
 /// </summary>
 [Serializable]
-public class DroidResizeScript : global::UnityEngine.MonoBehaviour
+public class DroidResizeScript : MonoBehaviour
 {
     public mode mode;
-    public global::UnityEngine.Transform objectForComparison;
+    public Transform objectForComparison;
 
-    public global::UnityEngine.Vector3 objectForComparisonOffset;
+    public Vector3 objectForComparisonOffset;
 
     public bool destroyOnComplete;
 
@@ -24,7 +24,7 @@ public class DroidResizeScript : global::UnityEngine.MonoBehaviour
     {
         if (GameManager.isHD)
         {
-            this.transform.localScale = new global::UnityEngine.Vector3(1.033274f, 1.164142f, 1.164142f);
+            this.transform.localScale = new Vector3(1.033274f, 1.164142f, 1.164142f);
             // On HD the component is always removed, whatever destroyOnComplete says.
             UnityEngine.Object.Destroy(this);
         }
@@ -67,7 +67,7 @@ public class DroidResizeScript : global::UnityEngine.MonoBehaviour
             MonoBehaviour.print("Detected aspect = " + aspect + " from size of " + size);
         }
 
-        if (global::UnityEngine.Mathf.Approximately(baseline, aspect))
+        if (Mathf.Approximately(baseline, aspect))
         {
             if (GameManager.debugVerbose)
             {
@@ -102,7 +102,7 @@ public class DroidResizeScript : global::UnityEngine.MonoBehaviour
     /// </summary>
     public virtual void SetScale(float x, float y)
     {
-        global::UnityEngine.Vector3 temp = this.transform.localScale;
+        Vector3 temp = this.transform.localScale;
         temp.x = x;
         this.transform.localScale = temp;
         temp = this.transform.localScale;

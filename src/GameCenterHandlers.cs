@@ -5,12 +5,12 @@ using UnityEngine;
 /// Leaderboard and achievement buttons backed by GameCenterBinding.
 /// </summary>
 [Serializable]
-public class GameCenterHandlers : global::UnityEngine.MonoBehaviour
+public class GameCenterHandlers : MonoBehaviour
 {
     /// <summary>
     /// Static, so the sign-in at Start happens once per app run rather than once per scene.
     /// </summary>
-    [global::System.NonSerialized]
+    [System.NonSerialized]
     public static bool isStartupCheckCompleted;
 
     public virtual void Start()

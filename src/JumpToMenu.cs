@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 [Serializable]
-public class JumpToMenu : global::UnityEngine.MonoBehaviour
+public class JumpToMenu : MonoBehaviour
 {
     public virtual void Awake()
     {

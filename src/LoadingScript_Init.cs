@@ -7,11 +7,11 @@ using UnityEngine;
 /// the main menu.
 /// </summary>
 [Serializable]
-public class LoadingScript_Init : global::UnityEngine.MonoBehaviour
+public class LoadingScript_Init : MonoBehaviour
 {
-    public global::UnityEngine.GameObject loadingScreen;
+    public GameObject loadingScreen;
 
-    [global::System.NonSerialized]
+    [System.NonSerialized]
     public static bool adShownThisRun;
 
     public virtual void Awake()

@@ -335,7 +335,7 @@ public class MultiplayerGUI : MonoBehaviour
     }
 
     [RPC]
-    new public global::System.Collections.IEnumerator HostLaunchGame(string playerID)
+    new public System.Collections.IEnumerator HostLaunchGame(string playerID)
     {
         // The enabled check stops a second launch message from starting the race twice, because
         // Deactivate below turns this component off.
@@ -371,7 +371,7 @@ public class MultiplayerGUI : MonoBehaviour
         AddPlayerToConnectedList(NetService.netID, _localPlayerName, Network.player.guid);
     }
 
-    new public global::System.Collections.IEnumerator OnNetServerPlayerConnected(string clientNetID)
+    new public System.Collections.IEnumerator OnNetServerPlayerConnected(string clientNetID)
     {
         Debug.Log("MultiplayerGUI:OnNetServerPlayerConnected. " + clientNetID);
         // The five second wait gives the new client time to connect and send its own player info
