@@ -127,8 +127,4 @@ public class AspectRescale : MonoBehaviour
     {
         this.ShiftForm(false);
     }
-
-    public virtual void Main()
-    {
-    }
 }

@@ -22,10 +22,6 @@ public class AspectRules : MonoBehaviour
         controlsThreshold = 1.496894f;
     }
 
-    public AspectRules()
-    {
-    }
-
     public static float GetAspectRatio()
     {
         // Integer width and height are cast to float first, so 1920x1080 gives 1.7777778 and not
@@ -83,9 +79,5 @@ public class AspectRules : MonoBehaviour
     public static bool UseHDHandler()
     {
         return !(AspectRules.GetAspectRatio() > AspectRules.GetControlsTheshold());
-    }
-
-    public virtual void Main()
-    {
     }
 }

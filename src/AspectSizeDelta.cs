@@ -130,8 +130,4 @@ public class AspectSizeDelta : MonoBehaviour
     {
         this.ShiftForm(false);
     }
-
-    public virtual void Main()
-    {
-    }
 }

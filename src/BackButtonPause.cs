@@ -4,10 +4,6 @@ using UnityEngine;
 [Serializable]
 public class BackButtonPause : MonoBehaviour
 {
-    public BackButtonPause()
-    {
-    }
-
     public virtual void Update()
     {
         bool expectedReady = true;
@@ -17,9 +13,5 @@ public class BackButtonPause : MonoBehaviour
         {
             GlobalEventController.PauseGame(true);
         }
-    }
-
-    public virtual void Main()
-    {
     }
 }

@@ -673,8 +673,4 @@ public class CarController_UserInput : CarControllerLogic
 			Invoke("allowShake", 0.5f);
 		}
 	}
-
-	public virtual void Main()
-	{
-	}
 }

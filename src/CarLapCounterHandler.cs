@@ -105,8 +105,4 @@ public class CarLapCounterHandler : MonoBehaviour
 		// marker 5 with markUp 2 gives 24 + 5 + 2 = 31.
 		totalMarks = ((lastMarkerPassed == 12) ? (highestLap * 12 + markUp) : (highestLap * 12 + thisMarker + markUp));
 	}
-
-	public virtual void Main()
-	{
-	}
 }

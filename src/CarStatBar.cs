@@ -17,10 +17,6 @@ public class CarStatBar : MonoBehaviour
 
     private RectTransform[] pips;
 
-    public CarStatBar()
-    {
-    }
-
     public virtual void Display(int car, int stat)
     {
         this.Display(car, stat, 0, 0);
@@ -127,9 +123,5 @@ public class CarStatBar : MonoBehaviour
         }
         // Nulling the array makes a second call return early.
         this.pips = null;
-    }
-
-    public virtual void Main()
-    {
     }
 }

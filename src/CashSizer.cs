@@ -130,8 +130,4 @@ public class CashSizer : MonoBehaviour
             this.cashBacking.sizeDelta = sizeDelta;
         }
     }
-
-    public virtual void Main()
-    {
-    }
 }

@@ -10,10 +10,6 @@ public class ChampCostDisplay : MonoBehaviour
 
     public int index;
 
-    public ChampCostDisplay()
-    {
-    }
-
     public virtual void Start()
     {
         this.UpdateText();
@@ -37,9 +33,5 @@ public class ChampCostDisplay : MonoBehaviour
         // en-US culture is fixed so the thousands separator is always a comma, e.g. $12,500,
         // whatever the device locale.
         this.text.text = "$" + GameManager.championshipCosts[this.index].ToString("N0", CultureInfo.CreateSpecificCulture("en-US"));
-    }
-
-    public virtual void Main()
-    {
     }
 }

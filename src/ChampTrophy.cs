@@ -13,10 +13,6 @@ public class ChampTrophy : MonoBehaviour
 
     public GameObject trophy;
 
-    public ChampTrophy()
-    {
-    }
-
     /// <summary>
     /// The first `amount` stars are lit. A value below zero lights none, and one above the star
     /// count lights all.
@@ -29,9 +25,5 @@ public class ChampTrophy : MonoBehaviour
         }
         // The trophy shows only at three or more stars.
         this.trophy.SetActive(amount >= 3);
-    }
-
-    public virtual void Main()
-    {
     }
 }

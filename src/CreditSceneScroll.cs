@@ -55,8 +55,4 @@ public class CreditSceneScroll : MonoBehaviour
         yield return new WaitForSeconds(1.2f);
         Application.LoadLevel(GameManager.levelFileName[0]);
     }
-
-    public virtual void Main()
-    {
-    }
 }

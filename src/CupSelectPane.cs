@@ -262,8 +262,4 @@ public class CupSelectPane : MonoBehaviour
         this.unlockParticles.gameObject.SetActive(false);
         this.unlockEffectRoutine = null;
     }
-
-    public virtual void Main()
-    {
-    }
 }

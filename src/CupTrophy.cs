@@ -15,10 +15,6 @@ public class CupTrophy : MonoBehaviour
 
     public Image trophy;
 
-    public CupTrophy()
-    {
-    }
-
     public virtual void SetStars(int amount)
     {
         for (int i = 0; i < this.stars.Length; i++)
@@ -91,9 +87,5 @@ public class CupTrophy : MonoBehaviour
     private void DisplayNone()
     {
         this.Display(0);
-    }
-
-    public virtual void Main()
-    {
     }
 }

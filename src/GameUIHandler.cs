@@ -947,8 +947,4 @@ public class GameUIHandler : MonoBehaviour
 		selfReference = null;
 		Debug.Log("In-game UI destroyed");
 	}
-
-	public virtual void Main()
-	{
-	}
 }

@@ -38,8 +38,4 @@ public class LapCounter : MonoBehaviour
         var lapCounterHandler = (CarLapCounterHandler)@object.GetComponent(typeof(CarLapCounterHandler));
         lapCounterHandler.hitTrigger(num);
     }
-
-    public virtual void Main()
-    {
-    }
 }

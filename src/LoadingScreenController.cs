@@ -99,8 +99,4 @@ public class LoadingScreenController : MonoBehaviour
         fadeSpeed = -1f;
         StartCoroutine(FadeLoadingImage());
     }
-
-    public virtual void Main()
-    {
-    }
 }

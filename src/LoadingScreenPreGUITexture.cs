@@ -12,8 +12,4 @@ public class LoadingScreenPreGUITexture : MonoBehaviour
         if (!Script__LoadingScreenController.GUITextureLoaded)
             GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), Script__LoadingScreenController.screenTexture);
     }
-
-    public virtual void Main()
-    {
-    }
 }

@@ -69,8 +69,4 @@ public class MainMenuPositionShift : MonoBehaviour
             this.actingForm.localPosition = localPosition;
         }
     }
-
-    public virtual void Main()
-    {
-    }
 }

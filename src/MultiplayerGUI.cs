@@ -848,8 +848,4 @@ public class MultiplayerGUI : MonoBehaviour
     }
 
     //END OF MAIN
-
-    new public void Main()
-    {
-    }
 }

@@ -45,8 +45,4 @@ public class Physics_DestructableToy : MonoBehaviour
         yield return new WaitForSeconds(timeUntilDestroy);
         Destroy(gameObject);
     }
-
-    public virtual void Main()
-    {
-    }
 }

@@ -19,8 +19,4 @@ public class PickupTransmitter : MonoBehaviour
             gameObject.SetActiveRecursively(false);
         }
     }
-
-    public virtual void Main()
-    {
-    }
 }

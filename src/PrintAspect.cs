@@ -4,10 +4,6 @@ using UnityEngine;
 [Serializable]
 public class PrintAspect : MonoBehaviour
 {
-    public PrintAspect()
-    {
-    }
-
     public virtual void Start()
     {
         // Kept across scene loads, so it keeps logging in every scene.
@@ -19,9 +15,5 @@ public class PrintAspect : MonoBehaviour
         // Logs through LogError each frame so the aspect and resolution show up even in builds
         // that filter lower log levels.
         Debug.LogError((Screen.width * 1f / Screen.height) + " | " + Screen.width + "x" + Screen.height);
-    }
-
-    public virtual void Main()
-    {
     }
 }

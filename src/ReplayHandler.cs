@@ -71,8 +71,4 @@ public class ReplayHandler : MonoBehaviour
                 mainCamera.fieldOfView = replayCamera[i].fieldOfView;
             }
     }
-
-    public virtual void Main()
-    {
-    }
 }

@@ -27,8 +27,4 @@ public class RotateGift : MonoBehaviour
         else
             thisObj.Rotate(0, Time.deltaTime * rotSpeed, 0);
     }
-
-    public virtual void Main()
-    {
-    }
 }

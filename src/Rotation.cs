@@ -212,8 +212,4 @@ public class Rotation : MonoBehaviour
     {
         holdingObject.active = false;
     }
-
-    public virtual void Main()
-    {
-    }
 }

@@ -215,8 +215,4 @@ public class SkinSelector : MonoBehaviour
         PlayerPrefs.SetInt("careerSkin", (int)(presentSkin));
         print(("Skin set as " + presentSkin));
     }
-
-    public virtual void Main()
-    {
-    }
 }

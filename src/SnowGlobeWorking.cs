@@ -36,8 +36,4 @@ public class SnowGlobeWorking : MonoBehaviour
         }
         transform.Rotate(Vector3.forward, intertia * Time.deltaTime, Space.World);
     }
-
-    public virtual void Main()
-    {
-    }
 }

@@ -32,8 +32,4 @@ public class StoreToggle : MonoBehaviour
             }
         }
     }
-
-    public virtual void Main()
-    {
-    }
 }

@@ -294,8 +294,4 @@ public class TutorialHandler : MonoBehaviour
     public virtual void HandleTutorialClose()
     {
     }
-
-    public virtual void Main()
-    {
-    }
 }

@@ -249,7 +249,4 @@ public class UIMiniMapHandler : MonoBehaviour
 		}
         numCars++;
     }
-
-    //----------
-    public virtual void Main() { }
 }

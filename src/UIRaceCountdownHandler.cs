@@ -186,7 +186,4 @@ public class UIRaceCountdownHandler : MonoBehaviour {
         // Starts the first sign at full scale, so it does not show for a frame at its old size.
         UI_display_RaceCountdown_3.transform.localScale = new UnityEngine.Vector3(1.5f, 1.5f, 1.0f);
     } //end FUNCTION startCountdown
-
-	//----------
-    public virtual void Main() {}
 }

@@ -13,6 +13,4 @@ public class UIUserInputBase : MonoBehaviour {
     public float output_AxisX, output_AxisY;
 
     public bool output_On;
-
-    public virtual void Main() { }
 }

@@ -17,8 +17,4 @@ public class test : MonoBehaviour
         Debug.Log("ran");
         gameObject.SetActiveRecursively(true);
     }
-
-    public virtual void Main()
-    {
-    }
 }
