@@ -453,7 +453,7 @@ public class CarBaseLogic : MonoBehaviour
         if ((bool) carShadow && (bool) carShadow.gameObject) carShadow.gameObject.active = false;
         if ((bool) MP_NameObjectTransform) MP_NameObjectTransform.gameObject.active = false;
     }
-    public virtual void setCarID(int num) => carNum = num;
+    public virtual void setCarID(int id) => carNum = id;
     public virtual int getCarID() => carNum;
     public virtual bool getLocalPlayer() => isLocalPlayer;
     public virtual void attachControllerOfType(Type controller)

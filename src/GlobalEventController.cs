@@ -149,9 +149,9 @@ public virtual IEnumerator RestartMPRaceEventHandler(string emptyVar  ){
 
 	
 }
-    public static void PauseGame( bool flag ){
+    public static void PauseGame( bool pause ){
 
-        if (flag == isGamePaused)
+        if (pause == isGamePaused)
             return;
 
 		
@@ -164,7 +164,7 @@ public virtual IEnumerator RestartMPRaceEventHandler(string emptyVar  ){
 			netID = facilitator.WanNetID;	
 		
 		
-        if( flag )		
+        if( pause )		
             NetService.BroadcastMessageToEveryone( GlobalEventController._instance, "OnRecivePauseGame", netID, true );
         else
             NetService.BroadcastMessageToEveryone( GlobalEventController._instance, "OnReciveUnpauseGame", netID, true );

@@ -33,9 +33,9 @@ public class LapCounter : MonoBehaviour
             GameManager.lapMarkerTransform[num] = transform;
     }
 
-    public virtual void OnTriggerEnter(Collider @object)
+    public virtual void OnTriggerEnter(Collider other)
     {
-        var lapCounterHandler = (CarLapCounterHandler)@object.GetComponent(typeof(CarLapCounterHandler));
+        var lapCounterHandler = (CarLapCounterHandler)other.GetComponent(typeof(CarLapCounterHandler));
         lapCounterHandler.hitTrigger(num);
     }
 }

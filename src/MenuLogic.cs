@@ -553,7 +553,7 @@ public class MenuLogic : MonoBehaviour
 		obj.SetActiveRecursively(state);
 	}
 
-	public virtual IEnumerator slideObject(Transform @object, Vector3 dest, float veloc, bool lockInterface)
+	public virtual IEnumerator slideObject(Transform target, Vector3 dest, float veloc, bool lockInterface)
 	{
 		// The lock is only taken and released when lockInterface is true, so a non-locking slide
 		// never clears another caller's lock.
@@ -566,8 +566,8 @@ public class MenuLogic : MonoBehaviour
 			// Each frame covers a fraction of the remaining distance, so the object slows as it
 			// nears dest. The loop ends only once within slideObjectTolerance; a zero tolerance or
 			// zero speed would never end it.
-			@object.position = Vector3.Lerp(@object.position, dest, Time.deltaTime * (veloc * 2));
-			if (Vector3.Distance(@object.position, dest) < slideObjectTolerance) break;
+			target.position = Vector3.Lerp(target.position, dest, Time.deltaTime * (veloc * 2));
+			if (Vector3.Distance(target.position, dest) < slideObjectTolerance) break;
 			yield return null;
 		}
 		if (lockInterface) isBusy = false;
