@@ -21,10 +21,10 @@ public class StoreToggle : MonoBehaviour
             {
                 if (!(GameManager.hasStore))
                 {
-                    gameObject.transform.Find("PurchaseSponsor").transform.transform.localPosition = gameObject.transform.Find("PurchaseSponsor").transform.transform.localPosition + new Vector3(0, -100, 0);
-                    gameObject.transform.Find("Text_WinningLabel").transform.transform.localPosition = gameObject.transform.Find("Text_WinningLabel").transform.transform.localPosition + new Vector3(-1.8f, 0, 0);
-                    gameObject.transform.Find("Text_Winnings").transform.transform.localPosition = gameObject.transform.Find("Text_Winnings").transform.transform.localPosition + new Vector3(-1.8f, 0, 0);
-                    gameObject.transform.Find("MoneyFocus").transform.transform.localPosition = (gameObject.transform.Find("MoneyFocus").transform.transform.localPosition + new Vector3(4.4f, -0.5f, 0));
+                    gameObject.transform.Find("PurchaseSponsor").localPosition = gameObject.transform.Find("PurchaseSponsor").localPosition + new Vector3(0, -100, 0);
+                    gameObject.transform.Find("Text_WinningLabel").localPosition = gameObject.transform.Find("Text_WinningLabel").localPosition + new Vector3(-1.8f, 0, 0);
+                    gameObject.transform.Find("Text_Winnings").localPosition = gameObject.transform.Find("Text_Winnings").localPosition + new Vector3(-1.8f, 0, 0);
+                    gameObject.transform.Find("MoneyFocus").localPosition = (gameObject.transform.Find("MoneyFocus").localPosition + new Vector3(4.4f, -0.5f, 0));
                     // The flag stops the offsets from adding up again each time the object is
                     // re-enabled.
                     moveComplete = true;

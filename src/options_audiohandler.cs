@@ -36,10 +36,10 @@ public class options_audiohandler : MonoBehaviour {
 	public virtual void  AssignMusicFromCache (){
 		if( isMusic ){
 			if( this.GetComponent<AudioSource>().clip == null )
-				((AudioSource)this.gameObject.GetComponent(typeof(AudioSource))).GetComponent<AudioSource>().clip = PackedManager.LoadAudio( PackedManager.bundleGroups.music, Application.loadedLevelName );
+				((AudioSource)this.gameObject.GetComponent(typeof(AudioSource))).clip = PackedManager.LoadAudio( PackedManager.bundleGroups.music, Application.loadedLevelName );
 		}
 		else if( !isMusic && this.transform.parent != null && this.transform.parent.name == "Audio_Ambience" && this.GetComponent<AudioSource>().clip == null){
-			((AudioSource)this.gameObject.GetComponent(typeof(AudioSource))).GetComponent<AudioSource>().clip = PackedManager.LoadAudio( PackedManager.bundleGroups.ambience, this.gameObject.name );
+			((AudioSource)this.gameObject.GetComponent(typeof(AudioSource))).clip = PackedManager.LoadAudio( PackedManager.bundleGroups.ambience, this.gameObject.name );
 		}
 	}
 	
