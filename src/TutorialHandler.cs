@@ -47,18 +47,14 @@ public class TutorialHandler : MonoBehaviour
         }
         if ((gameObject.name == "Page"))
         {
-            int width = default(int);
-            width = 0;
+            int width = 0;
             // Setting the pixel inset width and height to 0 makes the size come only from
             // localScale.
-            Rect pixelInsets = new Rect();
-            pixelInsets = GetComponent<GUITexture>().pixelInset;
+            Rect pixelInsets = GetComponent<GUITexture>().pixelInset;
             pixelInsets.width = (float)width;
             GetComponent<GUITexture>().pixelInset = pixelInsets;
-            int height = default(int);
-            height = 0;
-            Rect pixelInsets2 = new Rect();
-            pixelInsets2 = GetComponent<GUITexture>().pixelInset;
+            int height = 0;
+            Rect pixelInsets2 = GetComponent<GUITexture>().pixelInset;
             pixelInsets2.height = (float)height;
             GetComponent<GUITexture>().pixelInset = pixelInsets2;
             Vector2 screenSize = new Vector2(Screen.width, Screen.height);
@@ -66,48 +62,36 @@ public class TutorialHandler : MonoBehaviour
             // 901/1280 ≈ 0.70 by 603.88/800 ≈ 0.75.
             if ((Screen.width > 1920))
             {
-                float new_localscale_x = default(float);
-                new_localscale_x = ((float)(901) / screenSize.x);
-                Vector3 localScale = new Vector3();
-                localScale = transform.localScale;
-                localScale.x = (float)new_localscale_x;
+                float new_localscale_x = ((float)(901) / screenSize.x);
+                Vector3 localScale = transform.localScale;
+                localScale.x = new_localscale_x;
                 transform.localScale = localScale;
-                float new_localscale_y = default(float);
-                new_localscale_y = ((float)(603.88f) / screenSize.y);
-                Vector3 localScale2 = new Vector3();
-                localScale2 = transform.localScale;
-                localScale2.y = (float)new_localscale_y;
+                float new_localscale_y = (603.88f / screenSize.y);
+                Vector3 localScale2 = transform.localScale;
+                localScale2.y = new_localscale_y;
                 transform.localScale = localScale2;
             }
             else
             {
-                float new_localscale_x2 = default(float);
-                new_localscale_x2 = ((float)(901) / screenSize.x);
-                Vector3 localScale3 = new Vector3();
-                localScale3 = transform.localScale;
-                localScale3.x = (float)new_localscale_x2;
+                float new_localscale_x2 = ((float)(901) / screenSize.x);
+                Vector3 localScale3 = transform.localScale;
+                localScale3.x = new_localscale_x2;
                 transform.localScale = localScale3;
-                float new_localscale_y2 = default(float);
-                new_localscale_y2 = ((float)(603.88f) / screenSize.y);
-                Vector3 localScale4 = new Vector3();
-                localScale4 = transform.localScale;
-                localScale4.y = (float)new_localscale_y2;
+                float new_localscale_y2 = (603.88f / screenSize.y);
+                Vector3 localScale4 = transform.localScale;
+                localScale4.y = new_localscale_y2;
                 transform.localScale = localScale4;
             }
             // Career pop-ups override that with a 960x640 reference size.
             if (isCareerPopUp)
             {
-                float new_localscale_x3 = default(float);
-                new_localscale_x3 = ((float)(960) / screenSize.x);
-                Vector3 localScale5 = new Vector3();
-                localScale5 = transform.localScale;
-                localScale5.x = (float)new_localscale_x3;
+                float new_localscale_x3 = ((float)(960) / screenSize.x);
+                Vector3 localScale5 = transform.localScale;
+                localScale5.x = new_localscale_x3;
                 transform.localScale = localScale5;
-                float new_localscale_y3 = default(float);
-                new_localscale_y3 = ((float)(640) / screenSize.y);
-                Vector3 localScale6 = new Vector3();
-                localScale6 = transform.localScale;
-                localScale6.y = (float)new_localscale_y3;
+                float new_localscale_y3 = ((float)(640) / screenSize.y);
+                Vector3 localScale6 = transform.localScale;
+                localScale6.y = new_localscale_y3;
                 transform.localScale = localScale6;
             }
             // Small screens shrink further: 0.5 at 480 wide or less, and 0.7 at 855 or less.
@@ -119,23 +103,19 @@ public class TutorialHandler : MonoBehaviour
             {
                 if ((screenSize.x <= 855))
                 {
-                    transform.localScale = (transform.localScale * (float)0.7f);
+                    transform.localScale = (transform.localScale * 0.7f);
                 }
             }
             // Very wide screens double the result.
             if ((Screen.width > 1920))
             {
-                float new_localscale_x4 = default(float);
-                new_localscale_x4 = (transform.localScale.x * 2);
-                Vector3 localScale7 = new Vector3();
-                localScale7 = transform.localScale;
-                localScale7.x = (float)new_localscale_x4;
+                float new_localscale_x4 = (transform.localScale.x * 2);
+                Vector3 localScale7 = transform.localScale;
+                localScale7.x = new_localscale_x4;
                 transform.localScale = localScale7;
-                float new_localscale_y4 = default(float);
-                new_localscale_y4 = (transform.localScale.y * 2);
-                Vector3 localScale8 = new Vector3();
-                localScale8 = transform.localScale;
-                localScale8.y = (float)new_localscale_y4;
+                float new_localscale_y4 = (transform.localScale.y * 2);
+                Vector3 localScale8 = transform.localScale;
+                localScale8.y = new_localscale_y4;
                 transform.localScale = localScale8;
             }
             Offset();
@@ -145,17 +125,13 @@ public class TutorialHandler : MonoBehaviour
             Resize();
             if ((Screen.width > 1920))
             {
-                float new_localscale_x5 = default(float);
-                new_localscale_x5 = (transform.localScale.x * 2);
-                Vector3 localScale9 = new Vector3();
-                localScale9 = transform.localScale;
-                localScale9.x = (float)new_localscale_x5;
+                float new_localscale_x5 = (transform.localScale.x * 2);
+                Vector3 localScale9 = transform.localScale;
+                localScale9.x = new_localscale_x5;
                 transform.localScale = localScale9;
-                float new_localscale_y5 = default(float);
-                new_localscale_y5 = (transform.localScale.y * 2);
-                Vector3 localScale10 = new Vector3();
-                localScale10 = transform.localScale;
-                localScale10.y = (float)new_localscale_y5;
+                float new_localscale_y5 = (transform.localScale.y * 2);
+                Vector3 localScale10 = transform.localScale;
+                localScale10.y = new_localscale_y5;
                 transform.localScale = localScale10;
             }
             Offset();
@@ -179,18 +155,14 @@ public class TutorialHandler : MonoBehaviour
     public virtual void Resize()
     {
         //Resize the texture to the screen width
-        Vector2 screenSize = default(Vector2);
-        screenSize = new Vector2(Screen.width, Screen.height);
-        Vector2 screenTex = default(Vector2);
-        screenTex = new Vector2((float)GetComponent<GUITexture>().texture.width, (float)GetComponent<GUITexture>().texture.height);
+        Vector2 screenSize = new Vector2(Screen.width, Screen.height);
+        Vector2 screenTex = new Vector2((float)GetComponent<GUITexture>().texture.width, (float)GetComponent<GUITexture>().texture.height);
         //Set the default scale - this is the amount that the texture has to be scaled to take the full screen width
         float scaleCorrection;
-        Rect pixelInsets = new Rect();
-        pixelInsets = GetComponent<GUITexture>().pixelInset;
+        Rect pixelInsets = GetComponent<GUITexture>().pixelInset;
         pixelInsets.width = (float)0;
         GetComponent<GUITexture>().pixelInset = pixelInsets;
-        Rect pixelInsets2 = new Rect();
-        pixelInsets2 = GetComponent<GUITexture>().pixelInset;
+        Rect pixelInsets2 = GetComponent<GUITexture>().pixelInset;
         pixelInsets2.height = (float)0;
         GetComponent<GUITexture>().pixelInset = pixelInsets2;
         scaleCorrection = ((float)1);
@@ -202,15 +174,13 @@ public class TutorialHandler : MonoBehaviour
         }
         //Work out the scale - This is the amount that the texture currently is over the screen width
         float new_localscale_x = (screenTex.x / screenSize.x * scaleCorrection);
-        Vector3 localScale = new Vector3();
-        localScale = transform.localScale;
-        localScale.x = (float)new_localscale_x;
+        Vector3 localScale = transform.localScale;
+        localScale.x = new_localscale_x;
         transform.localScale = localScale;
         //Calculate the Y scale the same way
         float new_localscale_y = (screenTex.y / screenSize.y * scaleCorrection);
-        Vector3 localScale2 = new Vector3();
-        localScale2 = transform.localScale;
-        localScale2.y = (float)new_localscale_y;
+        Vector3 localScale2 = transform.localScale;
+        localScale2.y = new_localscale_y;
         transform.localScale = localScale2;
     }
 
@@ -219,8 +189,7 @@ public class TutorialHandler : MonoBehaviour
         // Places the element's left edge so that its right edge touches the viewport's right side
         // (x = 1).
         float adjustedPos = ((float)(1 - transform.localScale.x / 2));
-        Vector3 position = new Vector3();
-        position = transform.position;
+        Vector3 position = transform.position;
         position.x = (float)adjustedPos;
         transform.position = position;
     }
@@ -230,21 +199,18 @@ public class TutorialHandler : MonoBehaviour
         // The offset is added to the current position, so calling this twice moves the element
         // twice.
         float new_position_x = ((float)(transform.position.x + offset.x));
-        Vector3 position = new Vector3();
-        position = transform.position;
+        Vector3 position = transform.position;
         position.x = (float)new_position_x;
         transform.position = position;
         float new_position_y = ((float)(transform.position.y + offset.y));
-        Vector3 position2 = new Vector3();
-        position2 = transform.position;
+        Vector3 position2 = transform.position;
         position2.y = (float)new_position_y;
         transform.position = position2;
         // Career pages ignore the y offset and are fixed at local y 0.25.
         if ((isCareerPopUp && (gameObject.name == "Page")))
         {
             float new_localPos_y = 0.25f;
-            Vector3 localPosition = new Vector3();
-            localPosition = transform.localPosition;
+            Vector3 localPosition = transform.localPosition;
             localPosition.y = (float)new_localPos_y;
             transform.localPosition = localPosition;
         }
