@@ -685,13 +685,10 @@ public class CarBaseLogic : MonoBehaviour
         {
             RaycastHit hitInfo = new RaycastHit();
             Vector3 origin = new Vector3(0, 0.25f, 0);
-            float magnitude = origin.magnitude;
             float farDistance = 4f;
             float nearDistance = 1f;
-            float num3 = 1f;
             float rayLength = 16f;
             float heightOffset = 0.1f;
-            float num6 = 0.225f;
             Vector3 rayOrigin = carTrans.position + origin;
             int layerMask = 65536;
             Vector3 normal = Vector3.up;
