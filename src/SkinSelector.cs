@@ -104,9 +104,9 @@ public class SkinSelector : MonoBehaviour
         }
         Vector2[] UVS = new Vector2[Mesh__CarBody.vertices.Length];
         UVS = Mesh__CarBody.uv;
-        for (int i_iter = 0; i_iter < UVS.Length; i_iter++)
+        for (int i = 0; i < UVS.Length; i++)
         {
-            UVS[(int)(i_iter)] = new Vector2((UVS[(int)(i_iter)].x + xOffset), (UVS[(int)(i_iter)].y + yOffset));
+            UVS[i] = new Vector2((UVS[i].x + xOffset), (UVS[i].y + yOffset));
         }
         Mesh__CarBody.uv = UVS;
         // Unless livesForever is set, the component removes itself after the first skin, so later
@@ -172,10 +172,10 @@ public class SkinSelector : MonoBehaviour
                 presentSkin = 0;
             }
         }
-        for (int i_iter = 0; i_iter < UVS.Length; i_iter++)
+        for (int i = 0; i < UVS.Length; i++)
         {
             // The y offset is subtracted here, while skinCar adds it.
-            UVS[(int)(i_iter)] = new Vector2((uvsReset[(int)(i_iter)].x + xOffset), (uvsReset[(int)(i_iter)].y - yOffset));
+            UVS[i] = new Vector2((uvsReset[i].x + xOffset), (uvsReset[i].y - yOffset));
         }
         Mesh__CarBody.uv = UVS;
         PlayerPrefs.SetInt("careerSkin", (int)(presentSkin));
