@@ -346,7 +346,7 @@ public class CarBaseLogic : MonoBehaviour
     public virtual void SetCarRaceProgress(string data)
     {
         // The expected format is "position;lap". Any other field count is ignored.
-        string[] fields = data.Split(";"[0]);
+        string[] fields = data.Split(';');
         if ((fields != null ? fields.Length : 0) == 2)
         {
             int position = int.Parse(fields[0]);

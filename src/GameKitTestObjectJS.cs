@@ -134,7 +134,7 @@ public class GameKitTestObjectJS : MonoBehaviour
     /// </summary>
     public virtual void touchMovedToLocation(string param)
     {
-        var loc = param.Split(","[0]);
+        var loc = param.Split(',');
         if(loc.Length == 2){
             // Both ends use the invariant culture, so the decimal separator is always a point.
             float x = float.Parse(loc[0], CultureInfo.InvariantCulture);

@@ -35,7 +35,7 @@ public virtual void RecieveEndOfRaceTime(string data){
 	
 	Debug.Log("RecieveEndOfRaceTime "+data);
 	
-	string[] reads = data.Split(";"[0]);
+	string[] reads = data.Split(';');
 	
 	if(reads.Length == 3){
 		

@@ -95,7 +95,7 @@ public virtual string PackItself(){
 //	Take a compacted NetworkPlayerDesc that was sent to us, and assign our values with it as a basis.
 
 public virtual void UnpackItself( string data  ){
-	string[] fields = data.Split(";"[0]);
+	string[] fields = data.Split(';');
 	if(fields.Length==6){
 		this._netID = fields[0];
 		this._userName = fields[1];
