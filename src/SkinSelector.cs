@@ -7,23 +7,23 @@ using UnityEngine;
 [System.Serializable]
 public class SkinSelector : MonoBehaviour
 {
-    private float xOffset = default(float);
+    private float xOffset;
 
-    private float yOffset = default(float);
+    private float yOffset;
 
-    public bool livesForever = default(bool);
+    public bool livesForever;
 
-    public int car = default(int);
+    public int car;
 
     private int presentSkin = 0;
 
-    public bool chooseSkinOnBoot = default(bool);
+    public bool chooseSkinOnBoot;
 
-    public bool isMenu = default(bool);
+    public bool isMenu;
 
     public Vector2[] uvsReset;
 
-    private Mesh Mesh__CarBody = default(Mesh);
+    private Mesh Mesh__CarBody;
 
     public virtual void Awake()
     {

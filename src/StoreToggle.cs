@@ -3,7 +3,7 @@ using UnityEngine;
 [System.Serializable]
 public class StoreToggle : MonoBehaviour
 {
-    private bool moveComplete = default(bool);
+    private bool moveComplete;
 
     /// <summary>
     /// Without a store, every panel except "Mid-Panel" is hidden. Mid-Panel moves its children once
